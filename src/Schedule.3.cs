@@ -1,0 +1,1621 @@
+using System;
+using System.Collections;
+using System.ComponentModel;
+using System.ComponentModel.Design;
+using System.Drawing;
+using System.Drawing.Design;
+using System.Drawing.Drawing2D;
+using System.Globalization;
+using System.Windows.Forms;
+using Janus.Windows.Common;
+using Janus.Windows.Common.Design;
+using Janus.Windows.Common.Layouts;
+using Janus.Windows.Schedule.Design;
+
+namespace Janus.Windows.Schedule
+{
+	public partial class Schedule : ScrollableBase, IJanusXmlLayoutsSupport
+	{
+		/// <summary>
+		/// Only a change of hover tells the old display that the mouse left. HoverDisplay reads
+		/// m_hoverAppointment, so the leave must be sent before the field is replaced.
+		/// </summary>
+		internal void SetHover(ScheduleAppointment appointment)
+		{
+			if (!object.ReferenceEquals(this.m_hoverAppointment, appointment))
+			{
+				if (this.HoverDisplay != null)
+				{
+					this.HoverDisplay.OnMouseLeave(EventArgs.Empty);
+				}
+				this.m_hoverAppointment = appointment;
+			}
+		}
+
+		/// <summary>
+		/// An appointment can have one display per day it covers. This returns the one on the hover
+		/// date, or else the last match found, and null when nothing hovers. The bottom-right list
+		/// is searched only in day view.
+		/// </summary>
+		internal ScheduleAppointmentDisplay HoverDisplay
+		{
+			get
+			{
+				if (this.m_hoverAppointment == null)
+				{
+					return null;
+				}
+				ScheduleAppointmentDisplay found = null;
+				foreach (ScheduleAppointmentDisplay display in this.m_topLeftAppointmentColumns)
+				{
+					if (display.Appointment.Equals(this.m_hoverAppointment))
+					{
+						found = display;
+						if (display.Date.Date == this.m_hoverDate)
+						{
+							return display;
+						}
+					}
+				}
+				if (this.m_view == ScheduleView.DayView)
+				{
+					foreach (ScheduleAppointmentDisplay display in this.m_bottomRightAppointmentColumns)
+					{
+						if (display.Appointment.Equals(this.m_hoverAppointment))
+						{
+							found = display;
+							if (display.Date.Date == this.m_hoverDate)
+							{
+								return display;
+							}
+						}
+					}
+				}
+				return found;
+			}
+		}
+
+		/// <summary>
+		/// Indicates whether multiselect is allowed
+		/// </summary>		
+		[DefaultValue(true)]
+		[Category("Behavior")]
+		[Description("Indicates whether multiselect is allowed")]
+		public bool MultiSelect
+		{
+			get { return this.m_multiSelect; }
+			set	{ this.m_multiSelect = value; }
+		}
+
+		[Browsable(false)]
+		[DefaultValue("")]
+		public override string Text
+		{
+			get
+			{
+				return base.Text;
+			}
+			set
+			{
+				base.Text = value;
+			}
+		}
+
+		[Browsable(false)]
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		[Localizable(true)]
+		public new Font Font
+		{
+			get
+			{
+				return base.Font;
+			}
+			set 
+			{
+				base.Font = value;
+			}
+		}
+	
+		/// <summary>
+		/// Starts below two calendar rows plus 2 pixels, with one more row when column headers
+		/// show: a 20-pixel row gives 42, or 62. It grows to the bottom of each display lying
+		/// lower. A positive m_maximumAppointments caps how many displays count; zero or less means
+		/// no cap.
+		/// </summary>
+		private int BottomRightRowsOffset()
+		{
+			int rowsOffset = this.m_calendarHeight * 2 + 2;
+			if (this.ShouldShowHeaders() && this.m_showColumnHeaders)
+			{
+				rowsOffset = rowsOffset + this.m_calendarHeight; 
+			}
+			int visibleAppointments = 0;
+			foreach (ScheduleAppointmentDisplay appointmentColumn in this.m_bottomRightAppointmentColumns)
+			{
+				if (appointmentColumn.Bounds.Bottom > rowsOffset)
+				{
+					if (this.m_maximumAppointments > 0)
+					{
+						if (visibleAppointments >= this.m_maximumAppointments)
+						{
+							break;
+						}
+					}
+
+					rowsOffset = appointmentColumn.Bounds.Bottom;
+					visibleAppointments++;
+				}
+			}
+			return rowsOffset;
+		}
+
+
+		/// <summary>
+		/// Moves forward to the last date displayed in the scheduler.
+		/// </summary>
+		public void MoveNext()
+		{
+			int additionalDays = 0;
+
+			if (this.m_view == ScheduleView.MonthView)
+			{
+				// Month view pages by the whole shown period: 5 weeks move 35 days.
+				additionalDays = this.m_weeks * 7;
+				this.Date = this.m_actualDate.AddDays(additionalDays);
+			}
+			else if (this.View == ScheduleView.WeekView)
+			{
+				additionalDays = 7;
+				this.Date = this.m_actualDate.AddDays(additionalDays);
+			}
+			else if (this.View == ScheduleView.DayView)
+			{
+				// Day view slides the shown dates by one day and keeps their count. Nothing
+				// happens past MaxDate.
+				if (this.m_dates.Count > 0)
+				{
+					DateTime newDate = this.m_dates[this.m_dates.Count-1].AddDays(1);
+					if (newDate > this.MaxDate)
+					{
+						return;
+					}
+					this.m_dates.RemoveAt(0);
+					this.m_dates.Add(newDate);
+				}
+			}
+			else
+			{
+				this.Date = this.m_actualDate.AddDays(7);
+			}
+		}
+
+		/// <summary>
+		/// Moves backwards to the last date displayed in the scheduler.
+		/// </summary>
+		public void MovePrevious()
+		{
+			int additionalDays = 0;
+
+			if (this.m_view == ScheduleView.MonthView)
+			{
+				additionalDays = this.m_weeks * 7;
+				this.Date = this.m_actualDate.AddDays(-additionalDays);
+			}
+			else if (this.m_view == ScheduleView.WeekView)
+			{
+				additionalDays = 7;	
+				this.Date = this.m_actualDate.AddDays(-additionalDays);
+			}
+			else if (this.View == ScheduleView.DayView)
+			{
+				if (this.m_dates.Count > 0)
+				{
+					// Going back drops the last date and adds the day before the first. Nothing
+					// happens before MinDate.
+					DateTime newDate = this.m_dates[0].AddDays(-1);
+					if (newDate < this.MinDate)
+					{
+						return;
+					}
+					this.m_dates.RemoveAt(this.m_dates.Count-1);
+					this.m_dates.Add(newDate);
+				}
+			}
+			else
+			{
+				this.Date = this.m_actualDate.AddDays(-7);
+			}	
+		}
+
+		/// <summary>
+		/// Gets or sets the number of weeks displayed by the Schedule on month view.
+		/// </summary>
+		[LocalizableAttribute(true), DefaultValue(5), Category("Dates/Times"), Description("Indicates the number of weeks displayed by the Schedule on month view.")]
+		public int Weeks
+		{
+			get
+			{
+				return m_weeks;
+			}
+			set
+			{
+				if (this.m_weeks != value)
+				{
+					// Values outside 1..6 are ignored without error.
+					if ((value > 6) || (value < 1))
+					{
+						return;
+					}
+					if (value > 0)
+					{
+						this.m_weeks = value;
+					}
+					else
+					{
+						this.m_weeks = 1;
+					}
+					// Weeks is capped by the number of weeks in MinDate..MaxDate, with a partial
+					// week rounded up: 20 days give 3 weeks. The capped value goes back through
+					// this setter.
+					int days = (int)this.m_maxDate.Subtract(this.m_minDate).TotalDays;
+		
+					if ((days / 7) < this.m_weeks)
+					{
+						int weeks = days / 7;										
+						if (days % 7 != 0)
+						{
+							weeks++;
+						}
+						Weeks = weeks;
+					}
+					this.RecalcLayout();
+				}
+			}
+		}
+
+		private DateTime GetEndDate(DateTime dt)
+		{
+			if (this.m_view != ScheduleView.DayView)
+			{
+                // Last day of the week holding dt, six days after its start.
+                return this.GetStartDate(dt).AddDays(6);
+			}
+			else
+			{
+				return dt;
+			}		
+		}
+
+		private DateTime GetStartDate(DateTime dt)
+		{
+			if (this.m_view != ScheduleView.DayView)
+			{
+				int rowsOffset;
+				int startDay = this.GetDayIndex(dt.DayOfWeek);
+				// In compressed-weekend or week view a Sunday week start is treated as Monday. As
+				// a side effect this also sets m_workFirstDayOfWeek.
+				if ((this.m_compressWeekend == true) || (this.m_view == ScheduleView.WeekView))
+				{
+					if ((this.m_view != ScheduleView.DayView) && (this.m_firstDayOfWeek == ScheduleDayOfWeek.Sunday))
+					{
+						this.m_workFirstDayOfWeek = ScheduleDayOfWeek.Monday;
+						startDay = this.GetDayIndex(dt.DayOfWeek);
+						rowsOffset = 2;
+					}
+					else
+					{
+						rowsOffset = this.GetDayIndex(this.m_firstDayOfWeek);				
+					}
+				}
+				else
+				{
+					rowsOffset = this.GetDayIndex(this.m_firstDayOfWeek);
+				}
+												
+									
+				// Days to step back from dt to the first day of its week, wrapping through 7. With
+				// startDay 3 and a week start of 5: 7 - (5 - 3) = 5 days back. Equal indexes step
+				// back none.
+				int rowsToSubtract = 7;
+				if (startDay > rowsOffset)
+				{
+					rowsToSubtract = startDay - rowsOffset;
+				}
+				else if (startDay == rowsOffset)
+				{
+					rowsToSubtract = 0;
+				}
+				else
+				{
+					rowsToSubtract = 7 - (rowsOffset - startDay);
+				}					
+										
+				DateTime date = dt.Subtract(new TimeSpan(rowsToSubtract, 0, 0, 0));
+				return date;
+			}
+			else
+			{
+				// Day view only clamps to MinDate and does no week alignment.
+				if (dt.Date < this.m_minDate.Date)
+				{
+					return this.m_minDate;
+				}
+				return dt;
+			}
+		}
+
+		private void CalculateDateRange()
+		{
+			if (this.m_useFixedDates)
+			{
+				this.CalculateFixedDates(this.m_actualDate);
+				return;
+			}
+
+			int days = 7;
+			DateRange oldRange = this.DateRange;
+			this.m_dates.ClearDates();
+			if (this.m_view == ScheduleView.MonthView)
+			{
+				days = this.m_weeks * 7;
+			}
+			this.m_actualDate = this.GetStartDate(this.m_actualDate);
+			DateTime date = this.m_actualDate;
+			// If the period would run past the week holding MaxDate, this steps back a week
+			// through Date and stops. The date list stays cleared at this point.
+			if (this.m_actualDate.AddDays(days - 1) > this.GetEndDate(this.m_maxDate))
+			{
+				this.Date = this.m_actualDate.AddDays(-7);
+				return;
+			}
+			// Likewise, a start before MinDate's week snaps to that week.
+			if (this.m_actualDate < this.GetStartDate(this.m_minDate))
+			{
+				this.Date = this.GetStartDate(this.m_minDate);
+				return;
+			}
+			for (int i = 0; i < days; i++)
+			{
+				this.Dates.AddDate(date);
+				date = date.AddDays(1);
+			}
+			DateRange newRange = this.DateRange;
+			this.RefreshDateColumns();
+			// DatesChanged fires, and the dates are marked for saving, only when the start or the
+			// end actually moved.
+			if ((newRange.End != oldRange.End) || (newRange.Start != oldRange.Start))
+			{
+				this.OnDatesChanged(EventArgs.Empty);
+				this.m_datesChanged = true;
+				this.m_needsSave = true;
+			}
+		}
+
+		/// <summary>
+		/// Establishes a BackColor for the specified date.
+		/// </summary>
+		/// <param name="date">The date being specified.</param>
+		/// <param name="backColor">The BackColor to apply.</param>
+		public void SetDateBackColor(DateTime date, Color backColor)
+		{
+			// A date with no column yet gets one. Adding a column needs a full layout; restyling
+			// an existing one needs only a repaint.
+			ScheduleColumnHeader datesColumn = this.CreateDateColumn(date.Date, 0, this.m_dateColumns.Count-1);
+			if (datesColumn == null)
+			{
+				datesColumn = new ScheduleColumnHeader(date.Date);
+				datesColumn.Style = new ScheduleFormatStyle(this, PredefinedStyle.None);
+				datesColumn.Style.BackColor = backColor;
+				this.m_dateColumns.Add(datesColumn);
+				this.RecalcLayout();
+				return;
+			}
+			// An existing column may have no style, so one is created before the colour is set.
+			if (datesColumn.Style == null)
+			{
+				datesColumn.Style = new ScheduleFormatStyle(this, PredefinedStyle.None);
+			}
+			datesColumn.Style.BackColor = backColor;
+			this.Invalidate();
+		}
+
+		/// <summary>
+		/// Establishes a ForeColor for the specified date.
+		/// </summary>
+		/// <param name="date">The date being specified.</param>
+		/// <param name="foreColor">The ForeColor to apply.</param>
+		public void SetDateForeColor(DateTime date, Color foreColor)
+		{
+			ScheduleColumnHeader datesColumn = this.CreateDateColumn(date.Date, 0, this.m_dateColumns.Count-1);
+			if (datesColumn == null)
+			{
+				datesColumn = new ScheduleColumnHeader(date.Date);
+				datesColumn.Style = new ScheduleFormatStyle(this, PredefinedStyle.None);
+				datesColumn.Style.ForeColor = foreColor;
+				this.m_dateColumns.Add(datesColumn);
+				this.RecalcLayout();
+				return;
+			}
+			if (datesColumn.Style == null)
+			{
+				datesColumn.Style = new ScheduleFormatStyle(this, PredefinedStyle.None);
+			}
+			datesColumn.Style.ForeColor = foreColor;
+			this.Invalidate();
+		}
+
+		/// <summary>
+		/// Establishes a ScheduleFormatStyle for the specified date.
+		/// </summary>
+		/// <param name="date">The date being specified.</param>
+		/// <param name="style">The ScheduleFormatStyle to apply.</param>
+		public void SetDateFormatStyle(DateTime date, ScheduleFormatStyle style)
+		{
+			ScheduleColumnHeader datesColumn = this.CreateDateColumn(date.Date, 0, this.m_dateColumns.Count-1);
+			// The given style object itself is attached and bound to this schedule, so it must not
+			// be null.
+			style.Schedule = this;
+			if (datesColumn == null)
+			{
+				datesColumn = new ScheduleColumnHeader(date.Date);
+				datesColumn.Style = style;
+				this.m_dateColumns.Add(datesColumn);
+				this.RecalcLayout();
+				return;
+			}			
+			datesColumn.Style = style;			
+			this.Invalidate();
+		}
+
+		/// <summary>
+		/// Binary search of m_dateColumns by date, so that list must stay in ascending date order.
+		/// Returns null when nothing matches, including on an empty list, where high is -1.
+		/// </summary>
+		private ScheduleColumnHeader CreateDateColumn(DateTime date, int low, int high)
+		{
+			if (low > high)
+			{
+				return null;
+			}
+			int i = (high + low) / 2;
+			ScheduleColumnHeader dateColumn = this.m_dateColumns[i];
+			int comparison = dateColumn.Date.CompareTo((object) date);
+			if (comparison == 0)
+			{
+				return dateColumn;
+			}
+			if (comparison > 0)
+			{
+				return this.CreateDateColumn(date, low, i - 1);
+			}
+			return this.CreateDateColumn(date, i + 1, high);
+		}
+
+		private void SetDayNameHeaders(Graphics g)
+		{
+			DateTimeFormatInfo formatInfo = DateTimeFormatInfo.CurrentInfo;
+			bool namesFit = true;
+			string headerText;
+			foreach (ScheduleHeaderCell cell in this.m_calendarHeaders)
+			{
+				// With a compressed weekend the Saturday cell names both Saturday and Sunday.
+				if (this.m_compressWeekend && (cell.DayOfWeek == DayOfWeek.Saturday))
+				{
+					headerText = string.Concat(formatInfo.GetDayName(cell.DayOfWeek), "", formatInfo.GetDayName(DayOfWeek.Sunday));
+				}
+				else
+				{
+					headerText = formatInfo.GetDayName(cell.DayOfWeek);
+				}
+				SizeF textSize = g.MeasureString(headerText, this.MonthFont, 0);
+				int textWidth = (int)textSize.Width;
+				if (textWidth >= cell.Bounds.Width)
+				{
+					namesFit = false;
+					break;
+				}
+				cell.Text = headerText;
+			}
+			// If any full name does not fit, every cell switches to abbreviated names so the
+			// headers stay uniform. Cells set before the break are overwritten.
+			if (!namesFit)
+			{
+				foreach (ScheduleHeaderCell cell in this.m_calendarHeaders)
+				{
+					if (this.m_compressWeekend && (cell.DayOfWeek == DayOfWeek.Saturday))
+					{
+						headerText = string.Concat(formatInfo.GetAbbreviatedDayName(cell.DayOfWeek), "", formatInfo.GetAbbreviatedDayName(DayOfWeek.Sunday));
+					}
+					else
+					{
+						headerText = formatInfo.GetAbbreviatedDayName(cell.DayOfWeek);
+					}
+					cell.Text = headerText;
+				}
+			}
+		}
+
+		private void CreateDateHeaders(Graphics g)
+		{
+			bool datesFit = true;
+			string headerText;
+			ScheduleFormatStyle headerStyle = new ScheduleFormatStyle(this.m_columnFormatStyle);
+			foreach (ScheduleColumnHeader column in this.m_appointmentColumns)
+			{
+				headerText = column.Date.ToLongDateString();
+				Rectangle bounds = column.Bounds;
+				// One header cell per day column, one calendar row high. A cell reaching past the
+				// client width is narrowed by one pixel.
+				bounds.Height = this.m_calendarHeight;
+				if (bounds.Right > this.GetClientWidth())
+				{
+					bounds.Width -= 1;
+				}
+				ScheduleHeaderCell cell = new ScheduleHeaderCell(bounds, headerText);
+				cell.Date = column.Date;
+				SizeF textSize = g.MeasureString(headerText, this.GetCalendarFont(headerStyle), 0);
+				int textWidth = (int)textSize.Width;
+				if (textWidth >= cell.Bounds.Width)
+				{
+					datesFit = false;
+				}
+				this.m_calendarHeaders.Add(cell);
+			}
+			// A custom header format always wins. Otherwise short dates replace long ones when any
+			// long date did not fit.
+			if (this.m_dateHeaderFormat != "")
+			{
+				foreach (ScheduleHeaderCell cell in this.m_calendarHeaders)
+				{
+					cell.Text = cell.Date.Date.ToString(this.m_dateHeaderFormat, Application.CurrentCulture);
+				}
+			}
+			else if (!datesFit)
+			{
+				foreach (ScheduleHeaderCell cell in this.m_calendarHeaders)
+				{
+					cell.Text = cell.Date.Date.ToShortDateString();
+				}
+			}
+			headerStyle.DisposeBrushes();
+		}
+
+		private void DrawHeader(Graphics g, Rectangle bounds, ScheduleColumnHeader column, string headerText, StringFormat sf)
+		{
+			Brush backgroundHeaderBrushColor = null;
+			Brush foregroundHeaderBrushColor = null;
+			ScheduleFormatStyle formatBrushes = null;
+			Font f = null;
+			if (this.View == ScheduleView.MonthView)
+			{
+				formatBrushes = new ScheduleFormatStyle(this.m_headerFormatStyle);
+				// Even months, such as February and April, get the month header style, so
+				// neighbouring months alternate.
+				if ((column.Date.Month % 2) == 0)
+				{
+					formatBrushes = formatBrushes.Merge(this.m_monthHeaderFormatStyle);
+				}
+				if (column.Style != null)
+				{
+					formatBrushes = formatBrushes.Merge(column.Style);
+				}
+				// When unfocused, the inactive selection style applies only with
+				// HighlightInactive.
+				if ((this.ContainsFocus == false) && ((this.m_hideSelection == Janus.Windows.Schedule.HideSelection.Always) == false))
+				{
+					if (this.m_hideSelection == Janus.Windows.Schedule.HideSelection.HighlightInactive)
+					{
+						formatBrushes = formatBrushes.Merge(this.m_selectedInactiveHeaderFormatStyle);
+					}
+				}
+				else
+				{
+					formatBrushes = formatBrushes.Merge(this.m_selectedHeaderFormatStyle);
+				}
+			}
+			else
+			{
+				formatBrushes = new ScheduleFormatStyle(this.m_columnFormatStyle);
+				if ((this.ContainsFocus == false) && ((this.m_hideSelection == Janus.Windows.Schedule.HideSelection.Always) == false))
+				{
+					if (this.m_hideSelection == Janus.Windows.Schedule.HideSelection.HighlightInactive)
+					{
+						formatBrushes = formatBrushes.Merge(this.m_selectedInactiveHeaderFormatStyle);
+					}
+				}
+				else
+				{
+					formatBrushes = formatBrushes.Merge(this.m_selectedHeaderFormatStyle);
+				}
+			}
+			if (this.View == ScheduleView.WeekView)
+			{
+				backgroundHeaderBrushColor = formatBrushes.GetBackBrush(bounds);					
+			}
+			else
+			{
+				backgroundHeaderBrushColor = formatBrushes.GetBackBrush(bounds);
+			}
+			if (backgroundHeaderBrushColor != null)
+			{
+				g.FillRectangle(backgroundHeaderBrushColor, bounds);
+			}
+			foregroundHeaderBrushColor = formatBrushes.GetForegroundBrush(this.ForeColor);
+			f = this.GetCalendarFont(formatBrushes);				
+			if (foregroundHeaderBrushColor != null)
+			{
+				g.DrawString(headerText, f, foregroundHeaderBrushColor, bounds, sf);
+			}					
+			// The merged style is a copy made here, so its brushes are disposed after drawing.
+			formatBrushes.DisposeBrushes();			
+		}
+
+		/// <summary>
+		/// Picks the font of the current view and lets the style override it. Any view other than
+		/// day or week uses the month font.
+		/// </summary>
+		internal Font GetCalendarFont(ScheduleFormatStyle formatBrushes)
+		{
+			if (this.View == ScheduleView.DayView)
+			{
+				if (formatBrushes != null)
+				{
+					return formatBrushes.GetCalendarFont(this.DayFont);
+				}
+				else
+				{
+					return this.DayFont;
+				}
+			}
+			else if (this.View == Janus.Windows.Schedule.ScheduleView.WeekView)
+			{
+				if (formatBrushes != null)
+				{
+					return formatBrushes.GetCalendarFont(this.WeekFont);
+				}
+				else
+				{
+					return this.WeekFont;
+				}
+			}
+			else
+			{
+				if (formatBrushes != null)
+				{
+					return formatBrushes.GetCalendarFont(this.MonthFont);
+				}
+				else
+				{
+					return this.MonthFont;
+				}
+			}
+		}
+
+		private void DrawSchedule(Graphics g)
+		{
+			this.SetTheme(null);
+
+			bool doDispose = false;
+			// While recalculating nothing is drawn; redraw is only switched back on.
+			if (this.Recalculating == true)
+			{
+				base.SuspendRedraw = false;
+				return;
+			}			
+
+			// Without a Graphics from the caller, one is created here and disposed at the end.
+			if (g == null)
+			{
+				g = this.CreateGraphics();
+				doDispose = true;
+			}
+							
+			this.CalculateDateRange();						
+			this.VerifyAppointmentColumns();
+												
+			int headerHeight = this.m_calendarHeight;
+			this.SetScrollRange(0, 104, 1, this.m_scrollValue);
+			base.ShowScrollBar(true);
+			int rowsOffset = 0;
+			int columnsOffset = this.ClientRectangle.Top;
+
+			if ((this.ShouldShowHeaders() == false) || (this.m_showColumnHeaders == false))
+			{
+				rowsOffset = this.ClientRectangle.Height/3;
+			}
+			else
+			{
+				// Headers take one calendar row off the top, and the rest splits into three equal
+				// rows. For a 600x400 client with a 20-pixel header row: (400 - 20) / 3 = 126 per
+				// row, 63 each for Saturday and Sunday, and columns 300 wide.
+				rowsOffset = (this.ClientRectangle.Height - headerHeight) / 3;
+				columnsOffset = columnsOffset + headerHeight;
+			}
+
+			int origColumnOffset = columnsOffset;
+			// The view is two columns of three rows. Each remainder plus one is kept to pad the
+			// second column's width and the last cell of each column, so the cells reach the
+			// client edge.
+			int columnWidth = this.ClientRectangle.Width / 2;
+			int remainder = this.ClientRectangle.Width % 2;
+			int heightRemainder = this.ClientRectangle.Height % 3;
+			remainder++;
+			heightRemainder++;
+
+			this.m_appointmentColumns.Clear();
+			Rectangle newRect = Rectangle.Empty;
+			int rowHeight = rowsOffset / 2;
+			int rowRemainder = rowsOffset % 2;
+			ScheduleColumnHeader dtc;
+			int columnsAdded = 1;
+			int offset = this.ClientRectangle.Left;
+			this.m_calendarHeaders = new ScheduleColumnHeadersCollection();
+			this.m_rectangleClient = this.ClientRectangle;
+			foreach (DateTime dt in this.m_dates)
+			{
+				if (columnsAdded == 2)
+				{
+					columnWidth = columnWidth + remainder;
+					columnsAdded = 0;
+				}				
+				int rowsToAdd = rowsOffset;
+				// Saturday and Sunday share one row slot at half height each; Sunday takes the odd
+				// pixel so the pair fills the slot.
+				if (dt.DayOfWeek == DayOfWeek.Saturday)
+				{
+					newRect = new Rectangle(offset, columnsOffset, columnWidth, rowHeight);
+					dtc = this.CreateDateColumn(dt, 0, this.m_dateColumns.Count-1);
+					if (dtc == null)
+					{
+						dtc = new ScheduleColumnHeader(dt, newRect);
+					}
+					else
+					{
+						dtc.Bounds = newRect;
+					}
+					rowsToAdd = rowHeight;					
+				}
+				else if (dt.DayOfWeek == DayOfWeek.Sunday)
+				{
+					newRect = new Rectangle(offset, columnsOffset, columnWidth, rowHeight + rowRemainder);
+					dtc = this.CreateDateColumn(dt, 0, this.m_dateColumns.Count-1);
+					if (dtc == null)
+					{
+						dtc = new ScheduleColumnHeader(dt, newRect);
+					}
+					else
+					{
+						dtc.Bounds = newRect;
+					}
+					rowsToAdd = rowHeight + rowRemainder;					
+				}
+				else
+				{
+					newRect = new Rectangle(offset, columnsOffset, columnWidth, rowsOffset);
+					dtc = this.CreateDateColumn(dt, 0, this.m_dateColumns.Count-1);
+					if (dtc == null)
+					{
+						dtc = new ScheduleColumnHeader(dt, newRect);
+					}
+					else
+					{
+						dtc.Bounds = newRect;
+					}
+				}
+					
+				// When the next cell would not fit, this cell ends the column: it absorbs the
+				// height remainder and layout moves to the next column. Saturday never moves on,
+				// because Sunday goes beneath it.
+				if (newRect.Bottom + rowsToAdd > this.GetClientHeight())
+				{
+					dtc.Bounds.Height = dtc.Bounds.Height + heightRemainder;
+					if (dt.DayOfWeek != DayOfWeek.Saturday)
+					{
+						offset = offset + columnWidth;
+						columnsOffset = origColumnOffset;
+						columnsAdded++;
+					}					
+				}					
+				else
+				{					
+					columnsOffset = columnsOffset + rowsToAdd;
+				}
+
+				// Dates outside MinDate..MaxDate get no footer, and the mouse handlers refuse to
+				// select columns without one.
+				if ((dt < this.m_minDate) || (dt > this.m_maxDate))
+				{
+					dtc.ShowFooter = false;
+				}
+				else
+				{
+					dtc.ShowFooter = true;
+				}
+
+				if (this.ShouldShowHeaders())
+				{
+					dtc.Owner = this.CurrentOwner;
+				}
+				this.m_appointmentColumns.Add(dtc);
+			}
+			// CreateDateHeaders reads the columns built by the loop above, so it must run after
+			// it.
+			this.CreateDateHeaders(g);
+            this.LayoutAppointments();
+			if (doDispose)
+			{
+				g.Dispose();
+				g = null;
+			}
+			
+			m_invalidating = false;
+		}
+
+		private ScheduleHourRangeCollection CreateCollection(DateTime dt, ScheduleAppointmentOwner owner)
+		{
+			ScheduleHourRangeCollection c = null;
+
+			if (owner != null)
+			{
+				// The owner's hour ranges for the weekday win when the owner defines any;
+				// otherwise the schedule's own ranges apply.
+				c = owner.DayViewHourRanges.FindDayOfWeek(this.GetDayOfWeek(dt.DayOfWeek));
+				if (c.Count > 0)
+				{
+					return c;
+				}									
+			}
+			c = this.DayViewHourRanges.FindDayOfWeek(this.GetDayOfWeek(dt.DayOfWeek));
+			return c;
+		}
+
+		private ScheduleHourRangeCollection GetDayViewHourRanges(ArrayList appointmentColumns, DateTime date, ScheduleAppointmentOwner owner)
+		{
+			foreach (ScheduleColumnHeader column in appointmentColumns)
+			{
+				if ((column.Date == date) && (column.Owner == owner))
+				{
+					return column.DayViewHourRanges;
+				}
+			}
+			// With no matching column, a new empty collection is returned and is not stored in any
+			// column.
+			return new ScheduleHourRangeCollection(this);
+		}
+
+
+		private void GenerateAppointment(int rowIndex)
+		{
+			ScheduleAppointment appointment = null;
+			if (this.m_appointmentsBindingContext != null)
+			{
+				object startDate, endDate, descValue;
+				object owner = null;
+				DateTime start = DateTime.MinValue;
+				DateTime end = DateTime.MinValue;
+				string description = string.Empty;
+				// A null or DBNull start leaves DateTime.MinValue. The casts throw when a bound
+				// field holds another type.
+				startDate = this.m_appointmentsBindingContext.GetValue(this.m_bindingManagerBase.List[rowIndex]);
+				if ((startDate != null) && (startDate != System.DBNull.Value))
+				{
+					start = (DateTime) startDate;
+				}
+				if (this.m_endBindingContext != null)
+				{
+					endDate = this.m_endBindingContext.GetValue(this.m_bindingManagerBase.List[rowIndex]);
+					if ((endDate != null) && (endDate != DBNull.Value))
+					{
+						end = (DateTime) endDate;
+					}
+				}
+				if (this.m_descriptionBindingContext != null)
+				{
+					descValue = this.m_descriptionBindingContext.GetValue(this.m_bindingManagerBase.List[rowIndex]);
+					if ((descValue != null) && (descValue != DBNull.Value))
+					{
+						description = (string) descValue;
+					}
+				}
+				if (this.m_ownerBindingContext != null)
+				{
+					owner = this.m_ownerBindingContext.GetValue(this.m_bindingManagerBase.List[rowIndex]);
+				}
+				// Without an end date the start-only constructor is used.
+				if (end != DateTime.MinValue)
+				{
+					appointment = new ScheduleAppointment(start, end, description);
+				}
+				else
+				{
+					appointment = new ScheduleAppointment(start, description);
+				}
+				// A DBNull owner is skipped, but a null owner is still assigned.
+				if (owner != DBNull.Value)
+				{
+					appointment.Owner = owner;
+				}
+				
+			}
+			if (appointment != null)
+			{
+				// Row and Schedule are set only for the insert and cleared after it.
+				appointment.Row = this.m_bindingManagerBase.List[rowIndex];
+				appointment.Schedule = this;
+				// Rows before the last are inserted at their own index; the last row is appended.
+				if (rowIndex < (this.m_appointmentList.Count -1))
+				{
+					this.m_needsSave = true;
+					this.m_schedule.Insert(rowIndex, appointment);
+				}
+				else
+				{					
+					this.m_needsSave = true;
+					this.m_schedule.Add(appointment);					
+				}
+				appointment.Row = null;
+				appointment.Schedule = null;
+			}
+		}
+
+		private void LoadData()
+		{
+			// An empty or missing source leaves the current appointments untouched.
+			if ((this.m_bindingManagerBase != null) && (this.m_bindingManagerBase.Count > 0))
+			{
+					ResetAppointments();					
+			}
+		}
+
+		private void DeleteAppointment(ScheduleAppointment appointment)
+		{
+			// Read-only or unbound schedules do nothing.
+			if ((this.m_readOnly == false) && (this.m_bindingManagerBase != null))
+			{								
+				this.m_dontUpdateDataGridView = false;
+				try
+				{
+					object row;
+					// The stored row is preferred; otherwise the row is looked up by Index.
+					if (appointment.Row != null)
+					{
+						row = appointment.Row;
+					}
+					else
+					{
+						row = this.m_bindingManagerBase.List[appointment.Index];
+					}
+
+					// Editable rows are wrapped in BeginEdit/EndEdit around the removal.
+					if (row is IEditableObject)
+					{
+						((IEditableObject)row).BeginEdit();
+					}
+
+					this.m_bindingManagerBase.RemoveAt(appointment.Index);
+
+					if (row is IEditableObject)
+					{
+						((IEditableObject)row).EndEdit();
+					}
+				}
+				catch
+				{
+					// A failed removal is swallowed here.
+					this.m_dontUpdateDataGridView = true;
+				}	
+				// Index is -1 after any delete attempt, whether or not it succeeded.
+				appointment.Index = -1;	
+				this.m_dontUpdateDataGridView = true;		
+			}
+
+		}
+
+		/// <summary>
+		/// Gets or sets whether the user can resize day columns.
+		/// </summary>
+		/// <value>Specifies whether the user can resize day columns when in day or work week view.</value>
+		[DefaultValue(true)]
+		[Description("Determines whether the user can resize day columns when in day or work week view.")]
+		public bool AllowDayResize
+		{
+			get
+			{
+				return this.m_allowDayResize;
+			}
+			set
+			{
+				this.m_allowDayResize = value;
+			}
+		}
+
+		[Editor(typeof(FlagsEnumEditor), typeof(UITypeEditor))]
+		[TypeConverter(typeof(FlagsEnumConverter))] 
+		[DefaultValue(Janus.Windows.Schedule.AllowAppointmentDrag.All)]
+		[Category("Behavior")]
+		[Description("Indicates which options the user has when dragging appointments.")]
+		public AllowAppointmentDrag AllowAppointmentDrag
+		{
+			get
+			{
+				return this.m_allowAppointmentDrag;
+			}
+			set
+			{
+				// The new value is pushed to the existing displays, and to the bottom-right list
+				// only in day view.
+				if (this.m_allowAppointmentDrag != value)
+				{					
+					this.m_allowAppointmentDrag = value;
+					foreach (ScheduleAppointmentDisplay column in this.m_topLeftAppointmentColumns)
+					{
+						column.AllowAppointmentDrag = value;
+					}
+					if (this.m_view == ScheduleView.DayView)
+					{
+						foreach (ScheduleAppointmentDisplay column in this.m_bottomRightAppointmentColumns)
+						{
+							column.AllowAppointmentDrag = value;
+						}
+					}
+				}
+			}
+		}
+
+		[Category("Behavior")]
+		[DefaultValue(true)]
+		[Description("Indicates whether edits are allowed")]
+		public bool AllowEdit
+		{
+			get
+			{
+				return this.m_allowEdit;
+			}
+			set
+			{
+				if (this.m_allowEdit != value)
+				{					
+					this.m_allowEdit = value;
+					foreach (ScheduleAppointmentDisplay column in this.m_topLeftAppointmentColumns)
+					{						
+						column.AllowAppointmentEdit = value;
+					}
+					if (this.m_view == ScheduleView.DayView)
+					{
+						foreach (ScheduleAppointmentDisplay column in this.m_bottomRightAppointmentColumns)
+						{							
+							column.AllowAppointmentEdit = value;
+						}
+					}
+				}
+			}
+		}
+
+		private void ShowOwnerDropDown(Rectangle bounds, bool capture)
+		{
+			this.m_ownerDropDownShown = true;
+			this.m_ownerDropDown.SetSelectedOwner(this.CurrentOwner);
+			// If the list is taller than the space below the owner header, its height is cut to
+			// whole rows, borders are added back and a scroll bar is shown. With 280 pixels and
+			// 18-pixel rows: 280 - 280 % 18 = 270, plus two borders.
+			if (bounds.Height > this.Height - this.m_ownerHeaderBounds.Height)
+			{
+				bounds.Height = this.Height - this.m_ownerHeaderBounds.Height;
+				bounds.Height -= bounds.Height % this.m_calendarHeight;
+				bounds.Height += this.m_borderWidth * 2;
+				((ScrollableBase)this.m_ownerDropDown).ShowScrollBar(true);
+				int visibleRows = bounds.Height / this.m_calendarHeight;
+				this.m_ownerDropDown.SetScrollRange(0, this.m_owners.Count - 1, visibleRows, 0);
+			}
+			else
+			{
+				((ScrollableBase)this.m_ownerDropDown).ShowScrollBar(false);
+			}
+			this.m_ownerDropDown.Drop(bounds, this, this.m_owners, this.m_calendarHeight);
+			this.m_ownerDropDown.Capture = capture;
+		}
+
+		/// <summary>
+		/// Ends editing the current appointment.
+		/// </summary>
+		public void EndEdit()
+		{
+			// Does nothing when no edit is open.
+			if (this.CurrentEdit != null)
+			{
+				this.EndEditAppointment();
+			}
+		}
+
+		/// <summary>
+		/// Ends editing the current appointment.
+		/// </summary>
+		public void EndEdit(bool cancel)
+		{
+			if (this.CurrentEdit != null)
+			{
+                this.CancelEdit(this.CurrentEdit.TextBox);
+			}
+		}
+
+		/// <summary>
+		/// Starts editing the specified appointment.
+		/// </summary>
+		/// <param name="appointment">The appointment to edit.</param>
+		public void StartEdit(ScheduleAppointment appointment)
+		{
+			// An appointment can be edited only if it belongs to this schedule and editing is
+			// allowed. Any current edit ends first.
+			if ((this.AllowEdit == true) && (this.m_schedule.Contains(appointment) == true))
+			{
+				this.EndEditAppointment();
+				this.m_appointmentBeingEdited = appointment;
+				this.m_appointmentBeingEdited.Selected = true;
+                this.EnsureVisible(appointment);
+				ScheduleAppointmentDisplay display = this.FindDisplayItem(appointment);
+				// A display may not exist yet, so the current view is laid out again and the
+				// search repeated. If there is still none, no editor opens.
+				if (display == null)
+				{
+					if (this.m_view == ScheduleView.DayView)
+					{
+						this.LayoutDayAppointments();
+					}
+                    else if (this.m_view == ScheduleView.WeekView)
+					{
+						this.LayoutAppointments();
+					}
+					else if (this.m_view == ScheduleView.MonthView)
+					{
+						this.LayoutMonthAppointments();
+					}
+					display = this.FindDisplayItem(appointment);
+				}
+
+				if (display != null)
+				{
+					this.start_main_edit(display, this.m_appointmentBeingEdited.Text);
+				}				
+			}
+		}
+
+		protected override void OnMouseMove(MouseEventArgs e)
+		{
+			base.OnMouseMove(e);
+
+			// While a display holds the left button, every move goes to it so hit testing cannot
+			// break its drag.
+			if ((e.Button == MouseButtons.Left) && (this.HoverDisplay != null))
+			{
+				if (this.HoverDisplay.MouseDown)
+				{
+					this.HoverDisplay.OnMouseMove(e);
+					return;
+				}
+			}
+			else
+			{
+				foreach (ScheduleAppointmentDisplay display in this.m_topLeftAppointmentColumns)
+				{
+					if (display.Bounds.Contains(e.X, e.Y))
+					{
+						this.SetHover(display.Appointment);
+						this.SetHoverDate(display.Date.Date);
+						display.OnMouseMove(e);
+						return;
+					}
+				}
+			}
+
+			if (this.m_view == ScheduleView.DayView)
+			{
+				foreach (ScheduleAppointmentDisplay display in this.m_bottomRightAppointmentColumns)
+				{
+					if (display.Bounds.Contains(e.X, e.Y))
+					{
+						this.SetHover(display.Appointment);
+						this.SetHoverDate(display.Date.Date);
+						display.OnMouseMove(e);
+						return;
+					}
+				}
+			}
+
+			this.SetHover(null);
+			this.SetHoverDate(DateTime.MinValue);
+
+			// Read-only stops after hover tracking, with no resizing, hot headers or selection.
+			if (this.m_readOnly)
+			{
+				return;
+			}
+
+			Point point = new Point(e.X, e.Y);
+			// Column resizing starts only after a press recorded a start point and
+			// IsOutsideDragRectangle reports the pointer outside. DoDragDrop blocks until the
+			// drop; AllowDrop is forced on meanwhile and then restored.
+			if ((e.Button == MouseButtons.Left) && (this.m_dragStartPoint != Point.Empty) && this.m_resizingDayColumns && (this.m_hasDragAppointments.Count == 0))
+			{
+				Point cursorPosition = Cursor.Position;
+				if (this.IsOutsideDragRectangle(cursorPosition.X, cursorPosition.Y))
+				{
+					this.m_resizingDayColumns = true;
+					bool allowDrop = this.AllowDrop;
+					this.AllowDrop = true;
+					this.m_mouseDownPoint = Point.Empty;
+					this.DoDragDrop(this.DayColumns, DragDropEffects.All);
+					if (this.m_dayColumnWidth != -1)
+					{
+						// Day count from the new width: client 800, time column 54 and day width
+						// 150 give (800 - 50) / 150 = 5.
+						this.DayColumns = (this.GetClientWidth() - (this.m_timeColumnWidth - 4)) / this.m_dayColumnWidth;
+					}
+					this.AllowDrop = allowDrop;
+					this.Invalidate(true);
+					this.m_resizingDayColumns = false;
+					this.m_dragStartPoint = Point.Empty;
+				}
+				return;
+			}
+
+			if (this.m_allowDayResize && (this.m_appointmentColumns.Count > 1) && (this.m_view == ScheduleView.DayView) && (this.m_hasDragAppointments.Count == 0))
+			{
+				if (this.GetAppointmentAt(e.X, e.Y) == null)
+				{
+					foreach (ScheduleColumnHeader column in this.m_appointmentColumns)
+					{
+						// The splitter hit zone is the 5 pixels left of each column's edge. It
+						// applies only with several day columns and not over an appointment.
+						Rectangle splitter = new Rectangle(column.Bounds.X - 5, this.m_dayColumnsTop, 5, column.Bounds.Height);
+						if (splitter.Contains(e.X, e.Y))
+						{
+							this.m_resizingDayColumns = true;
+							this.SetCursor(Cursors.VSplit);
+							return;
+						}
+					}
+				}
+			}
+			this.m_resizingDayColumns = false;
+			this.SetCursor(null);
+
+			if ((this.HeaderAppearance == Appearance.PopUp) && !this.IsThemed(ThemedArea.Headers))
+			{
+				ScheduleHeaderCell hotCell = this.GetHeaderCellAt(point.X, point.Y);
+				this.SetHotHeader(hotCell);
+			}
+
+			if ((e.Button == MouseButtons.Left) && this.m_multiSelect && (this.m_selectionStart != DateTime.MinValue) && !this.m_canDrag && !this.m_dragging && this.m_mouseLeftDown)
+			{
+				DateTime time = DateTime.MinValue;
+				if (this.m_view == ScheduleView.DayView)
+				{
+					this.ScrollToPoint(point);
+					if ((this.m_hourHeaderCell == null) || !this.m_hourHeaderCell.Bounds.Contains(e.X, e.Y))
+					{
+						DateTime pointTime = this.CalculateTime(point);
+						if (pointTime != DateTime.MinValue)
+						{
+							time = pointTime;
+						}
+						else
+						{
+							return;
+						}
+					}
+				}
+				else
+				{
+					ScheduleColumnHeader column = this.GetColumnAt(point);
+					if ((column == null) || !column.ShowFooter)
+					{
+						return;
+					}
+					DateTime columnDate = column.Date.Date;
+					if (!columnDate.Equals(DateTime.MinValue))
+					{
+						time = columnDate;
+					}
+					else
+					{
+						return;
+					}
+				}
+
+				// The selection is end-exclusive and runs to one interval past the later time, or
+				// one day past the later date. Dragging before the anchor keeps the anchor's own
+				// slot selected.
+				if (time != DateTime.MinValue)
+				{
+					if (time < this.m_selectionStart)
+					{
+						if (time != this.m_selectedDateRange.Start)
+						{
+							this.InvalidateSelection();
+							if (this.m_view == ScheduleView.DayView)
+							{
+								this.SetSelectedRange(time, this.m_selectionStart.AddMinutes(this.m_timeInterval));
+							}
+							else
+							{
+								this.SetSelectedRange(time, this.m_selectionStart.AddDays(1));
+							}
+							this.InvalidateSelection();
+						}
+					}
+					else if ((time != this.m_selectedDateRange.Start) || (time != this.m_selectedDateRange.End))
+					{
+						this.InvalidateSelection();
+						if (this.m_view == ScheduleView.DayView)
+						{
+							this.SetSelectedRange(this.m_selectionStart, time.AddMinutes(this.m_timeInterval));
+						}
+						else
+						{
+							this.SetSelectedRange(this.m_selectionStart, time.AddDays(1));
+						}
+						this.InvalidateSelection();
+					}
+				}
+			}
+		}
+
+		protected override void OnMouseLeave(EventArgs e)
+		{
+			Point point = Cursor.Position;
+			point = this.PointToClient(point);
+			// Hover state clears only when the pointer has truly left the client area, since
+			// MouseLeave also fires on entering a child control such as the edit box. The hot
+			// header clears either way.
+			if (!this.ClientRectangle.Contains(point))
+			{
+				base.OnMouseLeave(e);
+				this.SetHover(null);
+				this.SetHoverDate(DateTime.MinValue);
+				this.SetCursor(null);
+			}
+			this.SetHotHeader(null);
+		}
+
+		protected override void OnMouseWheel(MouseEventArgs e)
+		{
+			base.OnMouseWheel(e);
+			if (this.Created && (this.ClientRectangle.Width > 0) && (this.ClientRectangle.Height > 0) && !this.m_wheelDisabled && (this.m_view != ScheduleView.DayView))
+			{
+				// Each wheel event moves one scroll step whatever its delta. Day view ignores the
+				// wheel here.
+				if (e.Delta < 0)
+				{
+					if (base.IsScrollBarVisible())
+					{
+						this.SetScrollValue(this.m_scrollValue + 1);
+					}
+				}
+				else if ((e.Delta > 0) && base.IsScrollBarVisible())
+				{
+					this.SetScrollValue(this.m_scrollValue - 1);
+				}
+			}
+		}
+
+		protected override void OnMouseDown(MouseEventArgs e)
+		{
+			base.OnMouseDown(e);
+			
+			if (e.Button == MouseButtons.Left)
+			{
+				this.m_mouseDown = true;
+				this.m_mouseLeftDown = true;
+			} 
+			else
+			{
+				this.m_mouseDown = false;
+			}
+
+			// In design mode only the button flags are recorded.
+			if (!this.IsUserMode())
+			{
+				return;
+			}
+
+			this.Focus();
+			this.m_canDrag = false;			
+			if (e.Button == MouseButtons.Left)
+			{
+				bool noClick = true;					
+
+				if (this.HoverDisplay != null)
+				{
+					this.HoverDisplay.MouseDown = false;
+				}
+
+				foreach (ScheduleAppointmentDisplay column in this.m_topLeftAppointmentColumns)
+				{
+					if (column.Bounds.Contains(e.X, e.Y))
+					{
+						this.SetHover(column.Appointment);
+						this.SetHoverDate(column.Date.Date);
+						column.OnMouseDown(e);
+						noClick = false;
+						break;
+					}						
+				}
+
+				if ((this.m_view == ScheduleView.DayView))
+				{
+					foreach (ScheduleAppointmentDisplay column in this.m_bottomRightAppointmentColumns)
+					{
+						if (column.Bounds.Contains(e.X, e.Y))
+						{
+							this.SetHover(column.Appointment);
+							this.SetHoverDate(column.Date.Date);
+							column.OnMouseDown(e);
+							noClick = false;
+							break;
+						}
+					}
+				}
+				// A click on no appointment clears hover, pending drags and any open edit box. A
+				// click on an appointment is left to its display.
+				if (noClick == true)
+				{
+					this.SetHover(null);
+					this.SetHoverDate(DateTime.MinValue);
+					this.m_hasDragAppointments.Clear();
+					this.m_appointmentBeingEdited = null;
+					if (this.m_textBoxEdit != null)
+					{
+						this.m_textBoxEdit.Close();
+						this.m_textBoxEdit = null;
+					}
+				}
+				else
+				{
+					return;
+				}
+
+				
+				this.m_mouseDownPoint = new Point(e.X, e.Y);
+                
+				if (this.m_view == ScheduleView.DayView)
+				{
+					if (this.m_resizingDayColumns == true)
+					{
+						// The screen position is recorded so OnMouseMove can tell a resize drag
+						// from a click.
+						this.m_dragStartPoint = Cursor.Position;
+					}
+					else
+					{
+						this.m_dragStartPoint = Point.Empty;
+					}
+
+                    if ((this.m_hourHeaderCell == null) || (!this.m_hourHeaderCell.Bounds.Contains(e.X, e.Y)))
+					{
+						DateTime time = this.CalculateTime(this.m_mouseDownPoint);                            
+						if (!time.Equals(DateTime.MinValue))
+						{                            
+							// Shift with an anchor extends the selection from that anchor.
+							// Otherwise the click sets a new anchor for both mouse and keyboard.
+							if ((Control.ModifierKeys == Keys.Shift) && (this.m_selectionStart != DateTime.MinValue))
+							{
+								this.InvalidateSelection();
+								if (time > this.m_selectionStart)
+								{
+									this.SetSelectedRange(new DateRange(this.m_selectionStart, time.AddMinutes(this.m_timeInterval)));
+								}
+								else
+								{
+									this.SetSelectedRange(new DateRange(time, this.m_selectionStart.AddMinutes(this.m_timeInterval)));
+								}
+								this.InvalidateSelection();
+							}
+							else
+							{
+								this.InvalidateSelection();
+
+                                this.SetSelectedRange(time, time.AddMinutes(this.m_timeInterval));
+								
+								this.m_selectionStart = time;								
+                                this.m_keySelectionStart = time;
+
+								this.InvalidateSelection();
+							}															
+						}
+					}
+                    else
+					{						
+						DateTime date = DateTime.MinValue;                        
+						// A click on the day header row selects that whole day.
+						foreach (ScheduleColumnHeader header in this.m_hourHeaderCell.m_calendars)
+						{
+							if (header.Bounds.Contains(e.X, header.Bounds.Top))
+							{
+								date = header.Date.Date;
+								break;
+							}
+						}
+						
+						if (!date.Equals(DateTime.MinValue))
+						{
+							if ((Control.ModifierKeys == Keys.Shift) && (this.m_selectionStart != DateTime.MinValue))
+							{
+								this.InvalidateSelection();
+								if (date > this.m_selectionStart)
+								{
+									this.SetSelectedRange(new DateRange(this.m_selectionStart, date.AddDays(1)));
+								}
+								else
+								{
+									this.SetSelectedRange(new DateRange(date, this.m_selectionStart.AddMinutes(this.m_timeInterval)));
+								}
+								this.InvalidateSelection();
+							}
+							else
+							{
+								this.InvalidateSelection();
+
+								this.SetSelectedRange(date, date.AddDays(1));
+
+								this.m_selectionStart = date;
+								this.m_keySelectionStart = date;
+
+								this.InvalidateSelection();
+							}																					
+						}
+					}
+
+					// Clicking an owner header switches CurrentOwner.
+					if (this.ShouldShowHeaders())
+					{
+						ScheduleAppointmentOwner possibleOwner = this.GetOwnerAt(e.X, e.Y);
+						if (possibleOwner != null)
+						{
+							this.CurrentOwner = possibleOwner;				
+							return;
+						}
+					}
+				}
+				else
+				{
+					ScheduleColumnHeader column = this.GetColumnAt(this.m_mouseDownPoint);
+					// Clicks outside any column, or on one outside MinDate..MaxDate, select
+					// nothing. A click in the owner header still reaches OnOwnerHeaderClick.
+					if ((column == null) || !column.ShowFooter)
+					{
+						if (this.m_ownerHeaderBounds.Contains(e.X, e.Y))
+						{
+							this.OnOwnerHeaderClick();
+						}
+						return;
+					}
+
+					DateTime date = column.Date.Date;
+					if (!date.Equals(DateTime.MinValue))
+					{
+						if ((Control.ModifierKeys == Keys.Shift) && (this.m_selectionStart != DateTime.MinValue))
+						{
+							this.InvalidateSelection();
+							if (date > this.m_selectionStart)
+							{
+								this.SetSelectedRange(new DateRange(this.m_selectionStart, date.AddDays(1)));
+							}
+							else
+							{
+								this.SetSelectedRange(new DateRange(date, this.m_selectionStart.AddDays(1)));
+							}
+							this.InvalidateSelection();
+							return;
+						}
+
+						this.InvalidateSelection();
+						this.SetSelectedRange(date, date.AddDays(1));
+						this.m_selectionStart = date;
+						this.m_keySelectionStart = date;
+						this.InvalidateSelection();
+					}
+				}
+			}
+		}
+	}
+}
