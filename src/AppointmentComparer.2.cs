@@ -2,9 +2,9 @@ namespace Janus.Windows.Schedule
 {
 	using System;
 	using System.Collections;
-	internal class AppointmentComparer : IComparer
+	internal class AppointmentStartComparer : IComparer
 	{
-		internal AppointmentComparer() {	}
+		internal AppointmentStartComparer() {	}
 		public int Compare(object x, object y) {
 			// A null on either side counts as equal rather than throwing.
 			if(x == null || y == null)

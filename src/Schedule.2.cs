@@ -7,6 +7,9 @@ using System.Collections;
 
 namespace Janus.Windows.Schedule
 {
+	using JNSAT = ScrollState;
+	using JNSZ = ScheduleColumn;
+
 	/// <summary>
 	/// Represents a Schedule control.
 	/// </summary>
@@ -109,7 +112,7 @@ namespace Janus.Windows.Schedule
 					}
 				}
 			}
-			return false;
+			return wb == ScheduleView.DayView;
 		}
 
 		public bool IsValidRange()
@@ -456,10 +459,11 @@ namespace Janus.Windows.Schedule
 			{
 				if (xe != value)
 				{
+					TimeSpan old = xe;
 					xe = value;
-					if (yh.Start.TimeOfDay == xe && yh.End.TimeOfDay == xe.Add(new TimeSpan(0, vs, 0)))
+					if (yh.Start.TimeOfDay == old && yh.End.TimeOfDay == old.Add(new TimeSpan(0, vs, 0)))
 					{
-						a(yh.Start.Date.Add(xe), yh.Start.AddMinutes(vs));
+						a(yh.Start.Date.Add(xe), yh.Start.Date.Add(xe).AddMinutes(vs));
 					}
 					ai();
 				}
@@ -628,7 +632,7 @@ namespace Janus.Windows.Schedule
 				if (yw != null)
 				{
 					int lastRow = yw.c() + visibleRows;
-					if (row < yw.c() || row > lastRow)
+					if (row < yw.c() || row >= lastRow)
 					{
 						base.j().d(row);
 						return;

@@ -14,6 +14,9 @@ using Janus.Windows.Schedule.Design;
 
 namespace Janus.Windows.Schedule
 {
+	using ScheduleAppointmentDisplay = AppointmentItem;
+	using ScheduleColumnHeader = ScheduleColumn;
+
 	public partial class Schedule : ScrollableBase, IJanusXmlLayoutsSupport
 	{
 		/// <summary>

@@ -6,6 +6,10 @@ namespace Janus.Windows.Schedule {
     using System.Windows.Forms;
     using Janus.Windows.Common;
     using Janus.Windows.Common.Layouts;
+    using JNSAE = DateTip;
+    using JNSR = AppointmentItem;
+    using JNSX = AppointmentBucket;
+    using JNSZ = ScheduleColumn;
 
     /// <summary>The Schedule control provides a way to show and manage appointments.
     /// </summary>

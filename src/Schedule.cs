@@ -427,6 +427,7 @@ namespace Janus.Windows.Schedule
 					this.viewChanging = true;
 					if (!this.ValidateEdit())
 					{
+						this.viewChanging = false;
 						return;
 					}
 					base.Invalidate(true);
@@ -503,6 +504,7 @@ namespace Janus.Windows.Schedule
 					this.UpdateView();
 					this.InvalidateLayout();
 					this.UpdateScrollBar();
+					this.viewChanging = false;
 				}
 			}
 		}
@@ -817,7 +819,7 @@ namespace Janus.Windows.Schedule
 			AppointmentItem nextItem;
 			foreach (ScheduleColumn column in this.columns)
 			{
-				if (column.GetOwner().Matches(appointment.Owner))
+				if (column.GetOwner() == null || column.GetOwner().Matches(appointment.Owner))
 				{
 					columnDate = column.GetDate();
 					if (columnDate == appointment.StartTime.Date)

@@ -1,0 +1,13 @@
+namespace Janus.Windows.Schedule
+{
+	/// <summary>
+	/// The appointment property being changed.
+	/// </summary>
+	public enum AppointmentChange
+	{
+		StartTime,
+		EndTime,
+		Owner,
+		Text,
+	}
+}

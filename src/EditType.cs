@@ -1,0 +1,11 @@
+namespace Janus.Windows.Schedule
+{
+	/// <summary>
+	/// Whether an appointment is being changed by the user.
+	/// </summary>
+	public enum EditType
+	{
+		None,
+		Change,
+	}
+}
