@@ -1,0 +1,106 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.Reflection;
+using System.Windows.Forms;
+using Janus.Windows.Schedule;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Schedule.Tests
+{
+	/// <summary>
+	/// A Schedule hosted in an 800x600 form, as a caller holds it, with its protected input and paint reachable.
+	/// </summary>
+	internal class TestSchedule : Janus.Windows.Schedule.Schedule, IDisposable
+	{
+		private Form form;
+
+		internal TestSchedule(ScheduleView view, DateTime date)
+		{
+			this.form = new Form();
+			this.form.ClientSize = new Size(800, 600);
+			this.Dock = DockStyle.Fill;
+			this.form.Controls.Add(this);
+			this.View = view;
+			this.Date = date;
+			this.form.Show();
+			this.Layout();
+		}
+
+		internal ScheduleAppointment Add(DateTime start, DateTime end, string text)
+		{
+			ScheduleAppointment appointment = new ScheduleAppointment(start, end, text);
+			this.Appointments.Add(appointment);
+			return appointment;
+		}
+
+		/// <summary>
+		/// Paints the control into a bitmap, which lays out the view first.
+		/// </summary>
+		internal Bitmap Layout()
+		{
+			Bitmap bitmap = new Bitmap(this.ClientSize.Width, this.ClientSize.Height);
+			using (Graphics graphics = Graphics.FromImage(bitmap))
+			{
+				this.OnPaint(new PaintEventArgs(graphics, this.ClientRectangle));
+			}
+			return bitmap;
+		}
+
+		/// <summary>
+		/// The shown items of a pool ("appointmentItems" or "allDayItems"), with their appointment's text and bounds.
+		/// </summary>
+		internal ArrayList Items(string pool)
+		{
+			ArrayList shown = new ArrayList();
+			foreach (object item in (ArrayList)Field(this, pool))
+			{
+				Rectangle bounds = (Rectangle)item.GetType().GetField("Bounds").GetValue(item);
+				bool inUse = (bool)item.GetType().GetMethod("IsInUse", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(item, null);
+				if (inUse && !bounds.IsEmpty)
+				{
+					shown.Add(item);
+				}
+			}
+			return shown;
+		}
+
+		internal static object Field(object target, string name)
+		{
+			return typeof(Janus.Windows.Schedule.Schedule).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
+		}
+
+		internal static Rectangle BoundsOf(object item)
+		{
+			return (Rectangle)item.GetType().GetField("Bounds").GetValue(item);
+		}
+
+		internal static string TextOf(object item)
+		{
+			return ((ScheduleAppointment)item.GetType().GetProperty("Appointment", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(item, null)).Text;
+		}
+
+		internal void MouseDownAt(int x, int y, Keys modifiers)
+		{
+			this.OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+			this.OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+		}
+
+		internal void Key(Keys key)
+		{
+			this.OnKeyDown(new KeyEventArgs(key));
+		}
+
+		internal void Type(char character)
+		{
+			this.OnKeyPress(new KeyPressEventArgs(character));
+		}
+
+		void IDisposable.Dispose()
+		{
+			this.form.Dispose();
+		}
+	}
+}
