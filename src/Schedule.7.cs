@@ -161,6 +161,7 @@ namespace Janus.Windows.Schedule
 			Rectangle client = base.ClientRectangle;
 			base.SetScrollRange(0, 104, 1, this.scrollWeekOrigin);
 			base.ShowScrollBar(true);
+			client.Width -= SystemInformation.VerticalScrollBarWidth;
 			int top = client.Top;
 			this.m_ownerHeaderBounds = Rectangle.Empty;
 			if (this.ShouldShowHeaders() && this.m_showColumnHeaders)

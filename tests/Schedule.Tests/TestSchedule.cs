@@ -50,36 +50,44 @@ namespace Schedule.Tests
 		}
 
 		/// <summary>
-		/// The shown items of a pool ("appointmentItems" or "allDayItems"), with their appointment's text and bounds.
+		/// The shown items of a pool ("appointmentItems" or "allDayItems").
 		/// </summary>
-		internal ArrayList Items(string pool)
+		internal AppointmentItem[] Items(string pool)
 		{
 			ArrayList shown = new ArrayList();
-			foreach (object item in (ArrayList)Field(this, pool))
+			foreach (AppointmentItem item in (ArrayList)this.Field(pool))
 			{
-				Rectangle bounds = (Rectangle)item.GetType().GetField("Bounds").GetValue(item);
-				bool inUse = (bool)item.GetType().GetMethod("IsInUse", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(item, null);
-				if (inUse && !bounds.IsEmpty)
+				if (item.IsInUse() && !item.Bounds.IsEmpty)
 				{
 					shown.Add(item);
 				}
 			}
-			return shown;
+			return (AppointmentItem[])shown.ToArray(typeof(AppointmentItem));
 		}
 
-		internal static object Field(object target, string name)
+		internal AppointmentItem Item(string text)
 		{
-			return typeof(Janus.Windows.Schedule.Schedule).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
+			foreach (string pool in new string[] { "appointmentItems", "allDayItems" })
+			{
+				foreach (AppointmentItem item in this.Items(pool))
+				{
+					if (item.Appointment.Text == text)
+					{
+						return item;
+					}
+				}
+			}
+			return null;
 		}
 
-		internal static Rectangle BoundsOf(object item)
+		internal ScheduleColumnCollection Columns
 		{
-			return (Rectangle)item.GetType().GetField("Bounds").GetValue(item);
+			get { return (ScheduleColumnCollection)this.Field("columns"); }
 		}
 
-		internal static string TextOf(object item)
+		internal object Field(string name)
 		{
-			return ((ScheduleAppointment)item.GetType().GetProperty("Appointment", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(item, null)).Text;
+			return typeof(Janus.Windows.Schedule.Schedule).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(this);
 		}
 
 		internal void MouseDownAt(int x, int y, Keys modifiers)
