@@ -23,6 +23,7 @@ namespace Janus.Windows.Schedule
 			}
 			else if (this.effectiveView == ScheduleView.WeekView)
 			{
+				this.SelectFirstOwner();
 				this.DrawSchedule(graphics);
 				this.m_ownerHeaderBounds = Rectangle.Empty;
 				if (this.ShouldShowHeaders() && this.m_showColumnHeaders)
@@ -32,10 +33,23 @@ namespace Janus.Windows.Schedule
 			}
 			else
 			{
+				this.SelectFirstOwner();
 				this.LayoutMonth(graphics);
 			}
 			this.UpdateItemFormats();
 			this.layoutPending = false;
+		}
+
+		/// <summary>
+		/// Week and month view show one owner at a time when grouping: the first visible one until another is picked.
+		/// </summary>
+		private void SelectFirstOwner()
+		{
+			if (this.GroupAppointments && this.custom_owner == null && this.visibleOwners.Count > 0)
+			{
+				this.custom_owner = (ScheduleAppointmentOwner)this.visibleOwners[0];
+				this.needsRelayout = true;
+			}
 		}
 
 		private void LayoutDayView()
@@ -81,7 +95,7 @@ namespace Janus.Windows.Schedule
 			int perDate = this.GroupAppointments && this.visibleOwners.Count > 0 ? this.visibleOwners.Count : 1;
 			int total = this.dates.Count * perDate;
 			int shown = this.acw > 0 && this.acw < total ? this.acw : total;
-			int right = this.GetClientRight() - (base.IsScrollBarVisible() ? SystemInformation.VerticalScrollBarWidth : 0);
+			int right = this.GetClientRight() - SystemInformation.VerticalScrollBarWidth;
 			int width = Math.Max(10, (right - this.columnsLeft) / Math.Max(1, shown));
 			this.firstVisibleColumn = Math.Max(0, Math.Min(this.firstVisibleColumn, total - shown));
 			int top = this.topAreaHeight;
