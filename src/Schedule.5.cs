@@ -428,6 +428,7 @@ namespace Janus.Windows.Schedule
 			this.IsUnbound = true;
 			this.UpdateTimeFont();
 			this.UpdateView();
+			base.MouseWheel += new MouseEventHandler(this.OnDayViewMouseWheel);
 		}
 
 		#region Events

@@ -335,14 +335,33 @@ namespace Janus.Windows.Schedule
 			base.Invalidate(true);
 		}
 
+		/// <summary>
+		/// Selects a time range; the appointments selected before are no longer selected.
+		/// </summary>
 		private void SetSelectedRange(DateRange range)
 		{
 			this.m_selectedDateRange = range;
+			foreach (ScheduleAppointment appointment in this.abc.ToArray())
+			{
+				appointment.Selected = false;
+			}
 		}
 
 		private void SetSelectedRange(DateTime start, DateTime end)
 		{
-			this.m_selectedDateRange = new DateRange(start, end);
+			this.SetSelectedRange(new DateRange(start, end));
+		}
+
+		/// <summary>
+		/// The wheel scrolls the day view's rows, three a notch; OnMouseWheel scrolls the other views.
+		/// </summary>
+		private void OnDayViewMouseWheel(object sender, MouseEventArgs e)
+		{
+			if (this.effectiveView == ScheduleView.DayView && !this.m_wheelDisabled && this.dayViewScroll != null)
+			{
+				ScrollState state = base.GetScrollState();
+				state.SetValue(state.GetValue() - e.Delta / 120 * 3);
+			}
 		}
 
 		private void InvalidateSelection()

@@ -90,10 +90,20 @@ namespace Schedule.Tests
 			return typeof(Janus.Windows.Schedule.Schedule).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(this);
 		}
 
+		/// <summary>
+		/// Clicks at a point with Shift or Control held, as Mono's keyboard state reports them to Control.ModifierKeys.
+		/// </summary>
 		internal void MouseDownAt(int x, int y, Keys modifiers)
 		{
+			Type x11 = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11");
+			object keyboard = x11.GetField("Keyboard", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			byte[] keys = (byte[])keyboard.GetType().GetField("key_state_table", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(keyboard);
+			keys[0x10] = (byte)((modifiers & Keys.Shift) != 0 ? 0x80 : 0);
+			keys[0x11] = (byte)((modifiers & Keys.Control) != 0 ? 0x80 : 0);
 			this.OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
 			this.OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+			keys[0x10] = 0;
+			keys[0x11] = 0;
 		}
 
 		internal void Key(Keys key)
