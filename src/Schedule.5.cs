@@ -429,6 +429,7 @@ namespace Janus.Windows.Schedule
 			this.UpdateTimeFont();
 			this.UpdateView();
 			base.MouseWheel += new MouseEventHandler(this.OnDayViewMouseWheel);
+			base.DragOver += new DragEventHandler(this.OnDayColumnsDragOver);
 		}
 
 		#region Events

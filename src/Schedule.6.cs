@@ -353,6 +353,17 @@ namespace Janus.Windows.Schedule
 		}
 
 		/// <summary>
+		/// Dragging the splitter between day columns (its data is DayColumns) may drop anywhere on the Schedule.
+		/// </summary>
+		private void OnDayColumnsDragOver(object sender, DragEventArgs e)
+		{
+			if (!this.m_dragging && e.Data.GetDataPresent(typeof(int)))
+			{
+				e.Effect = DragDropEffects.Move;
+			}
+		}
+
+		/// <summary>
 		/// The wheel scrolls the day view's rows, three a notch; OnMouseWheel scrolls the other views.
 		/// </summary>
 		private void OnDayViewMouseWheel(object sender, MouseEventArgs e)

@@ -770,9 +770,32 @@ namespace Janus.Windows.Schedule
 		}
 
 		/// <summary>
-		/// Records where the dragged appointment began, then runs the drag; the drop ends it in OnDragDrop.
+		/// Runs the drag of an appointment; the drop ends it in OnDragDrop.
 		/// </summary>
 		private void BeginAppointmentDrag(AppointmentItem item)
+		{
+			this.StartAppointmentDrag(item);
+			bool allowDrop = this.AllowDrop;
+			this.AllowDrop = true;
+			try
+			{
+				base.DoDragDrop(this.yc, this.xp ? DragDropEffects.Move | DragDropEffects.Copy : DragDropEffects.Move);
+				if (this.m_dragging && this.yb != DragType.Move)
+				{
+					this.DropAppointment(base.PointToClient(Cursor.Position), DragDropEffects.None);
+				}
+			}
+			finally
+			{
+				this.AllowDrop = allowDrop;
+				this.EndDragState();
+			}
+		}
+
+		/// <summary>
+		/// Records the dragged appointment, where it began and the copies a copying drop would add.
+		/// </summary>
+		internal void StartAppointmentDrag(AppointmentItem item)
 		{
 			this.yc = item.GetAppointment();
 			this.xk = this.yc.StartTime;
@@ -788,21 +811,19 @@ namespace Janus.Windows.Schedule
 				{
 					ScheduleAppointment copy = new ScheduleAppointment(selected.StartTime, selected.EndTime, selected.Text);
 					copy.Owner = selected.Owner;
+					copy.parentSchedule = this;
 					this.m_hasDragAppointments.Add(copy);
 				}
 			}
 			this.m_dragging = true;
 			this.dragGrabTime = this.GetDropTime(this.m_mouseDownPoint);
-			try
-			{
-				base.DoDragDrop(this.yc, this.xp ? DragDropEffects.Move | DragDropEffects.Copy : DragDropEffects.Move);
-			}
-			finally
-			{
-				this.m_dragging = false;
-				this.m_hasDragAppointments.Clear();
-				this.yc = null;
-			}
+		}
+
+		private void EndDragState()
+		{
+			this.m_dragging = false;
+			this.m_hasDragAppointments.Clear();
+			this.yc = null;
 		}
 
 		private DateTime dragGrabTime;
@@ -828,17 +849,26 @@ namespace Janus.Windows.Schedule
 		{
 			base.OnDragDrop(e);
 			Point point = base.PointToClient(new Point(e.X, e.Y));
-			if (this.m_resizingDayColumns)
+			if (!this.m_dragging && e.Data.GetDataPresent(typeof(int)))
 			{
 				ScheduleColumn grabbed = this.GetColumnAt(base.PointToClient(new Point(this.m_dragStartPoint.X + 5, this.m_dragStartPoint.Y)));
 				int count = grabbed == null ? 0 : grabbed.GetIndex() - this.firstVisibleColumn;
 				this.m_dayColumnWidth = count > 0 ? Math.Max(20, (point.X - this.columnsLeft) / count) : -1;
 				return;
 			}
-			if (!this.m_dragging || this.yc == null)
+			if (this.m_dragging && this.yc != null)
 			{
-				return;
+				this.DropAppointment(point, e.Effect);
 			}
+		}
+
+		/// <summary>
+		/// Drops the dragged appointment at a point: a move shifts the selected appointments by the same offset, a
+		/// resize changes the dragged one's start or end; EndAppointmentDrag then raises the events. A resize has no
+		/// drop effect, so it ends here when DoDragDrop returns.
+		/// </summary>
+		internal void DropAppointment(Point point, DragDropEffects effect)
+		{
 			DateTime time = this.GetDropTime(point);
 			if (time == DateTime.MinValue)
 			{
@@ -867,8 +897,9 @@ namespace Janus.Windows.Schedule
 				DateTime end = this.effectiveView == ScheduleView.DayView ? time.AddMinutes(this.minuteInterval) : time.Date.Add(this.xl.TimeOfDay);
 				this.yc.afo = end > this.xk ? end : this.xk;
 			}
-			this.xj = e.Effect == DragDropEffects.Copy;
+			this.xj = effect == DragDropEffects.Copy;
 			this.EndAppointmentDrag();
+			this.EndDragState();
 			this.needsRelayout = true;
 			this.InvalidateLayout();
 		}
@@ -899,7 +930,6 @@ namespace Janus.Windows.Schedule
 			base.OnMouseUp(e);
 			this.m_mouseDown = false;
 			this.m_mouseLeftDown = false;
-			this.m_dragStartPoint = Point.Empty;
 			if (this.HoverDisplay != null)
 			{
 				this.HoverDisplay.MouseDown = false;

@@ -106,6 +106,15 @@ namespace Schedule.Tests
 			keys[0x11] = 0;
 		}
 
+		/// <summary>
+		/// Drops what is being dragged at a point of the control, as DoDragDrop does when the button is released.
+		/// </summary>
+		internal void DropAt(Point point, object data, DragDropEffects effect)
+		{
+			Point screen = this.PointToScreen(point);
+			this.OnDragDrop(new DragEventArgs(new DataObject(data), 0, screen.X, screen.Y, DragDropEffects.All, effect));
+		}
+
 		internal void Key(Keys key)
 		{
 			this.OnKeyDown(new KeyEventArgs(key));
