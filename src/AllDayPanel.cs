@@ -29,8 +29,8 @@ namespace Janus.Windows.Schedule
 		{
 			this.schedule = schedule;
 			base.SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.ResizeRedraw, true);
-			this.previousButton = this.CreateButton("<", 0);
-			this.nextButton = this.CreateButton(">", 1);
+			this.previousButton = this.CreateButton(0);
+			this.nextButton = this.CreateButton(1);
 		}
 
 		/// <summary>
@@ -68,17 +68,21 @@ namespace Janus.Windows.Schedule
 			this.nextButton.Visible = show;
 		}
 
-		private Button CreateButton(string text, int index)
+		private Button CreateButton(int index)
 		{
 			Button button = new Button();
-			button.Text = text;
-			button.FlatStyle = FlatStyle.Flat;
 			button.TabStop = false;
 			button.Visible = false;
-			button.Bounds = new Rectangle(2 + index * 20, 2, 18, 16);
+			button.Bounds = new Rectangle(2 + index * 26, 1, 24, this.schedule.Font.Height + 6);
 			button.Click += new EventHandler(this.OnNavigationClick);
+			button.Paint += new PaintEventHandler(this.OnNavigationPaint);
 			this.Controls.Add(button);
 			return button;
+		}
+
+		private void OnNavigationPaint(object sender, PaintEventArgs e)
+		{
+			ControlPaint.DrawScrollButton(e.Graphics, ((Control)sender).ClientRectangle, sender == this.previousButton ? ScrollButton.Left : ScrollButton.Right, ButtonState.Normal);
 		}
 
 		private void OnNavigationClick(object sender, EventArgs e)

@@ -15,7 +15,10 @@ namespace Janus.Windows.Schedule
 
 		private void AddAppointmentItem(ScheduleAppointment appointment, DateTime date, int startRow, int rowCount, ScheduleColumn column) { this.AddDayViewItem(appointment, date, startRow, rowCount, column); }
 		private void AddHiddenAppointmentButton(DateTime date, int count, Rectangle bounds, HiddenAppointmentMode mode) { this.AddHiddenLabel(date, count, bounds, mode); }
-		private AppointmentItem GetNextAllDayItem(ScheduleAppointment appointment) { return this.GetBannerItem(appointment); }
+		/// <summary>
+		/// The next all-day item for an appointment, or null when the filter hides it.
+		/// </summary>
+		private AppointmentItem GetNextAllDayItem(ScheduleAppointment appointment) { return this.filtered_apps.Contains(appointment) ? this.GetBannerItem(appointment) : null; }
 		private void RebuildAppointmentBuckets() { this.PaintFilledArea(); }
 		private void ReleaseChildControl(Control control, bool release) { this.SubscribeScheduleEvents(control, release); }
 		private void LoadWorkWeek(DateTime date) { this.SetWeekDates(date); }
