@@ -503,7 +503,7 @@ namespace Janus.Windows.Schedule
 			Color color = working ? this.BackColor : ControlPaint.LightLight(SystemColors.ControlDark);
 			if ((this.hourEvenOdd == HourEvenOdd.Even && time.Hours % 2 == 0) || (this.hourEvenOdd == HourEvenOdd.Odd && time.Hours % 2 == 1))
 			{
-				color = ControlPaint.Dark(color, 0.05f);
+				color = Color.FromArgb(color.R * 15 / 16, color.G * 15 / 16, color.B * 15 / 16);
 			}
 			return color;
 		}
@@ -563,6 +563,10 @@ namespace Janus.Windows.Schedule
 					if (column != null)
 					{
 						this.DrawHeader(graphics, cell.Bounds, column, cell.Text, format);
+					}
+					if (this.headerAppearance == Appearance.PopUp && cell == this.hotHeader)
+					{
+						ControlPaint.DrawBorder3D(graphics, cell.Bounds, Border3DStyle.Raised);
 					}
 					graphics.DrawLine(grid, cell.Bounds.Left, cell.Bounds.Bottom - 1, cell.Bounds.Right, cell.Bounds.Bottom - 1);
 				}
@@ -949,7 +953,7 @@ namespace Janus.Windows.Schedule
 		}
 
 		/// <summary>
-		/// Arrows move the selection (Shift extends it), PageUp and PageDown scroll a page, Home and End go to the
+		/// Arrows move the selection (Shift extends it; in week view Left and Right go to the other column), PageUp and PageDown scroll a page, Home and End go to the
 		/// first and last row or day, Tab selects the next appointment and Delete removes the selected ones.
 		/// </summary>
 		protected override void OnKeyDown(KeyEventArgs e)
@@ -965,21 +969,25 @@ namespace Janus.Windows.Schedule
 				this.selectionFocus = this.m_selectedDateRange.Start;
 			}
 			bool day = this.effectiveView == ScheduleView.DayView;
+			bool week = this.effectiveView == ScheduleView.WeekView;
 			TimeSpan unit = day ? TimeSpan.FromMinutes(this.minuteInterval) : TimeSpan.FromDays(1);
 			TimeSpan offset = TimeSpan.Zero;
 			switch (e.KeyCode)
 			{
 				case Keys.Up:
-					offset = day ? -unit : TimeSpan.FromDays(-7);
+					offset = day || week ? -unit : TimeSpan.FromDays(-7);
 					break;
 				case Keys.Down:
-					offset = day ? unit : TimeSpan.FromDays(7);
+					offset = day || week ? unit : TimeSpan.FromDays(7);
 					break;
 				case Keys.Left:
-					offset = TimeSpan.FromDays(-1);
-					break;
 				case Keys.Right:
-					offset = TimeSpan.FromDays(1);
+					offset = TimeSpan.FromDays(e.KeyCode == Keys.Left ? -1 : 1);
+					ScheduleColumn column = this.c(this.selectionFocus.Date);
+					if (week && column != null)
+					{
+						offset = this.GetAdjacentDate(e.KeyCode == Keys.Left, column).Subtract(this.selectionFocus.Date);
+					}
 					break;
 				case Keys.PageUp:
 				case Keys.PageDown:

@@ -81,6 +81,15 @@ namespace Schedule.Tests
 				schedule.Key(Keys.Delete);
 				Assert.Equal(new[] { kept }, schedule.GetAppointmentsFromDate(Day.AddDays(1)));
 
+				schedule.View = ScheduleView.WeekView;
+				schedule.Layout();
+				Rectangle thursday = schedule.Columns.GetAt(3).Bounds;
+				schedule.MouseDownAt(thursday.X + 10, thursday.Bottom - 10, Keys.None);
+				schedule.Key(Keys.Left);
+				Assert.Equal(Day, schedule.SelectedRange.Start);
+				schedule.Key(Keys.Down);
+				Assert.Equal(Day.AddDays(1), schedule.SelectedRange.Start);
+
 				schedule.View = ScheduleView.MonthView;
 				schedule.Date = new DateTime(2026, 12, 1);
 				schedule.Layout();
