@@ -515,6 +515,7 @@ namespace Janus.Windows.Schedule
 		private void SetScrollValue(int value)
 		{
 			value = Math.Max(0, Math.Min(104, value));
+			base.SetScrollRange(0, 104, 1, this.scrollWeekOrigin);
 			this.Date = this.firstDate.AddDays((value - this.scrollWeekOrigin) * 7);
 		}
 

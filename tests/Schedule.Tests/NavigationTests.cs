@@ -33,6 +33,12 @@ namespace Schedule.Tests
 				schedule.Layout();
 				Assert.Equal(Day(12, 7), schedule.Dates[0]);
 				Assert.Equal(7, schedule.Dates.Count);
+				ScrollState weeks = schedule.GetScrollState();
+				weeks.SetValue(weeks.GetValue() + 2);
+				schedule.Layout();
+				Assert.Equal(Day(12, 21), schedule.Dates[0]);
+				schedule.MovePrevious();
+				schedule.MovePrevious();
 
 				schedule.View = ScheduleView.MonthView;
 				schedule.Date = Day(12, 1);
