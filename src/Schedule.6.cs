@@ -785,31 +785,37 @@ namespace Janus.Windows.Schedule
 					this.ShiftIndexes(list.IndexOf(appointment.Row), 1);
 					appointment.Index = list.IndexOf(appointment.Row);
 				}
-				else if (list is IBindingList)
+				else
 				{
-					this.m_dontUpdateDataGridView = false;
-					try
-					{
-						object row = ((IBindingList)list).AddNew();
-						this.SetValue(row, this.StartFieldName, appointment.StartTime);
-						this.SetValue(row, this.EndFieldName, appointment.EndTime);
-						this.SetValue(row, this.TextFieldName, appointment.Text);
-						this.SetValue(row, this.OwnerFieldName, appointment.Owner);
-						if (row is IEditableObject)
-						{
-							((IEditableObject)row).EndEdit();
-						}
-						appointment.Index = list.IndexOf(row);
-					}
-					finally
-					{
-						this.m_dontUpdateDataGridView = true;
-					}
+					this.AddRow(appointment);
 				}
 			}
 			this.ApplyFilter();
 			this.needsRelayout = true;
 			this.InvalidateLayout();
+		}
+
+		/// <summary>
+		/// Adds a row holding an appointment's values to the bound or unbound list.
+		/// </summary>
+		private void AddRow(ScheduleAppointment appointment)
+		{
+			IBindingList list = this.currency_manager.List as IBindingList;
+			if (list == null)
+			{
+				return;
+			}
+			this.m_dontUpdateDataGridView = false;
+			try
+			{
+				object row = list.AddNew();
+				this.SetEditState(row, appointment, EditType.Change);
+				appointment.Index = list.IndexOf(row);
+			}
+			finally
+			{
+				this.m_dontUpdateDataGridView = true;
+			}
 		}
 
 		/// <summary>
@@ -955,6 +961,10 @@ namespace Janus.Windows.Schedule
 			if (source == null && this.IsUnbound)
 			{
 				this.SetCurrencyManager((CurrencyManager)new BindingContext()[this.unbound_table]);
+				foreach (ScheduleAppointment appointment in this.appointments)
+				{
+					this.AddRow(appointment);
+				}
 				return;
 			}
 			if (!force && source == this.dataSource && member.BindingMember == this.dataMember)

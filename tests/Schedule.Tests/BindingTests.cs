@@ -58,7 +58,8 @@ namespace Schedule.Tests
 				Assert.Equal(3, schedule.Appointments.Count);
 				Assert.Same(beta, schedule.GetAppointment(table.Rows[0]));
 
-				Assert.ThrowsAny<Exception>(() => schedule.StartTimeMember = "Nope");
+				Exception wrong = Assert.ThrowsAny<Exception>(() => schedule.StartTimeMember = "Nope");
+				Assert.Equal("The member does not exist in the data source.", wrong.Message);
 			}
 		}
 
@@ -97,6 +98,14 @@ namespace Schedule.Tests
 				Assert.Equal("Alpha", schedule.GetValue(alpha, "Text"));
 				alpha.StartTime = Day.AddHours(8);
 				Assert.Equal(Day.AddHours(8), schedule.GetValue(alpha, "StartTime"));
+
+				schedule.Owners.Add(new ScheduleAppointmentOwner("Ann"));
+				schedule.FormatConditions.Add(new ScheduleFormatCondition());
+				schedule.Reset();
+				Assert.Empty(fields);
+				Assert.Empty(schedule.Owners);
+				Assert.Empty(schedule.FormatConditions);
+				Assert.Equal("Alpha", schedule.GetValue(alpha, "Text"));
 			}
 		}
 	}

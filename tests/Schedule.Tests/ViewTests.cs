@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using Janus.Windows.Schedule;
 using Xunit;
 
@@ -114,6 +115,12 @@ namespace Schedule.Tests
 				Assert.True(banner.IsBanner);
 				Assert.True(banner.Bounds.Left > cells.GetAt(16).Bounds.Left && banner.Bounds.Right < cells.GetAt(18).Bounds.Right && banner.Bounds.Right > cells.GetAt(18).Bounds.Left);
 				Assert.True(cells.GetAt(23).HasHiddenAppointments());
+				DateTip more = schedule.Controls.OfType<DateTip>().Single(t => t.Visible);
+				Assert.True(cells.GetAt(23).Bounds.Contains(more.Bounds));
+				typeof(DateTip).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(more, new object[] { EventArgs.Empty });
+				Assert.Equal(ScheduleView.DayView, schedule.View);
+				Assert.Equal(Day(22, 0), schedule.Dates[0]);
+				schedule.View = ScheduleView.MonthView;
 				schedule.Weeks = 3;
 				schedule.Layout();
 				Assert.Equal(21, schedule.Columns.Count);
