@@ -805,7 +805,7 @@ namespace Janus.Windows.Schedule
 			this.xk = this.yc.StartTime;
 			this.xl = this.yc.EndTime;
 			this.xm = this.yc.afb;
-			this.xu = null;
+			this.xu = this.GroupAppointments ? this.FindVisibleOwner(this.yc.Owner) : null;
 			this.xj = false;
 			this.xp = (this.m_allowAppointmentDrag & AllowAppointmentDrag.Copy) != 0;
 			this.m_hasDragAppointments.Clear();
@@ -867,8 +867,9 @@ namespace Janus.Windows.Schedule
 		}
 
 		/// <summary>
-		/// Drops the dragged appointment at a point: a move shifts the selected appointments by the same offset, a
-		/// resize changes the dragged one's start or end; EndAppointmentDrag then raises the events. A resize has no
+		/// Drops the dragged appointment at a point: a move shifts the selected appointments by the same offset and,
+		/// when grouping, gives them the owner of the column under the point; a resize changes the dragged one's start
+		/// or end. EndAppointmentDrag then puts them back and makes the change again with the events. A resize has no
 		/// drop effect, so it ends here when DoDragDrop returns.
 		/// </summary>
 		internal void DropAppointment(Point point, DragDropEffects effect)
@@ -881,15 +882,15 @@ namespace Janus.Windows.Schedule
 			if (this.yb == DragType.Move)
 			{
 				TimeSpan offset = time.Subtract(this.dragGrabTime);
+				ScheduleColumn column = this.GetColumnAt(point);
 				foreach (ScheduleAppointment appointment in this.abc)
 				{
 					appointment.afq = appointment.StartTime.Add(offset);
 					appointment.afo = appointment.EndTime.Add(offset);
-				}
-				ScheduleColumn column = this.GetColumnAt(point);
-				if (this.GroupAppointments && this.effectiveView == ScheduleView.DayView && column != null)
-				{
-					this.xu = column.GetOwner();
+					if (this.xu != null && this.effectiveView == ScheduleView.DayView && column != null && column.GetOwner() != null)
+					{
+						appointment.afp = column.GetOwner().Value;
+					}
 				}
 			}
 			else if (this.yb == DragType.ResizeLeft)

@@ -68,5 +68,29 @@ namespace Schedule.Tests
 				Assert.Equal(Day.AddHours(11), alpha.EndTime);
 			}
 		}
+	
+		[Fact]
+		public void DroppingOnAnotherOwnersColumnGivesTheAppointmentThatOwner()
+		{
+			using (TestSchedule schedule = new TestSchedule(ScheduleView.DayView, Day))
+			{
+				schedule.Owners.Add(new ScheduleAppointmentOwner("Ann"));
+				schedule.Owners.Add(new ScheduleAppointmentOwner("Bob"));
+				schedule.GroupAppointments = true;
+				ScheduleAppointment alpha = schedule.Add(Day.AddHours(9), Day.AddHours(10), "Alpha");
+				alpha.Owner = "Ann";
+				int dropping = 0;
+				schedule.DroppingAppointment += delegate { dropping++; };
+				schedule.Layout();
+				Rectangle bounds = schedule.Item("Alpha").Bounds;
+				Point grab = new Point(bounds.X + 20, bounds.Y + 20);
+				schedule.MouseDownAt(grab.X, grab.Y, Keys.None);
+				schedule.StartAppointmentDrag(schedule.Item("Alpha"));
+				schedule.DropAt(new Point(schedule.Columns.GetAt(1).Bounds.X + 20, grab.Y), alpha, DragDropEffects.Move);
+				Assert.Equal("Bob", alpha.Owner);
+				Assert.Equal(Day.AddHours(9), alpha.StartTime);
+				Assert.Equal(1, dropping);
+			}
+		}
 	}
 }
