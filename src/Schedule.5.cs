@@ -327,6 +327,7 @@ namespace Janus.Windows.Schedule
 		private bool xj;
 		private bool xp;
 
+		private DateTime dragGrabTime;
 		private Point m_dragStartPoint;
 		private Point m_mouseDownPoint;
 		private bool m_mouseDown;

@@ -830,8 +830,6 @@ namespace Janus.Windows.Schedule
 			this.yc = null;
 		}
 
-		private DateTime dragGrabTime;
-
 		/// <summary>
 		/// The time at a point: the row's time in day view, the cell's date at the dragged appointment's time of day otherwise.
 		/// </summary>
