@@ -6,7 +6,8 @@ using System.Windows.Forms;
 namespace Janus.Windows.Schedule
 {
 	/// <summary>
-	/// The day view's top area: the date headers, the owner headers when grouping, and the appointments of a day or more.
+	/// The day view's top area: the date headers, the owner headers when grouping (else the current owner's header),
+	/// and the appointments of a day or more.
 	/// It lies at the Schedule's top-left corner, so its coordinates are the Schedule's.
 	/// </summary>
 	internal class AllDayPanel : Control
@@ -94,6 +95,17 @@ namespace Janus.Windows.Schedule
 			else
 			{
 				this.schedule.MoveNext();
+			}
+		}
+
+		/// <summary>
+		/// A press on the owner header opens the owner list; other presses go on to the Schedule.
+		/// </summary>
+		protected override void OnMouseDown(MouseEventArgs e)
+		{
+			if (!this.schedule.ClickOwnerHeader(e.Location))
+			{
+				base.OnMouseDown(e);
 			}
 		}
 

@@ -71,6 +71,11 @@ namespace Janus.Windows.Schedule
 			}
 			this.m_timeColumnWidth = TextRenderer.MeasureText("00", this.time_font).Width + TextRenderer.MeasureText("00", this.DayFont).Width + 8;
 			this.columnsLeft = this.m_timeColumnWidth;
+			this.m_ownerHeaderBounds = Rectangle.Empty;
+			if (!this.GroupAppointments && this.owners.Count > 0)
+			{
+				this.m_ownerHeaderBounds = new Rectangle(0, this.rowHeight + 2, this.columnsLeft - 2, this.rowHeight);
+			}
 			this.CalculateColumns();
 			this.UpdateAllDayArea();
 			if (this.LayoutAllDayAppointments())
@@ -521,13 +526,7 @@ namespace Janus.Windows.Schedule
 			using (Pen grid = new Pen(this.GridLineColor))
 			using (Brush control = new SolidBrush(SystemColors.Control))
 			{
-				if (!this.m_ownerHeaderBounds.IsEmpty)
-				{
-					graphics.FillRectangle(control, this.m_ownerHeaderBounds);
-					ControlPaint.DrawBorder3D(graphics, this.m_ownerHeaderBounds, Border3DStyle.RaisedInner);
-					string owner = this.CurrentOwner == null || this.CurrentOwner.Value == null ? "" : this.CurrentOwner.Value.ToString();
-					TextRenderer.DrawText(graphics, owner + " \u25BE", this.Font, this.m_ownerHeaderBounds, this.ForeColor);
-				}
+				this.DrawOwnerHeader(graphics);
 				foreach (ScheduleColumn cell in this.columns)
 				{
 					Color back = cell.Style != null && !cell.Style.BackColor.IsEmpty ? cell.Style.BackColor : Color.Empty;
@@ -572,6 +571,37 @@ namespace Janus.Windows.Schedule
 				}
 			}
 			format.Dispose();
+		}
+
+		/// <summary>
+		/// Paints the owner header: the current owner's value and the mark of its drop-down.
+		/// </summary>
+		private void DrawOwnerHeader(Graphics graphics)
+		{
+			if (this.m_ownerHeaderBounds.IsEmpty)
+			{
+				return;
+			}
+			using (Brush control = new SolidBrush(SystemColors.Control))
+			{
+				graphics.FillRectangle(control, this.m_ownerHeaderBounds);
+			}
+			ControlPaint.DrawBorder3D(graphics, this.m_ownerHeaderBounds, Border3DStyle.RaisedInner);
+			string owner = this.CurrentOwner == null || this.CurrentOwner.Value == null ? "" : this.CurrentOwner.Value.ToString();
+			TextRenderer.DrawText(graphics, owner + " \u25BE", this.Font, this.m_ownerHeaderBounds, this.ForeColor, TextFormatFlags.EndEllipsis | TextFormatFlags.VerticalCenter);
+		}
+
+		/// <summary>
+		/// Opens the owner drop-down when a point of the day view's top area is on the owner header.
+		/// </summary>
+		internal bool ClickOwnerHeader(Point point)
+		{
+			if (!this.m_ownerHeaderBounds.Contains(point))
+			{
+				return false;
+			}
+			this.OnOwnerHeaderClick();
+			return true;
 		}
 
 		/// <summary>
@@ -621,6 +651,7 @@ namespace Janus.Windows.Schedule
 				graphics.DrawLine(grid, area.Left, area.Bottom - 1, area.Right, area.Bottom - 1);
 				format.Dispose();
 			}
+			this.DrawOwnerHeader(graphics);
 			this.PaintItems(graphics, this.allDayItems);
 		}
 
@@ -1145,7 +1176,7 @@ namespace Janus.Windows.Schedule
 			{
 				this.m_ownerDropDown = new OwnerDropDown();
 			}
-			Rectangle bounds = new Rectangle(this.m_ownerHeaderBounds.Left, this.m_ownerHeaderBounds.Bottom, Math.Min(200, this.m_ownerHeaderBounds.Width), this.owners.Count * this.rowHeight + this.m_borderWidth * 2);
+			Rectangle bounds = new Rectangle(this.m_ownerHeaderBounds.Left, this.m_ownerHeaderBounds.Bottom, Math.Min(200, base.ClientRectangle.Width), this.owners.Count * this.rowHeight + this.m_borderWidth * 2);
 			this.ShowOwnerDropDown(bounds, true);
 		}
 

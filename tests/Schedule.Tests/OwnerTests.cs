@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -49,11 +50,9 @@ namespace Schedule.Tests
 				schedule.Layout();
 				Assert.Equal(new[] { "Bob's" }, schedule.Items("appointmentItems").Select(i => i.Appointment.Text));
 
-				schedule.View = ScheduleView.WeekView;
-				schedule.GroupAppointments = true;
-				schedule.Layout();
-				Assert.Equal(new[] { "Bob's" }, schedule.Items("appointmentItems").Select(i => i.Appointment.Text));
-				schedule.MouseDownAt(10, 5, Keys.None);
+				Control panel = schedule.Controls.Cast<Control>().Single(c => c is AllDayPanel);
+				int row = (int)schedule.Field("rowHeight");
+				typeof(AllDayPanel).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(panel, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 10, row + 5, 0) });
 				Control list = schedule.Controls.Cast<Control>().Single(c => c is OwnerDropDown);
 				Assert.True(list.Visible);
 				typeof(OwnerDropDown).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 10, 5, 0) });
@@ -61,6 +60,12 @@ namespace Schedule.Tests
 				Assert.False(list.Visible);
 				schedule.Layout();
 				Assert.Equal(new[] { "Ann's" }, schedule.Items("appointmentItems").Select(i => i.Appointment.Text));
+
+				schedule.View = ScheduleView.WeekView;
+				schedule.GroupAppointments = true;
+				schedule.Layout();
+				Assert.Equal(new[] { "Ann's" }, schedule.Items("appointmentItems").Select(i => i.Appointment.Text));
+				Assert.Equal(new Rectangle(0, 0, 800, row), (Rectangle)schedule.Field("m_ownerHeaderBounds"));
 			}
 		}
 	}
