@@ -666,7 +666,10 @@ namespace Janus.Windows.Schedule
 			}
 		}
 
-		private Color ApplyAlpha(Color color, AlphaMode mode)
+		/// <summary>
+		/// Makes a colour translucent when its alpha mode, or DefaultAlphaMode when that mode is empty, is Transparent.
+		/// </summary>
+		internal Color ApplyAlpha(Color color, AlphaMode mode)
 		{
 			if (mode == AlphaMode.Empty)
 			{

@@ -256,14 +256,7 @@ namespace Janus.Windows.Schedule
 		{
 			if (this.schedule != null)
 			{
-				if (mode == AlphaMode.Empty)
-				{
-					mode = this.schedule.DefaultAlphaMode;
-				}
-				if (mode == AlphaMode.Transparent)
-				{
-					color = Color.FromArgb(this.schedule.DefaultAlpha, color);
-				}
+				color = this.schedule.ApplyAlpha(color, mode);
 			}
 			Brush brush = new SolidBrush(color);
 			this.brushes.Add(brush);
