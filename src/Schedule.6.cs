@@ -825,6 +825,14 @@ namespace Janus.Windows.Schedule
 		{
 			int index = appointment.Index;
 			this.DeleteAppointment(appointment);
+			this.ForgetAppointment(appointment, index);
+		}
+
+		/// <summary>
+		/// After an appointment left Appointments: the rows after its row move up, and it is no longer selected or shown.
+		/// </summary>
+		private void ForgetAppointment(ScheduleAppointment appointment, int index)
+		{
 			if (this.currency_manager != null && index >= 0)
 			{
 				this.ShiftIndexes(index, -1);
@@ -1015,11 +1023,7 @@ namespace Janus.Windows.Schedule
 						if (appointment.Index == e.NewIndex)
 						{
 							this.appointments.a(appointment);
-							this.filtered_apps.a(appointment);
-							this.abc.Remove(appointment);
-							this.ShiftIndexes(e.NewIndex, -1);
-							this.needsRelayout = true;
-							this.InvalidateLayout();
+							this.ForgetAppointment(appointment, e.NewIndex);
 							break;
 						}
 					}
