@@ -60,17 +60,17 @@ namespace Janus.Windows.Schedule
 		{
 			this.a(date);
 			this.dayCount = this.dates.Count;
-			this.Notify();
+			this.Notify(true);
 		}
 
 		/// <summary>
-		/// Removes the date at the given index and tells the Schedule.
+		/// Removes the date at the given index and tells the Schedule, which raises DatesChanged only on the Add that follows.
 		/// </summary>
 		public void RemoveAt(int index)
 		{
 			this.dates.RemoveAt(index);
 			this.dayCount = Math.Max(1, this.dates.Count);
-			this.Notify();
+			this.Notify(false);
 		}
 
 		/// <summary>
@@ -122,7 +122,7 @@ namespace Janus.Windows.Schedule
 			{
 				this.dates.Add(first.AddDays(day));
 			}
-			this.Notify();
+			this.Notify(true);
 		}
 
 		/// <summary>
@@ -158,11 +158,11 @@ namespace Janus.Windows.Schedule
 			return hash;
 		}
 
-		private void Notify()
+		private void Notify(bool raise)
 		{
 			if (this.schedule != null)
 			{
-				this.schedule.OnDateCollectionChanged();
+				this.schedule.OnDateCollectionChanged(raise);
 			}
 		}
 	}

@@ -748,9 +748,10 @@ namespace Janus.Windows.Schedule
 		#region Collection hooks
 
 		/// <summary>
-		/// Called by DateCollection after Add, RemoveAt and Refresh: the day view starts at the first date.
+		/// Called by DateCollection after Add, RemoveAt and Refresh: the day view starts at the first date. DatesChanged
+		/// is raised when asked, so not after the RemoveAt that MoveNext and MovePrevious follow with an Add.
 		/// </summary>
-		internal void OnDateCollectionChanged()
+		internal void OnDateCollectionChanged(bool raise)
 		{
 			if (this.effectiveView == ScheduleView.DayView && !this.isWorkWeek && this.dates.Count > 0)
 			{
@@ -758,7 +759,10 @@ namespace Janus.Windows.Schedule
 			}
 			this.m_datesChanged = true;
 			this.needsRelayout = true;
-			this.OnDatesChanged(EventArgs.Empty);
+			if (raise)
+			{
+				this.OnDatesChanged(EventArgs.Empty);
+			}
 			this.InvalidateLayout();
 		}
 

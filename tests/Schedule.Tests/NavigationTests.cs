@@ -25,7 +25,7 @@ namespace Schedule.Tests
 				schedule.MovePrevious();
 				Assert.Equal(new[] { Day(12, 15) }, schedule.Dates.Cast<DateTime>());
 				Assert.Equal(Day(12, 15), schedule.Date);
-				Assert.True(changes >= 3);
+				Assert.Equal(3, changes);
 
 				schedule.View = ScheduleView.WeekView;
 				schedule.Date = Day(12, 16);
