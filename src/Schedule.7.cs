@@ -659,7 +659,7 @@ namespace Janus.Windows.Schedule
 		{
 			foreach (AppointmentItem item in items)
 			{
-				if (item.IsInUse() && !item.Bounds.IsEmpty)
+				if (item.IsInUse() && item.Bounds.Width > 0)
 				{
 					this.DrawAppointmentItem(graphics, item);
 				}
