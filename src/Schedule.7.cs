@@ -623,7 +623,8 @@ namespace Janus.Windows.Schedule
 				format.FormatFlags = StringFormatFlags.NoWrap;
 				foreach (ScheduleHeaderCell cell in this.m_calendarHeaders)
 				{
-					if (cell.Bounds.Left < this.columnsLeft - 1)
+					Rectangle bounds = Rectangle.Intersect(cell.Bounds, Rectangle.FromLTRB(this.columnsLeft, 0, area.Right, area.Bottom));
+					if (bounds.Width <= 0)
 					{
 						continue;
 					}
@@ -632,11 +633,11 @@ namespace Janus.Windows.Schedule
 					{
 						using (Brush brush = new SolidBrush(column.Style.BackColor))
 						{
-							graphics.FillRectangle(brush, cell.Bounds);
+							graphics.FillRectangle(brush, bounds);
 						}
 					}
-					this.DrawHeader(graphics, cell.Bounds, column, cell.Text, format);
-					ControlPaint.DrawBorder3D(graphics, cell.Bounds, this.headerAppearance == Appearance.PopUp && cell == this.hotHeader ? Border3DStyle.Raised : Border3DStyle.Etched, Border3DSide.Left | Border3DSide.Bottom);
+					this.DrawHeader(graphics, bounds, column, cell.Text, format);
+					ControlPaint.DrawBorder3D(graphics, bounds, this.headerAppearance == Appearance.PopUp && cell == this.hotHeader ? Border3DStyle.Raised : Border3DStyle.Etched, Border3DSide.Left | Border3DSide.Bottom);
 				}
 				if (headerRows == 2)
 				{
