@@ -100,8 +100,7 @@ namespace Janus.Windows.Schedule
 			int perDate = this.GroupAppointments && this.visibleOwners.Count > 0 ? this.visibleOwners.Count : 1;
 			int total = this.dates.Count * perDate;
 			int shown = this.acw > 0 && this.acw < total ? this.acw : total;
-			int right = this.GetClientRight() - SystemInformation.VerticalScrollBarWidth;
-			int width = Math.Max(10, (right - this.columnsLeft) / Math.Max(1, shown));
+			int width = Math.Max(10, (this.GetClientRight() - this.columnsLeft) / Math.Max(1, shown));
 			this.firstVisibleColumn = Math.Max(0, Math.Min(this.firstVisibleColumn, total - shown));
 			int top = this.topAreaHeight;
 			this.columns.Clear();
@@ -177,10 +176,9 @@ namespace Janus.Windows.Schedule
 			{
 				return;
 			}
-			Rectangle client = base.ClientRectangle;
 			base.SetScrollRange(0, 104, 1, this.scrollWeekOrigin);
 			base.ShowScrollBar(true);
-			client.Width -= SystemInformation.VerticalScrollBarWidth;
+			Rectangle client = base.ClientRectangle;
 			int top = client.Top;
 			this.m_ownerHeaderBounds = Rectangle.Empty;
 			if (this.ShouldShowHeaders() && this.m_showColumnHeaders)
@@ -547,7 +545,9 @@ namespace Janus.Windows.Schedule
 						string text = cell.GetDate().Day == 1 || cell == this.columns.GetAt(0) ? cell.GetDate().ToString("MMM d") : cell.GetDate().Day.ToString();
 						this.DrawHeader(graphics, header, cell, text, format);
 					}
-					graphics.DrawRectangle(grid, cell.Bounds.X, cell.Bounds.Y, cell.Bounds.Width - 1, cell.Bounds.Height - 1);
+					// The week layout pads the last column and row a pixel past the client edge; the border keeps inside it.
+					Rectangle border = Rectangle.Intersect(cell.Bounds, base.ClientRectangle);
+					graphics.DrawRectangle(grid, border.X, border.Y, border.Width - 1, border.Height - 1);
 				}
 				foreach (ScheduleHeaderCell cell in this.m_calendarHeaders)
 				{

@@ -23,6 +23,7 @@ namespace Janus.Windows.Schedule
 			this.bar.SmallChange = 1;
 			this.bar.Visible = false;
 			this.bar.Scroll += new ScrollEventHandler(this.OnBarScroll);
+			this.bar.GotFocus += new EventHandler(this.OnBarGotFocus);
 		}
 
 		/// <summary>
@@ -100,6 +101,14 @@ namespace Janus.Windows.Schedule
 		{
 			int last = Math.Max(this.bar.Minimum, this.bar.Maximum - this.bar.LargeChange + 1);
 			return Math.Max(this.bar.Minimum, Math.Min(last, value));
+		}
+
+		/// <summary>
+		/// Hands the keyboard focus back to the owner when a click on the bar takes it.
+		/// </summary>
+		private void OnBarGotFocus(object sender, EventArgs e)
+		{
+			this.owner.Focus();
 		}
 
 		/// <summary>

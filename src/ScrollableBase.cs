@@ -53,6 +53,20 @@ namespace Janus.Windows.Schedule
 		}
 
 		/// <summary>
+		/// Gets the client area less each visible scroll bar: the room beside the bars.
+		/// </summary>
+		public new Rectangle ClientRectangle
+		{
+			get
+			{
+				Rectangle area = base.ClientRectangle;
+				area.Width -= this.verticalState.Visible ? this.verticalBar.Width : 0;
+				area.Height -= this.horizontalState.Visible ? this.horizontalBar.Height : 0;
+				return area;
+			}
+		}
+
+		/// <summary>
 		/// Gets the state of the vertical scroll bar.
 		/// </summary>
 		public ScrollState GetScrollState()

@@ -65,7 +65,7 @@ namespace Schedule.Tests
 				schedule.GroupAppointments = true;
 				schedule.Layout();
 				Assert.Equal(new[] { "Ann's" }, schedule.Items("appointmentItems").Select(i => i.Appointment.Text));
-				Assert.Equal(new Rectangle(0, 0, 800, row), (Rectangle)schedule.Field("m_ownerHeaderBounds"));
+				Assert.Equal(new Rectangle(0, 0, schedule.ClientRectangle.Width, row), (Rectangle)schedule.Field("m_ownerHeaderBounds"));
 			}
 		}
 	}
