@@ -553,7 +553,8 @@ namespace Janus.Windows.Schedule
 				this.dateTip.Dispose();
 				this.dateTip = null;
 			}
-			if (state.GetValue() != this.scrollWeekOrigin)
+			// A Date set past either end of the track moves the origin off it and stops the thumb at the end; that thumb shows the new Date already.
+			if (state.GetValue() != Math.Max(0, Math.Min(104, this.scrollWeekOrigin)))
 			{
 				this.SetScrollValue(state.GetValue());
 			}

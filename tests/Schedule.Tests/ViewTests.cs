@@ -126,5 +126,22 @@ namespace Schedule.Tests
 				Assert.Equal(21, schedule.Columns.Count);
 			}
 		}
+
+		[Fact]
+		public void WeekViewStaysLeftOfTheScrollBarAndAFarDateShowsItsOwnWeek()
+		{
+			using (TestSchedule schedule = new TestSchedule(ScheduleView.WeekView, Day(16, 0)))
+			{
+				int bar = schedule.Controls.OfType<System.Windows.Forms.VScrollBar>().Single().Left;
+				Bitmap bitmap = schedule.Layout();
+				Assert.Equal(bar / 2, schedule.Columns.GetAt(3).Bounds.Left);
+				Assert.Equal(schedule.GridLineColor.ToArgb(), bitmap.GetPixel(bar - 1, 100).ToArgb());
+				schedule.Date = new DateTime(2028, 6, 14);
+				Assert.Equal(new DateTime(2028, 6, 12), schedule.Dates[0]);
+				schedule.View = ScheduleView.MonthView;
+				schedule.Date = new DateTime(2025, 3, 12);
+				Assert.Equal(new DateTime(2025, 3, 9), schedule.Dates[0]);
+			}
+		}
 	}
 }
