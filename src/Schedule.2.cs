@@ -1024,11 +1024,11 @@ namespace Janus.Windows.Schedule
 
 		protected override bool IsInputKey(Keys keyData)
 		{
-			if (keyData == Keys.Down || keyData == Keys.Up || keyData == Keys.Left || keyData == Keys.Right)
+			if ((keyData & ~Keys.Shift) == Keys.Down || (keyData & ~Keys.Shift) == Keys.Up || (keyData & ~Keys.Shift) == Keys.Left || (keyData & ~Keys.Shift) == Keys.Right)
 			{
 				return !acx;
 			}
-			if (keyData == Keys.PageUp || keyData == Keys.PageDown || keyData == Keys.Home || keyData == Keys.End)
+			if ((keyData & ~Keys.Shift) == Keys.PageUp || (keyData & ~Keys.Shift) == Keys.PageDown || (keyData & ~Keys.Shift) == Keys.Home || (keyData & ~Keys.Shift) == Keys.End)
 			{
 				return !acx;
 			}
@@ -1226,7 +1226,7 @@ namespace Janus.Windows.Schedule
 				base.j().d(za);
 				d((Graphics)null);
 				date = GetDateAt(g() - 1, column.qj.Top);
-				if (date > ya.Date)
+				if (date < ya.Date)
 				{
 					return date;
 				}

@@ -89,6 +89,9 @@ namespace Schedule.Tests
 				Assert.Equal(Day, schedule.SelectedRange.Start);
 				schedule.Key(Keys.Down);
 				Assert.Equal(Day.AddDays(1), schedule.SelectedRange.Start);
+				schedule.Key(Keys.Up);
+				schedule.Key(Keys.Left);
+				Assert.Equal(new DateTime(2026, 12, 10), schedule.SelectedRange.Start);
 
 				schedule.View = ScheduleView.MonthView;
 				schedule.Date = new DateTime(2026, 12, 1);

@@ -115,9 +115,15 @@ namespace Schedule.Tests
 			this.OnDragDrop(new DragEventArgs(new DataObject(data), 0, screen.X, screen.Y, DragDropEffects.All, effect));
 		}
 
+		/// <summary>
+		/// Presses a key; an arrow reaches OnKeyDown only when IsInputKey takes it, else the form would move the focus.
+		/// </summary>
 		internal void Key(Keys key)
 		{
-			this.OnKeyDown(new KeyEventArgs(key));
+			if ((key & Keys.KeyCode) < Keys.Left || (key & Keys.KeyCode) > Keys.Down || this.IsInputKey(key))
+			{
+				this.OnKeyDown(new KeyEventArgs(key));
+			}
 		}
 
 		internal void Type(char character)
