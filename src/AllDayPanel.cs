@@ -29,6 +29,7 @@ namespace Janus.Windows.Schedule
 		internal AllDayPanel(Schedule schedule)
 		{
 			this.schedule = schedule;
+			base.TabStop = false;
 			base.SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.ResizeRedraw, true);
 			this.previousButton = this.CreateButton(0);
 			this.nextButton = this.CreateButton(1);
