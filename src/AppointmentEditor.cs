@@ -11,13 +11,15 @@ namespace Janus.Windows.Schedule
 	{
 		private Schedule schedule;
 		private TextBox textBox;
+		private ScheduleAppointment appointment;
 
 		/// <summary>
-		/// Shows a focused text box with the text at the given bounds of the Schedule.
+		/// Shows a focused text box with the appointment's text at the given bounds of the Schedule.
 		/// </summary>
-		public AppointmentEditor(Schedule schedule, Rectangle bounds, string text)
+		public AppointmentEditor(Schedule schedule, ScheduleAppointment appointment, Rectangle bounds, string text)
 		{
 			this.schedule = schedule;
+			this.appointment = appointment;
 			this.textBox = new TextBox();
 			this.textBox.Multiline = true;
 			this.textBox.AcceptsReturn = true;
@@ -41,6 +43,17 @@ namespace Janus.Windows.Schedule
 			get
 			{
 				return this.textBox;
+			}
+		}
+
+		/// <summary>
+		/// Gets the appointment whose text is edited.
+		/// </summary>
+		public ScheduleAppointment Appointment
+		{
+			get
+			{
+				return this.appointment;
 			}
 		}
 

@@ -1242,10 +1242,16 @@ namespace Janus.Windows.Schedule
 		}
 
 		/// <summary>
-		/// Opens the text editor over an appointment's item; a read-only Schedule opens none.
+		/// Opens the text editor over an appointment's item; a read-only Schedule opens none, nor does an editor left open by a refused
+		/// text, which keeps its appointment. Presses in the editor stay there.
 		/// </summary>
 		private void start_main_edit(AppointmentItem item, string text)
 		{
+			if (this.m_textBoxEdit != null)
+			{
+				this.m_appointmentBeingEdited = this.m_textBoxEdit.Appointment;
+				return;
+			}
 			if (this.m_readOnly)
 			{
 				this.m_appointmentBeingEdited = null;
@@ -1256,8 +1262,9 @@ namespace Janus.Windows.Schedule
 			{
 				bounds = new Rectangle(bounds.X + 7, bounds.Y + 1, bounds.Width - 8, bounds.Height - 2);
 			}
-			this.m_textBoxEdit = new AppointmentEditor(this, bounds, text);
+			this.m_textBoxEdit = new AppointmentEditor(this, this.m_appointmentBeingEdited, bounds, text);
 			this.SubscribeScheduleEvents(this.m_textBoxEdit.TextBox, false);
+			this.m_textBoxEdit.TextBox.MouseDown -= new MouseEventHandler(this.OpenAppointmentCategories);
 		}
 
 		#endregion

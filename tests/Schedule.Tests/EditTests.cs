@@ -45,6 +45,7 @@ namespace Schedule.Tests
 			using (TestSchedule schedule = new TestSchedule(ScheduleView.DayView, Day))
 			{
 				ScheduleAppointment alpha = schedule.Add(Day.AddHours(9), Day.AddHours(10.5), "Alpha");
+				ScheduleAppointment beta = schedule.Add(Day.AddHours(12), Day.AddHours(13), "Beta");
 				schedule.Layout();
 				schedule.StartEdit(alpha);
 				schedule.CurrentEdit.TextBox.Text = "Changed";
@@ -60,7 +61,13 @@ namespace Schedule.Tests
 				schedule.Date = Day.AddDays(3);
 				Assert.Equal(Day, schedule.Date);
 				Assert.Equal("Alpha", alpha.Text);
-				schedule.EndEdit(true);
+				schedule.StartEdit(beta);
+				Assert.Equal("", schedule.CurrentEdit.TextBox.Text);
+				schedule.CurrentEdit.TextBox.Text = "Alpha 2";
+				schedule.EndEdit();
+				Assert.Equal("Alpha 2", alpha.Text);
+				Assert.Equal("Beta", beta.Text);
+				Assert.Null(schedule.CurrentEdit);
 
 				schedule.AllowEdit = false;
 				schedule.StartEdit(alpha);
