@@ -824,13 +824,14 @@ namespace Janus.Windows.Schedule
 		}
 
 		/// <summary>
-		/// Called by Appointments after an appointment was removed: its row goes too.
+		/// Called by Appointments after an appointment was removed: its row goes too, unless read-only; the later rows' indexes move up only when it went.
 		/// </summary>
 		internal void OnAppointmentRemoved(ScheduleAppointment appointment)
 		{
 			int index = appointment.Index;
+			int rows = this.currency_manager != null ? this.currency_manager.Count : 0;
 			this.DeleteAppointment(appointment);
-			this.ForgetAppointment(appointment, index);
+			this.ForgetAppointment(appointment, this.currency_manager != null && this.currency_manager.Count < rows ? index : -1);
 		}
 
 		/// <summary>
