@@ -523,19 +523,19 @@ namespace Janus.Windows.Schedule {
 
                 if (this.filter_condition != value)
                 {
-                    if (this.filter_condition != null)
-                    {
-                        if (this.filter_condition is ScheduleFilterCondition)
-                            ((ScheduleFilterCondition)this.filter_condition).ScheduleControl = null;
-                        else
-                            ((ScheduleStoredFilter)this.filter_condition).ResetAssoc(false);
-                    }
-
                     CancelEventArgs e = new CancelEventArgs();
                     this.OnApplyingFilter(e);
 
                     if (!e.Cancel)
                     {
+                        if (this.filter_condition != null)
+                        {
+                            if (this.filter_condition is ScheduleFilterCondition)
+                                ((ScheduleFilterCondition)this.filter_condition).ScheduleControl = null;
+                            else
+                                ((ScheduleStoredFilter)this.filter_condition).ResetAssoc(false);
+                        }
+
                         this.filter_condition = value;
 
                         if (this.filter_condition != null)

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Linq;
+using Janus.Windows.Common;
 using Janus.Windows.Schedule;
 using Xunit;
 
@@ -33,7 +34,9 @@ namespace Schedule.Tests
 			{
 				int applied = 0;
 				schedule.FilterApplied += delegate { applied++; };
-				schedule.FilterCondition = new ScheduleFilterCondition("Text", ConditionOperator.Equal, "Beta");
+				((IJanusFieldOwner)schedule).Fields.Add(new ScheduleField("Room", typeof(string)));
+				schedule.SetValue(schedule.Appointments[1], "Room", "R2");
+				schedule.FilterCondition = new ScheduleFilterCondition("Room", ConditionOperator.Equal, "R2");
 				Assert.Equal(new[] { "Beta" }, Shown(schedule));
 				Assert.Empty(schedule.Items("allDayItems"));
 				Assert.Equal(1, applied);
@@ -42,6 +45,8 @@ namespace Schedule.Tests
 				schedule.FilterCondition = null;
 				Assert.Equal(new[] { "Beta" }, Shown(schedule));
 				Assert.Equal(1, applied);
+				schedule.Add(Day.AddHours(15), Day.AddHours(16), "Delta");
+				Assert.Equal(new[] { "Beta" }, Shown(schedule));
 
 				using (TestSchedule other = Create())
 				{
