@@ -354,6 +354,8 @@ namespace Janus.Windows.Schedule
 					}
 				}
 			}
+			// The all-day panel may have painted during the layout, before these formats.
+			this.RedrawTopArea(null);
 		}
 
 		#endregion

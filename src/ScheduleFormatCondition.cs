@@ -54,7 +54,7 @@ namespace Janus.Windows.Schedule
 		}
 
 		/// <summary>
-		/// Binds an unbound condition and the style to a Schedule (set by the collection; null detaches) and repaints it.
+		/// Binds an unbound condition and the style to a Schedule (set by the collection; null detaches) and lays it out again.
 		/// </summary>
 		internal void Bind(Schedule schedule)
 		{
@@ -71,7 +71,7 @@ namespace Janus.Windows.Schedule
 			{
 				this.formatStyle.Schedule = schedule;
 			}
-			schedule.InvalidateControl();
+			schedule.InvalidateLayout();
 		}
 	}
 }

@@ -52,7 +52,7 @@ namespace Janus.Windows.Schedule
 		}
 
 		/// <summary>
-		/// Binds the inserted condition to the Schedule and repaints.
+		/// Binds the inserted condition to the Schedule and lays it out again.
 		/// </summary>
 		protected override void OnInsertComplete(int index, object value)
 		{
@@ -60,16 +60,16 @@ namespace Janus.Windows.Schedule
 		}
 
 		/// <summary>
-		/// Unbinds the removed condition and repaints.
+		/// Unbinds the removed condition and lays the Schedule out again.
 		/// </summary>
 		protected override void OnRemoveComplete(int index, object value)
 		{
 			((ScheduleFormatCondition)value).Bind(null);
-			this.schedule.InvalidateControl();
+			this.schedule.InvalidateLayout();
 		}
 
 		/// <summary>
-		/// Unbinds the old condition, binds the new one and repaints.
+		/// Unbinds the old condition, binds the new one and lays the Schedule out again.
 		/// </summary>
 		protected override void OnSetComplete(int index, object oldValue, object newValue)
 		{
@@ -89,11 +89,11 @@ namespace Janus.Windows.Schedule
 		}
 
 		/// <summary>
-		/// Repaints after the collection is cleared.
+		/// Lays the Schedule out again after the collection is cleared.
 		/// </summary>
 		protected override void OnClearComplete()
 		{
-			this.schedule.InvalidateControl();
+			this.schedule.InvalidateLayout();
 		}
 	}
 }

@@ -45,7 +45,7 @@ namespace Janus.Windows.Schedule
 		}
 
 		/// <summary>
-		/// Gets or sets the Schedule this style repaints and takes its alpha defaults from.
+		/// Gets or sets the Schedule this style lays out again when it changes, and takes its alpha defaults from.
 		/// </summary>
 		[Browsable(false)]
 		public Schedule Schedule
@@ -280,7 +280,7 @@ namespace Janus.Windows.Schedule
 		{
 			if (this.schedule != null)
 			{
-				this.schedule.InvalidateControl();
+				this.schedule.InvalidateLayout();
 			}
 		}
 	}

@@ -65,6 +65,7 @@ namespace Schedule.Tests
 				ScheduleFormatStyle style = new ScheduleFormatStyle(schedule, PredefinedStyle.None);
 				style.BackColor = Color.Red;
 				style.ForeColor = Color.White;
+				schedule.Layout();
 				schedule.FormatConditions.Add(new ScheduleFormatCondition(new ScheduleFilterCondition("Text", ConditionOperator.Equal, "Gamma"), style));
 				Bitmap bitmap = schedule.Layout();
 				AppointmentItem gamma = schedule.Item("Gamma");
@@ -72,6 +73,8 @@ namespace Schedule.Tests
 				Assert.Equal(Color.White, gamma.ForeColor);
 				Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(gamma.Bounds.Right - 5, gamma.Bounds.Bottom - 5).ToArgb());
 				Assert.True(schedule.Item("Beta").BackColor.IsEmpty);
+				style.BackColor = Color.Blue;
+				Assert.Equal(Color.Blue.ToArgb(), schedule.Layout().GetPixel(gamma.Bounds.Right - 5, gamma.Bounds.Bottom - 5).ToArgb());
 			}
 		}
 	}
