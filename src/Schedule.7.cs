@@ -348,8 +348,7 @@ namespace Janus.Windows.Schedule
 					{
 						item.BackColor = style.BackColor;
 						item.ForeColor = style.ForeColor;
-						this.ApplyFormat(style);
-						item.Font = this.day_font;
+						item.Font = style.GetFont(item.Font);
 						style.DisposeBrushes();
 					}
 				}
