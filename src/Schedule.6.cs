@@ -44,7 +44,7 @@ namespace Janus.Windows.Schedule
 		private void a(DateRange range) { this.SetSelectedRange(range); }
 		private void a(Cursor cursor) { this.SetCursor(cursor); }
 		private void a(object row, ScheduleAppointment appointment, EditType editType) { this.SetEditState(row, appointment, editType); }
-		private void ai() { this.InvalidateLayout(); }
+		private void ai() { this.topAreaHeight = 0; this.UpdateRowHeight(); this.InvalidateLayout(); }
 		private void RecalcLayout() { this.InvalidateLayout(); }
 		private void RefreshLayout() { this.InvalidateLayout(); }
 		private void f(int value) { this.SetScrollValue(value); }
