@@ -810,7 +810,8 @@ namespace Janus.Windows.Schedule
 		}
 
 		/// <summary>
-		/// Runs the drag of an appointment; the drop ends it in OnDragDrop.
+		/// Runs the drag of an appointment; the drop ends it in OnDragDrop, or here at the pointer when DoDragDrop
+		/// returns first, as Mono's late drop does.
 		/// </summary>
 		private void BeginAppointmentDrag(AppointmentItem item)
 		{
@@ -819,10 +820,14 @@ namespace Janus.Windows.Schedule
 			this.AllowDrop = true;
 			try
 			{
-				base.DoDragDrop(this.yc, this.xp ? DragDropEffects.Move | DragDropEffects.Copy : DragDropEffects.Move);
+				DragDropEffects effect = base.DoDragDrop(this.yc, this.xp ? DragDropEffects.Move | DragDropEffects.Copy : DragDropEffects.Move);
 				if (this.m_dragging && this.yb != DragType.Move)
 				{
 					this.DropAppointment(base.PointToClient(Cursor.Position), DragDropEffects.None);
+				}
+				else if (this.m_dragging && (effect == DragDropEffects.Move || effect == DragDropEffects.Copy))
+				{
+					this.DropAppointment(base.PointToClient(Cursor.Position), effect);
 				}
 			}
 			finally
@@ -904,7 +909,7 @@ namespace Janus.Windows.Schedule
 		/// Drops the dragged appointment at a point: a move shifts the selected appointments by the same offset and,
 		/// when grouping, gives them the owner of the column under the point; a resize changes the dragged one's start
 		/// or end. EndAppointmentDrag then puts them back and makes the change again with the events. A resize has no
-		/// drop effect, so it ends here when DoDragDrop returns.
+		/// drop effect, so it ends here when DoDragDrop returns, as does a move whose drop has not come yet.
 		/// </summary>
 		internal void DropAppointment(Point point, DragDropEffects effect)
 		{
