@@ -787,7 +787,7 @@ namespace Janus.Windows.Schedule
 				return;
 			}
 			DragType edge = item.HitTest(e.Location);
-			if (edge == DragType.Move || this.m_readOnly)
+			if (edge == DragType.Move || this.m_readOnly || (this.m_allowAppointmentDrag & AllowAppointmentDrag.Resize) == 0)
 			{
 				this.SetCursor(null);
 			}
