@@ -738,8 +738,8 @@ namespace Janus.Windows.Schedule
 		#region Mouse and keys
 
 		/// <summary>
-		/// A press on an appointment selects it (Ctrl adds to the selection when MultiSelect) and arms a drag, or a
-		/// resize on its edges.
+		/// A press on an appointment selects it (Ctrl adds to the selection when MultiSelect; a press on a selected one
+		/// keeps the selection, so that a drag moves them all) and arms a drag, or a resize on its edges.
 		/// </summary>
 		internal void OnItemMouseDown(AppointmentItem item, MouseEventArgs e)
 		{
@@ -752,16 +752,9 @@ namespace Janus.Windows.Schedule
 			{
 				appointment.Selected = !appointment.Selected;
 			}
-			else if (!appointment.Selected || e.Clicks == 1)
+			else if (!appointment.Selected)
 			{
-				foreach (ScheduleAppointment selected in this.abc.ToArray())
-				{
-					if (selected != appointment)
-					{
-						selected.Selected = false;
-					}
-				}
-				appointment.Selected = true;
+				this.SelectAlone(appointment);
 			}
 			item.MouseDown = true;
 			this.m_dragStartPoint = Cursor.Position;
@@ -795,6 +788,21 @@ namespace Janus.Windows.Schedule
 			{
 				this.SetCursor(this.effectiveView == ScheduleView.DayView && !item.IsBanner ? Cursors.SizeNS : Cursors.SizeWE);
 			}
+		}
+
+		/// <summary>
+		/// Selects an appointment and deselects the others.
+		/// </summary>
+		private void SelectAlone(ScheduleAppointment appointment)
+		{
+			foreach (ScheduleAppointment selected in this.abc.ToArray())
+			{
+				if (selected != appointment)
+				{
+					selected.Selected = false;
+				}
+			}
+			appointment.Selected = true;
 		}
 
 		private void UpdateItemStates()
@@ -967,7 +975,8 @@ namespace Janus.Windows.Schedule
 		}
 
 		/// <summary>
-		/// Releases the appointment items and forgets the press.
+		/// Releases the appointment items and forgets the press; a click without Ctrl on an appointment that did not drag
+		/// selects it alone.
 		/// </summary>
 		protected override void OnMouseUp(MouseEventArgs e)
 		{
@@ -976,6 +985,11 @@ namespace Janus.Windows.Schedule
 			this.m_mouseLeftDown = false;
 			if (this.HoverDisplay != null)
 			{
+				if (this.HoverDisplay.MouseDown && !(Control.ModifierKeys == Keys.Control && this.m_multiSelect))
+				{
+					this.SelectAlone(this.HoverDisplay.GetAppointment());
+					this.UpdateItemStates();
+				}
 				this.HoverDisplay.MouseDown = false;
 			}
 		}

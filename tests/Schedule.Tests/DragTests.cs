@@ -21,14 +21,19 @@ namespace Schedule.Tests
 			using (TestSchedule schedule = new TestSchedule(ScheduleView.DayView, Day))
 			{
 				ScheduleAppointment alpha = schedule.Add(Day.AddHours(9), Day.AddHours(10.5), "Alpha");
+				ScheduleAppointment beta = schedule.Add(Day.AddHours(12), Day.AddHours(13), "Beta");
 				schedule.Layout();
 				Rectangle bounds = schedule.Item("Alpha").Bounds;
 				Point grab = new Point(bounds.X + 20, bounds.Y + 20);
 				schedule.MouseDownAt(grab.X, grab.Y, Keys.None);
+				schedule.MouseDownAt(schedule.Item("Beta").Bounds.X + 20, schedule.Item("Beta").Bounds.Y + 10, Keys.Control);
+				schedule.PressAt(grab.X, grab.Y);
 				schedule.StartAppointmentDrag(schedule.Item("Alpha"));
 				schedule.DropAt(Below(grab, 2, schedule), alpha, DragDropEffects.Move);
 				Assert.Equal(Day.AddHours(10), alpha.StartTime);
 				Assert.Equal(Day.AddHours(11.5), alpha.EndTime);
+				Assert.Equal(Day.AddHours(13), beta.StartTime);
+				Assert.Equal(Day.AddHours(14), beta.EndTime);
 
 				int changed = 0;
 				schedule.AppointmentChanged += delegate { changed++; };

@@ -107,6 +107,14 @@ namespace Schedule.Tests
 		}
 
 		/// <summary>
+		/// Presses the left button at a point and holds it, as a drag begins.
+		/// </summary>
+		internal void PressAt(int x, int y)
+		{
+			this.OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+		}
+
+		/// <summary>
 		/// Drops what is being dragged at a point of the control, as DoDragDrop does when the button is released.
 		/// </summary>
 		internal void DropAt(Point point, object data, DragDropEffects effect)
