@@ -52,8 +52,12 @@ namespace Janus.Windows.Schedule
 			}
 		}
 
+		/// <summary>
+		/// Lays out the day view's columns and appointments; again when the layout showed or hid a scroll bar, as the room beside the bars changed.
+		/// </summary>
 		private void LayoutDayView()
 		{
+			Size room = base.ClientRectangle.Size;
 			int rows = (int)this.interval * 24;
 			if (this.dayViewScroll == null)
 			{
@@ -86,6 +90,10 @@ namespace Janus.Windows.Schedule
 			int visibleRows = Math.Max(1, (this.GetClientBottom() - this.topAreaHeight) / this.rowHeight);
 			this.dayViewScroll.SetPosition(Math.Max(0, Math.Min(this.dayViewScroll.GetPosition(), rows - visibleRows)));
 			this.LayoutDayAppointments();
+			if (base.ClientRectangle.Size != room)
+			{
+				this.LayoutDayView();
+			}
 		}
 
 		/// <summary>
