@@ -339,7 +339,7 @@ namespace Janus.Windows.Schedule
 		}
 
 		/// <summary>
-		/// Gives each shown item the colours and font of the format conditions its appointment meets.
+		/// Gives each shown item the colours of the format conditions its appointment meets, and the shown view's font in their style.
 		/// </summary>
 		private void UpdateItemFormats()
 		{
@@ -356,7 +356,8 @@ namespace Janus.Windows.Schedule
 					{
 						item.BackColor = style.BackColor;
 						item.ForeColor = style.ForeColor;
-						item.Font = style.GetFont(item.Font);
+						this.ApplyFormat(style);
+						item.Font = this.effectiveView == ScheduleView.DayView ? this.day_font : style.GetFont(item.Font);
 						style.DisposeBrushes();
 					}
 				}
