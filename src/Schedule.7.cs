@@ -653,7 +653,11 @@ namespace Janus.Windows.Schedule
 				{
 					foreach (ScheduleColumn column in this.columns)
 					{
-						Rectangle bounds = new Rectangle(column.Bounds.X - 5, this.rowHeight, column.Bounds.Width + 5, this.rowHeight);
+						Rectangle bounds = Rectangle.Intersect(new Rectangle(column.Bounds.X - 5, this.rowHeight, column.Bounds.Width + 5, this.rowHeight), Rectangle.FromLTRB(this.columnsLeft, 0, area.Right, area.Bottom));
+						if (bounds.Width <= 0)
+						{
+							continue;
+						}
 						string text = column.GetOwner() == null || column.GetOwner().Value == null ? "" : column.GetOwner().Value.ToString();
 						TextRenderer.DrawText(graphics, text, this.DayFont, bounds, this.ForeColor);
 						graphics.DrawRectangle(grid, bounds.X, bounds.Y, bounds.Width - 1, bounds.Height - 1);

@@ -243,7 +243,7 @@ namespace Janus.Windows.Schedule
 						int weeks = (int)((this.firstDate.Ticks - previousDate.Ticks) / 6048000000000L);
 						this.scrollWeekOrigin += weeks;
 						ScrollState scrollState = base.GetScrollState();
-						scrollState.SetValue(scrollState.GetValue() + weeks);
+						scrollState.SetValue(this.scrollWeekOrigin);
 						this.RefreshWorkWeek();
 					}
 					if (this.View != ScheduleView.DayView)

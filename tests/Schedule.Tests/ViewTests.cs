@@ -138,6 +138,9 @@ namespace Schedule.Tests
 				Assert.Equal(schedule.GridLineColor.ToArgb(), bitmap.GetPixel(bar - 1, 100).ToArgb());
 				schedule.Date = new DateTime(2028, 6, 14);
 				Assert.Equal(new DateTime(2028, 6, 12), schedule.Dates[0]);
+				schedule.MaxDate = new DateTime(2028, 12, 31);
+				schedule.Date = new DateTime(2032, 1, 2);
+				Assert.Equal(new DateTime(2028, 12, 25), schedule.Dates[0]);
 				schedule.View = ScheduleView.MonthView;
 				schedule.Date = new DateTime(2025, 3, 12);
 				Assert.Equal(new DateTime(2025, 3, 9), schedule.Dates[0]);
