@@ -631,9 +631,10 @@ namespace Janus.Windows.Schedule
 				format.Alignment = StringAlignment.Center;
 				format.LineAlignment = StringAlignment.Center;
 				format.FormatFlags = StringFormatFlags.NoWrap;
+				Rectangle columnsArea = Rectangle.FromLTRB(this.columnsLeft, 0, area.Right, area.Bottom);
 				foreach (ScheduleHeaderCell cell in this.m_calendarHeaders)
 				{
-					Rectangle bounds = Rectangle.Intersect(cell.Bounds, Rectangle.FromLTRB(this.columnsLeft, 0, area.Right, area.Bottom));
+					Rectangle bounds = Rectangle.Intersect(cell.Bounds, columnsArea);
 					if (bounds.Width <= 0)
 					{
 						continue;
@@ -653,7 +654,7 @@ namespace Janus.Windows.Schedule
 				{
 					foreach (ScheduleColumn column in this.columns)
 					{
-						Rectangle bounds = Rectangle.Intersect(new Rectangle(column.Bounds.X - 5, this.rowHeight, column.Bounds.Width + 5, this.rowHeight), Rectangle.FromLTRB(this.columnsLeft, 0, area.Right, area.Bottom));
+						Rectangle bounds = Rectangle.Intersect(new Rectangle(column.Bounds.X - 5, this.rowHeight, column.Bounds.Width + 5, this.rowHeight), columnsArea);
 						if (bounds.Width <= 0)
 						{
 							continue;
