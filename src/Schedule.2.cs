@@ -117,6 +117,10 @@ namespace Janus.Windows.Schedule
 
 		public bool IsValidRange()
 		{
+			if (vy.Count == 0)
+			{
+				return false;
+			}
 			DateTime previous = vy[0];
 			for (int index = 1; index < vy.Count; index++)
 			{
@@ -884,7 +888,7 @@ namespace Janus.Windows.Schedule
 			base.OnGiveFeedback(e);
 			if (zi)
 			{
-				if (Bounds.Contains(PointToClient(Cursor.Position)))
+				if (ClientRectangle.Contains(PointToClient(Cursor.Position)))
 				{
 					e.UseDefaultCursors = false;
 					a(Cursors.VSplit);

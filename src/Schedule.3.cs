@@ -1137,6 +1137,11 @@ namespace Janus.Windows.Schedule
 		{
 			if (this.CurrentEdit != null)
 			{
+				if (!cancel)
+				{
+					this.EndEditAppointment();
+					return;
+				}
                 this.CancelEdit(this.CurrentEdit.TextBox);
 			}
 		}

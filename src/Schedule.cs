@@ -869,8 +869,8 @@ namespace Janus.Windows.Schedule
 		{
 			int duration = (int)appointment.GetDuration(day).TotalMinutes;
 			int startOffset = (int)appointment.GetStartOffset(day).TotalMinutes;
-			int rowCount = duration / this.minuteInterval;
-			if (duration % this.minuteInterval != 0 || startOffset % this.minuteInterval != 0)
+			int rowCount = (startOffset % this.minuteInterval + duration) / this.minuteInterval;
+			if ((startOffset % this.minuteInterval + duration) % this.minuteInterval != 0)
 			{
 				rowCount++;
 			}

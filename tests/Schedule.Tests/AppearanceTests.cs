@@ -39,6 +39,7 @@ namespace Schedule.Tests
 				schedule.BackColor = Color.Beige;
 				schedule.GridLineColor = Color.Red;
 				schedule.WorkStartTime = TimeSpan.FromHours(7);
+				Assert.Equal(Day.AddHours(7), schedule.SelectedRange.Start);
 				schedule.WorkEndTime = TimeSpan.FromHours(19);
 				schedule.DayFont = font;
 				schedule.MonthFont = font;

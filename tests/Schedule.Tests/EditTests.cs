@@ -25,6 +25,10 @@ namespace Schedule.Tests
 				schedule.EndEdit();
 				Assert.Equal("Alpha review", alpha.Text);
 				Assert.Null(schedule.CurrentEdit);
+				schedule.StartEdit(alpha);
+				schedule.CurrentEdit.TextBox.Text = "Alpha notes";
+				schedule.EndEdit(false);
+				Assert.Equal("Alpha notes", alpha.Text);
 
 				int top = (int)schedule.Field("topAreaHeight");
 				int row = (int)schedule.Field("rowHeight");

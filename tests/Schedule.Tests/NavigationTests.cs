@@ -87,6 +87,9 @@ namespace Schedule.Tests
 				Assert.InRange(20 * 2, schedule.GetScrollState().GetValue(), schedule.GetScrollState().GetValue() + schedule.GetScrollState().c() - 1);
 				schedule.EnsureVisible(next);
 				Assert.Equal(Day(12, 15), schedule.Dates[0]);
+				int first = schedule.GetScrollState().GetValue();
+				schedule.EnsureVisible(Day(12, 15).AddMinutes(30 * (first + (schedule.ClientRectangle.Height - (int)schedule.Field("topAreaHeight")) / (int)schedule.Field("rowHeight"))));
+				Assert.True(schedule.GetScrollState().GetValue() > first);
 			}
 		}
 

@@ -23,6 +23,8 @@ namespace Schedule.Tests
 				schedule.Add(Day(14, 9.5), Day(14, 11), "Beta");
 				schedule.Add(Day(14, 13), Day(14, 14), "Gamma");
 				schedule.Add(Day(14, 0), Day(15, 0), "Holiday");
+				schedule.Add(Day(14, 11).AddMinutes(20), Day(14, 12).AddMinutes(10), "Delta");
+				schedule.Add(Day(14, 12), Day(14, 12.5), "Epsilon");
 				schedule.Layout();
 
 				Rectangle alpha = schedule.Item("Alpha").Bounds;
@@ -33,6 +35,7 @@ namespace Schedule.Tests
 				Assert.Equal(alpha.Height * 2, gamma.Height * 3);
 				Assert.Equal(alpha.Left, gamma.Left);
 				Assert.True(gamma.Top >= beta.Bottom);
+				Assert.False(schedule.Item("Delta").Bounds.IntersectsWith(schedule.Item("Epsilon").Bounds));
 				Assert.Single(schedule.Items("allDayItems"));
 				Assert.Equal("Holiday", schedule.Items("allDayItems")[0].Appointment.Text);
 				Assert.True(schedule.Items("allDayItems")[0].Bounds.Bottom <= alpha.Top);
