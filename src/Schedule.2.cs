@@ -1073,7 +1073,7 @@ namespace Janus.Windows.Schedule
 						end = start.AddMinutes(vs);
 						if (key == Keys.Left)
 						{
-							if (!vy.Contains(end.Date))
+							if (!vy.Contains(start.Date))
 							{
 								MovePrevious();
 								if (View == ScheduleView.WorkWeek)
@@ -1111,7 +1111,7 @@ namespace Janus.Windows.Schedule
 				{
 					return;
 				}
-				if (end.Date > aax)
+				if (start.Date > aax)
 				{
 					return;
 				}

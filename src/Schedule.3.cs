@@ -963,8 +963,8 @@ namespace Janus.Windows.Schedule
 
 		private void LoadData()
 		{
-			// An empty or missing source leaves the current appointments untouched.
-			if ((this.m_bindingManagerBase != null) && (this.m_bindingManagerBase.Count > 0))
+			// A missing source leaves the current appointments untouched; an emptied one clears them.
+			if (this.m_bindingManagerBase != null)
 			{
 					ResetAppointments();					
 			}
@@ -1463,13 +1463,18 @@ namespace Janus.Windows.Schedule
 						}
 					}
 				}
-				// A click on no appointment clears hover, pending drags and any open edit box. A
-				// click on an appointment is left to its display.
+				// A click on no appointment clears hover and pending drags and ends any open edit,
+				// keeping its text; a refused text keeps the edit open. A click on an appointment is
+				// left to its display.
 				if (noClick == true)
 				{
 					this.SetHover(null);
 					this.SetHoverDate(DateTime.MinValue);
 					this.m_hasDragAppointments.Clear();
+					if (!this.ValidateEdit())
+					{
+						return;
+					}
 					this.m_appointmentBeingEdited = null;
 					if (this.m_textBoxEdit != null)
 					{

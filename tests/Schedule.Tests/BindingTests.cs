@@ -57,6 +57,8 @@ namespace Schedule.Tests
 				table.Rows[0].Delete();
 				Assert.Equal(3, schedule.Appointments.Count);
 				Assert.Same(beta, schedule.GetAppointment(table.Rows[0]));
+				table.Clear();
+				Assert.Empty(schedule.Appointments);
 
 				Exception wrong = Assert.ThrowsAny<Exception>(() => schedule.StartTimeMember = "Nope");
 				Assert.Equal("The member does not exist in the data source.", wrong.Message);

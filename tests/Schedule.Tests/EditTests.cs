@@ -32,6 +32,10 @@ namespace Schedule.Tests
 
 				int top = (int)schedule.Field("topAreaHeight");
 				int row = (int)schedule.Field("rowHeight");
+				schedule.StartEdit(alpha);
+				schedule.CurrentEdit.TextBox.Text = "Alpha final";
+				schedule.MouseDownAt(400, top + 12 * row + 2, Keys.None);
+				Assert.Equal("Alpha final", alpha.Text);
 				schedule.MouseDownAt(400, top + 12 * row + 2, Keys.None);
 				schedule.Key(Keys.Down | Keys.Shift);
 				schedule.Type('L');

@@ -74,6 +74,9 @@ namespace Schedule.Tests
 				Assert.Equal(Day.AddDays(1), schedule.Dates[0]);
 				schedule.Key(Keys.Home);
 				Assert.Equal(Day.AddDays(1), schedule.SelectedRange.Start);
+				schedule.Key(Keys.End);
+				schedule.Key(Keys.Left);
+				Assert.Equal(Day, schedule.Dates[0]);
 
 				ScheduleAppointment gone = schedule.Add(Day.AddDays(1).AddHours(9), Day.AddDays(1).AddHours(10), "Gone");
 				ScheduleAppointment kept = schedule.Add(Day.AddDays(1).AddHours(11), Day.AddDays(1).AddHours(12), "Kept");
@@ -102,6 +105,9 @@ namespace Schedule.Tests
 				schedule.Layout();
 				Assert.Equal(new DateTime(2027, 1, 9), schedule.SelectedRange.Start);
 				Assert.Equal(new DateTime(2026, 12, 6), schedule.Dates[0]);
+				schedule.MaxDate = new DateTime(2027, 1, 10);
+				schedule.Key(Keys.Right);
+				Assert.Equal(new DateTime(2027, 1, 10), schedule.SelectedRange.Start);
 			}
 		}
 	}
