@@ -202,7 +202,7 @@ namespace Janus.Windows.Schedule {
                 if (throwing)
                     throw new InvalidOperationException(RM.GetString("InvalidOperationException"));
 
-                if (val == null)
+                if (val == null && (row is DataRowView || row is DataRow))
                     val = DBNull.Value;
 
                 PropertyDescriptorCollection pdc = this.currency_manager.GetItemProperties();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.ComponentModel;
 using System.Data;
 using Janus.Windows.Common;
 using Janus.Windows.Schedule;
@@ -22,6 +23,14 @@ namespace Schedule.Tests
 			table.Rows.Add(Day.AddHours(11), Day.AddHours(12), "Beta", "Bob");
 			table.Rows.Add(Day.AddHours(13), Day.AddHours(14), "Gamma", "Ann");
 			return table;
+		}
+
+		public class Entry
+		{
+			public DateTime Start { get; set; }
+			public DateTime End { get; set; }
+			public string Subject { get; set; }
+			public string Person { get; set; }
 		}
 
 		private static void Bind(TestSchedule schedule, DataTable table)
@@ -84,6 +93,12 @@ namespace Schedule.Tests
 				Assert.Equal(Day.AddHours(13), table.Rows[0]["End"]);
 				schedule.Appointments.Add(new ScheduleAppointment(Day.AddHours(17), Day.AddHours(18), "Added"));
 				Assert.Equal("Added", table.Rows[2]["Subject"]);
+
+				BindingList<Entry> entries = new BindingList<Entry>();
+				entries.Add(new Entry { Start = Day.AddHours(9), End = Day.AddHours(10), Subject = "Omega" });
+				schedule.DataSource = entries;
+				schedule.Appointments[0].StartTime = Day.AddHours(8);
+				Assert.Equal(Day.AddHours(8), entries[0].Start);
 			}
 		}
 
