@@ -452,7 +452,7 @@ namespace Janus.Windows.Schedule
 						this.selectionFocus = startDate;
 						if (value == ScheduleView.WeekView || value == ScheduleView.MonthView)
 						{
-							this.SetSelectedRange(new DateRange(startDate, this.selection.End.Date.AddDays(1.0)));
+							this.SetSelectedRange(new DateRange(startDate, this.selection.End.AddTicks(-1).Date.AddDays(1.0)));
 						}
 						else
 						{

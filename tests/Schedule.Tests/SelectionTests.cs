@@ -46,7 +46,9 @@ namespace Schedule.Tests
 				schedule.MouseDownAt(ten.X, ten.Y, Keys.None);
 				Assert.False(gamma.Selected);
 
+				schedule.MouseDownAt(400, 5, Keys.None);
 				schedule.View = ScheduleView.MonthView;
+				Assert.Equal(Day.AddDays(1), schedule.SelectedRange.End);
 				schedule.Date = new DateTime(2026, 12, 1);
 				schedule.Layout();
 				Rectangle tenth = schedule.Columns.GetAt(11).Bounds;
