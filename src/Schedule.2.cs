@@ -30,7 +30,7 @@ namespace Janus.Windows.Schedule
 		{
 			get
 			{
-				return wt;
+				return backgroundImageDrawMode;
 			}
 			set
 			{
@@ -38,10 +38,10 @@ namespace Janus.Windows.Schedule
 				{
 					throw new InvalidEnumArgumentException();
 				}
-				if (value != wt)
+				if (value != backgroundImageDrawMode)
 				{
-					wt = value;
-					Invalidate(wu);
+					backgroundImageDrawMode = value;
+					Invalidate(m_rectangleClient);
 				}
 			}
 		}
@@ -88,43 +88,43 @@ namespace Janus.Windows.Schedule
 			}
 			date = date.Date.AddDays(-offset);
 			DateTime end = date.AddDays(7);
-			vy.a();
+			dates.a();
 			for (; date < end; date = date.AddDays(1))
 			{
-				if ((a(date.DayOfWeek) & wy) != 0 && !vy.Contains(date.Date))
+				if ((a(date.DayOfWeek) & workWeekDays) != 0 && !dates.Contains(date.Date))
 				{
-					vy.a(date);
+					dates.a(date);
 				}
 			}
-			zd = true;
+			m_datesChanged = true;
 			OnDatesChanged(EventArgs.Empty);
 		}
 
 		private bool AreAllDatesWorkDays()
 		{
-			if (wb == ScheduleView.DayView)
+			if (effectiveView == ScheduleView.DayView)
 			{
-				foreach (DateTime date in vy)
+				foreach (DateTime date in dates)
 				{
-					if ((a(date.DayOfWeek) & wy) == 0)
+					if ((a(date.DayOfWeek) & workWeekDays) == 0)
 					{
 						return false;
 					}
 				}
 			}
-			return wb == ScheduleView.DayView;
+			return effectiveView == ScheduleView.DayView;
 		}
 
 		public bool IsValidRange()
 		{
-			if (vy.Count == 0)
+			if (dates.Count == 0)
 			{
 				return false;
 			}
-			DateTime previous = vy[0];
-			for (int index = 1; index < vy.Count; index++)
+			DateTime previous = dates[0];
+			for (int index = 1; index < dates.Count; index++)
 			{
-				if (vy[index] != previous.AddDays(1))
+				if (dates[index] != previous.AddDays(1))
 				{
 					return false;
 				}
@@ -138,9 +138,9 @@ namespace Janus.Windows.Schedule
 		{
 			get
 			{
-				if (vy.Count > 0)
+				if (dates.Count > 0)
 				{
-					return new DateRange(vy[0], vy[vy.Count - 1]);
+					return new DateRange(dates[0], dates[dates.Count - 1]);
 				}
 				return new DateRange(DateTime.MinValue, DateTime.MinValue);
 			}
@@ -150,14 +150,14 @@ namespace Janus.Windows.Schedule
 		{
 			get
 			{
-				return ww;
+				return scheduleFont;
 			}
 			set
 			{
-				if (ww != value)
+				if (scheduleFont != value)
 				{
-					ww = value;
-					if (wb == ScheduleView.DayView)
+					scheduleFont = value;
+					if (effectiveView == ScheduleView.DayView)
 					{
 						ai();
 					}
@@ -172,7 +172,7 @@ namespace Janus.Windows.Schedule
 		{
 			get
 			{
-				if (wx == null)
+				if (monthFont == null)
 				{
 					if (Parent == null)
 					{
@@ -180,15 +180,15 @@ namespace Janus.Windows.Schedule
 					}
 					return Parent.Font;
 				}
-				return wx;
+				return monthFont;
 			}
 			set
 			{
-				if (wx != value)
+				if (monthFont != value)
 				{
-					wx = value;
+					monthFont = value;
 					UpdateRowHeight();
-					if (wb == ScheduleView.MonthView)
+					if (effectiveView == ScheduleView.MonthView)
 					{
 						ai();
 					}
@@ -198,7 +198,7 @@ namespace Janus.Windows.Schedule
 
 		public bool ShouldSerializeMonthFont()
 		{
-			return wx != null;
+			return monthFont != null;
 		}
 
 		public void ResetMonthFont()
@@ -216,21 +216,21 @@ namespace Janus.Windows.Schedule
 		{
 			get
 			{
-				return wy;
+				return workWeekDays;
 			}
 			set
 			{
-				if (wy != value)
+				if (workWeekDays != value)
 				{
 					if (value == 0)
 					{
 						throw new ArgumentException();
 					}
-					wy = value;
-					if (wa)
+					workWeekDays = value;
+					if (isWorkWeek)
 					{
-						SetWeekDates(vx);
-						wf = true;
+						SetWeekDates(firstDate);
+						needsRelayout = true;
 					}
 					ai();
 				}
@@ -239,24 +239,24 @@ namespace Janus.Windows.Schedule
 
 		public void Reset()
 		{
-			zq.Clear();
-			vu.Clear();
-			aal.Clear();
+			fields.Clear();
+			owners.Clear();
+			storedFilterConditions.Clear();
 			FilterCondition = null;
-			acs.Clear();
-			vc.Reset();
-			vg.Reset();
+			formatConditions.Clear();
+			m_columnFormatStyle.Reset();
+			m_selectedInactiveHeaderFormatStyle.Reset();
 			vo.Reset();
 			vn.Reset();
-			vh.Reset();
+			time_format_style.Reset();
 			vi.Reset();
 			vl.Reset();
 			vm.Reset();
 			vj.Reset();
 			vk.Reset();
-			vd.Reset();
-			ve.Reset();
-			vf.Reset();
+			m_headerFormatStyle.Reset();
+			m_monthHeaderFormatStyle.Reset();
+			m_selectedHeaderFormatStyle.Reset();
 			ai();
 		}
 
@@ -268,14 +268,14 @@ namespace Janus.Windows.Schedule
 		{
 			get
 			{
-				return xa;
+				return m_firstDayOfWeek;
 			}
 			set
 			{
-				if (xa != value)
+				if (m_firstDayOfWeek != value)
 				{
-					xa = value;
-					wz = value;
+					m_firstDayOfWeek = value;
+					m_workFirstDayOfWeek = value;
 					ai();
 				}
 			}
@@ -288,7 +288,7 @@ namespace Janus.Windows.Schedule
 		{
 			get
 			{
-				if (xb == null)
+				if (weekFont == null)
 				{
 					if (Parent == null)
 					{
@@ -296,15 +296,15 @@ namespace Janus.Windows.Schedule
 					}
 					return Parent.Font;
 				}
-				return xb;
+				return weekFont;
 			}
 			set
 			{
-				if (xb != value)
+				if (weekFont != value)
 				{
-					xb = value;
+					weekFont = value;
 					UpdateRowHeight();
-					if (wb == ScheduleView.WeekView)
+					if (effectiveView == ScheduleView.WeekView)
 					{
 						ai();
 					}
@@ -314,7 +314,7 @@ namespace Janus.Windows.Schedule
 
 		public bool ShouldSerializeWeekFont()
 		{
-			return xb != null;
+			return weekFont != null;
 		}
 
 		public void ResetWeekFont()
@@ -324,7 +324,7 @@ namespace Janus.Windows.Schedule
 
 		public ScheduleAppointment[] GetAppointmentsFromDate(DateTime date)
 		{
-			ArrayList list = vv.a(date);
+			ArrayList list = this.appointments.a(date);
 			ScheduleAppointment[] appointments = new ScheduleAppointment[list.Count];
 			int index = 0;
 			foreach (ScheduleAppointment appointment in list)
@@ -337,7 +337,7 @@ namespace Janus.Windows.Schedule
 
 		public ScheduleAppointment[] GetAppointmentsFromRange(DateRange range)
 		{
-			ArrayList list = vv.a(range);
+			ArrayList list = this.appointments.a(range);
 			ScheduleAppointment[] appointments = new ScheduleAppointment[list.Count];
 			int index = 0;
 			foreach (ScheduleAppointment appointment in list)
@@ -350,9 +350,9 @@ namespace Janus.Windows.Schedule
 
 		public ScheduleAppointment[] GetAppointmentsFromRange(DateRange range, ScheduleAppointmentOwner owner)
 		{
-			if (ad() && vv != null && owner != null)
+			if (ad() && appointments != null && owner != null)
 			{
-				ArrayList list = vv.a(range, owner.Value);
+				ArrayList list = this.appointments.a(range, owner.Value);
 				ScheduleAppointment[] appointments = new ScheduleAppointment[list.Count];
 				int index = 0;
 				foreach (ScheduleAppointment appointment in list)
@@ -372,7 +372,7 @@ namespace Janus.Windows.Schedule
 		{
 			get
 			{
-				if (xc == null)
+				if (dayFont == null)
 				{
 					if (Parent == null)
 					{
@@ -380,15 +380,15 @@ namespace Janus.Windows.Schedule
 					}
 					return Parent.Font;
 				}
-				return xc;
+				return dayFont;
 			}
 			set
 			{
-				if (xc != value)
+				if (dayFont != value)
 				{
-					xc = value;
+					dayFont = value;
 					UpdateRowHeight();
-					if (wb == ScheduleView.DayView)
+					if (effectiveView == ScheduleView.DayView)
 					{
 						ai();
 					}
@@ -398,7 +398,7 @@ namespace Janus.Windows.Schedule
 
 		public bool ShouldSerializeDayFont()
 		{
-			return xc != null;
+			return dayFont != null;
 		}
 
 		public void ResetDayFont()
@@ -409,19 +409,19 @@ namespace Janus.Windows.Schedule
 		protected override void OnParentFontChanged(EventArgs e)
 		{
 			base.OnParentFontChanged(e);
-			if (xc == null && wb == ScheduleView.DayView)
+			if (dayFont == null && effectiveView == ScheduleView.DayView)
 			{
 				UpdateRowHeight();
 				ai();
 				return;
 			}
-			if (xb == null && wb == ScheduleView.WeekView)
+			if (weekFont == null && effectiveView == ScheduleView.WeekView)
 			{
 				UpdateRowHeight();
 				ai();
 				return;
 			}
-			if (wx == null && wb == ScheduleView.MonthView)
+			if (monthFont == null && effectiveView == ScheduleView.MonthView)
 			{
 				UpdateRowHeight();
 				ai();
@@ -435,16 +435,16 @@ namespace Janus.Windows.Schedule
 		{
 			get
 			{
-				return xd;
+				return dayNavigationButtons;
 			}
 			set
 			{
-				if (xd != value)
+				if (dayNavigationButtons != value)
 				{
-					xd = value;
-					if (ys != null)
+					dayNavigationButtons = value;
+					if (allDayPanel != null)
 					{
-						ys.a(value);
+						allDayPanel.a(value);
 					}
 				}
 			}
@@ -457,17 +457,17 @@ namespace Janus.Windows.Schedule
 		{
 			get
 			{
-				return xe;
+				return workStartTime;
 			}
 			set
 			{
-				if (xe != value)
+				if (workStartTime != value)
 				{
-					TimeSpan old = xe;
-					xe = value;
-					if (yh.Start.TimeOfDay == old && yh.End.TimeOfDay == old.Add(new TimeSpan(0, vs, 0)))
+					TimeSpan old = workStartTime;
+					workStartTime = value;
+					if (m_selectedDateRange.Start.TimeOfDay == old && m_selectedDateRange.End.TimeOfDay == old.Add(new TimeSpan(0, minuteInterval, 0)))
 					{
-						a(yh.Start.Date.Add(xe), yh.Start.Date.Add(xe).AddMinutes(vs));
+						a(m_selectedDateRange.Start.Date.Add(workStartTime), m_selectedDateRange.Start.Date.Add(workStartTime).AddMinutes(minuteInterval));
 					}
 					ai();
 				}
@@ -476,7 +476,7 @@ namespace Janus.Windows.Schedule
 
 		public bool ShouldSerializeWorkStartTime()
 		{
-			return !xe.Equals(new TimeSpan(8, 0, 0));
+			return !workStartTime.Equals(new TimeSpan(8, 0, 0));
 		}
 
 		public void ResetWorkStartTime()
@@ -491,13 +491,13 @@ namespace Janus.Windows.Schedule
 		{
 			get
 			{
-				return xf;
+				return workEndTime;
 			}
 			set
 			{
-				if (xf != value)
+				if (workEndTime != value)
 				{
-					xf = value;
+					workEndTime = value;
 					ai();
 				}
 			}
@@ -505,7 +505,7 @@ namespace Janus.Windows.Schedule
 
 		public bool ShouldSerializeWorkEndTime()
 		{
-			return !xf.Equals(new TimeSpan(17, 0, 0));
+			return !workEndTime.Equals(new TimeSpan(17, 0, 0));
 		}
 
 		public void ResetWorkEndTime()
@@ -516,11 +516,11 @@ namespace Janus.Windows.Schedule
 		private void UpdateRowHeight()
 		{
 			Font font = null;
-			if (wb == ScheduleView.DayView)
+			if (effectiveView == ScheduleView.DayView)
 			{
 				font = DayFont;
 			}
-			else if (wb == ScheduleView.WeekView)
+			else if (effectiveView == ScheduleView.WeekView)
 			{
 				font = WeekFont;
 			}
@@ -530,37 +530,37 @@ namespace Janus.Windows.Schedule
 			}
 			if (font != null)
 			{
-				xg = (int)font.GetHeight() + 6;
+				rowHeight = (int)font.GetHeight() + 6;
 			}
 			else
 			{
-				xg = 19;
+				rowHeight = 19;
 			}
-			if (xg < 19)
+			if (rowHeight < 19)
 			{
-				xg = 19;
+				rowHeight = 19;
 			}
-			if (wb == ScheduleView.DayView)
+			if (effectiveView == ScheduleView.DayView)
 			{
-				int rowCount = (int)abt * 24;
-				if (wg == 0)
+				int rowCount = (int)interval * 24;
+				if (topAreaHeight == 0)
 				{
-					wg = xg * 2 + 2;
-					if (ad() && acj)
+					topAreaHeight = rowHeight * 2 + 2;
+					if (ad() && m_showColumnHeaders)
 					{
-						wg += xg;
+						topAreaHeight += rowHeight;
 					}
 				}
-				if (xg * rowCount < ClientRectangle.Height - wg)
+				if (rowHeight * rowCount < ClientRectangle.Height - topAreaHeight)
 				{
-					xg = (ClientRectangle.Height - wg) / rowCount;
+					rowHeight = (ClientRectangle.Height - topAreaHeight) / rowCount;
 				}
 			}
 		}
 
 		public void EnsureVisible(DateTime date, ScheduleAppointmentOwner owner)
 		{
-			if (!vy.Contains(date.Date))
+			if (!dates.Contains(date.Date))
 			{
 				if (Date.Date != date.Date)
 				{
@@ -568,23 +568,23 @@ namespace Janus.Windows.Schedule
 					Update();
 				}
 			}
-			if (wb == ScheduleView.DayView)
+			if (effectiveView == ScheduleView.DayView)
 			{
-				int row = (int)date.TimeOfDay.TotalMinutes / vs;
-				int visibleRows = (ClientRectangle.Height - wg) / xg;
-				if (yw != null)
+				int row = (int)date.TimeOfDay.TotalMinutes / minuteInterval;
+				int visibleRows = (ClientRectangle.Height - topAreaHeight) / rowHeight;
+				if (dayViewScroll != null)
 				{
-					int lastRow = yw.c() + visibleRows;
-					if (row < yw.c() || row >= lastRow)
+					int lastRow = dayViewScroll.c() + visibleRows;
+					if (row < dayViewScroll.c() || row >= lastRow)
 					{
 						base.j().d(row);
 					}
 				}
 				else
 				{
-					zc = row;
+					pendingFirstRow = row;
 				}
-				if (acw > 0)
+				if (dayColumns > 0)
 				{
 					JNSZ column = null;
 					if (ad() && owner != null)
@@ -595,7 +595,7 @@ namespace Janus.Windows.Schedule
 					{
 						column = c(date);
 					}
-					if (column != null && (column.c() < ze || column.c() > ze + acw - 1))
+					if (column != null && (column.c() < firstVisibleColumn || column.c() > firstVisibleColumn + dayColumns - 1))
 					{
 						base.i().d(column.c());
 						return;
@@ -619,24 +619,24 @@ namespace Janus.Windows.Schedule
 
 		public void EnsureVisible(DateTime date)
 		{
-			if (acw > 0)
+			if (dayColumns > 0)
 			{
-				EnsureVisible(date, abi);
+				EnsureVisible(date, custom_owner);
 				return;
 			}
-			if (!vy.Contains(date.Date))
+			if (!dates.Contains(date.Date))
 			{
 				Date = date;
-				wf = true;
+				needsRelayout = true;
 			}
-			if (wb == ScheduleView.DayView)
+			if (effectiveView == ScheduleView.DayView)
 			{
-				int row = (int)date.TimeOfDay.TotalMinutes / vs;
-				int visibleRows = (ClientRectangle.Height - wg) / xg;
-				if (yw != null)
+				int row = (int)date.TimeOfDay.TotalMinutes / minuteInterval;
+				int visibleRows = (ClientRectangle.Height - topAreaHeight) / rowHeight;
+				if (dayViewScroll != null)
 				{
-					int lastRow = yw.c() + visibleRows;
-					if (row < yw.c() || row >= lastRow)
+					int lastRow = dayViewScroll.c() + visibleRows;
+					if (row < dayViewScroll.c() || row >= lastRow)
 					{
 						base.j().d(row);
 						return;
@@ -644,88 +644,88 @@ namespace Janus.Windows.Schedule
 				}
 				else
 				{
-					zc = row;
+					pendingFirstRow = row;
 				}
 			}
 		}
 
 		public void EnsureVisible(TimeSpan time)
 		{
-			if (wb == ScheduleView.DayView && vy.Count > 0)
+			if (effectiveView == ScheduleView.DayView && dates.Count > 0)
 			{
-				EnsureVisible(vy[0].Add(time));
+				EnsureVisible(dates[0].Add(time));
 			}
 		}
 
 		private void EndAppointmentDrag()
 		{
-			if (yb != DragType.Move)
+			if (dragType != DragType.Move)
 			{
 				AppointmentChange change = AppointmentChange.EndTime;
-				if (yb == DragType.ResizeLeft)
+				if (dragType == DragType.ResizeLeft)
 				{
 					change = AppointmentChange.StartTime;
 				}
-				if (yc.StartTime != xk || yc.EndTime != xl)
+				if (dragAppointment.StartTime != dragStartTime || dragAppointment.EndTime != dragEndTime)
 				{
-					DateTime newStart = yc.afq;
-					DateTime newEnd = yc.afo;
-					yc.afq = xk;
-					yc.afo = xl;
-					yc.afb = xm;
+					DateTime newStart = dragAppointment.afq;
+					DateTime newEnd = dragAppointment.afo;
+					dragAppointment.afq = dragStartTime;
+					dragAppointment.afo = dragEndTime;
+					dragAppointment.afb = dragDisplayEnd;
 					bool cancel = false;
 					if (change == AppointmentChange.StartTime)
 					{
-						AppointmentChangeCancelEventArgs startArgs = new AppointmentChangeCancelEventArgs(yc, AppointmentChange.StartTime, newStart);
+						AppointmentChangeCancelEventArgs startArgs = new AppointmentChangeCancelEventArgs(dragAppointment, AppointmentChange.StartTime, newStart);
 						a(startArgs);
 						newStart = (DateTime)startArgs.ProposedValue;
 						cancel = startArgs.Cancel;
 					}
 					else if (change == AppointmentChange.EndTime)
 					{
-						AppointmentChangeCancelEventArgs endArgs = new AppointmentChangeCancelEventArgs(yc, AppointmentChange.EndTime, newEnd);
+						AppointmentChangeCancelEventArgs endArgs = new AppointmentChangeCancelEventArgs(dragAppointment, AppointmentChange.EndTime, newEnd);
 						a(endArgs);
 						newEnd = (DateTime)endArgs.ProposedValue;
 						cancel = endArgs.Cancel;
 					}
 					if (cancel)
 					{
-						a(yc.aex, yc, EditType.None);
+						a(dragAppointment.aex, dragAppointment, EditType.None);
 						Invalidate();
 						return;
 					}
-					yc.afq = newStart;
-					yc.afo = newEnd;
-					a(yc.aex, yc, EditType.Change);
-					a(yc, change);
+					dragAppointment.afq = newStart;
+					dragAppointment.afo = newEnd;
+					a(dragAppointment.aex, dragAppointment, EditType.Change);
+					a(dragAppointment, change);
 					return;
 				}
 			}
 			else
 			{
 				ArrayList selected = new ArrayList();
-				foreach (ScheduleAppointment appointment in abc)
+				foreach (ScheduleAppointment appointment in selectedAppointments)
 				{
 					selected.Add(appointment);
 				}
-				if (yc.StartTime != xk)
+				if (dragAppointment.StartTime != dragStartTime)
 				{
-					DateTime originalStart = yc.afq;
-					TimeSpan offset = xk.Subtract(yc.afq);
-					ScheduleAppointmentOwner owner = FindVisibleOwner(yc.Owner);
+					DateTime originalStart = dragAppointment.afq;
+					TimeSpan offset = dragStartTime.Subtract(dragAppointment.afq);
+					ScheduleAppointmentOwner owner = FindVisibleOwner(dragAppointment.Owner);
 					foreach (ScheduleAppointment appointment in selected)
 					{
 						DateTime start = appointment.StartTime.Add(offset);
 						DateTime end = start.Add(appointment.Duration);
 						appointment.afq = start;
 						appointment.afo = end;
-						if (xu != null)
+						if (dragOwner != null)
 						{
-							appointment.afp = xu.Value;
+							appointment.afp = dragOwner.Value;
 						}
 					}
-					offset = originalStart.Subtract(xk);
-					if (wb != ScheduleView.DayView)
+					offset = originalStart.Subtract(dragStartTime);
+					if (effectiveView != ScheduleView.DayView)
 					{
 						a(offset, CurrentOwner);
 					}
@@ -734,48 +734,48 @@ namespace Janus.Windows.Schedule
 						a(offset, owner);
 					}
 				}
-				else if (ad() && xu != null && !xu.a(yc.afp))
+				else if (ad() && dragOwner != null && !dragOwner.a(dragAppointment.afp))
 				{
-					object previousOwner = yc.Owner;
+					object previousOwner = dragAppointment.Owner;
 					foreach (ScheduleAppointment appointment in selected)
 					{
-						appointment.afp = xu.Value;
+						appointment.afp = dragOwner.Value;
 						DroppingAppointmentEventArgs args = new DroppingAppointmentEventArgs(appointment, appointment.StartTime, appointment.EndTime, previousOwner);
 						OnDroppingAppointment(args);
 						if (!args.Cancel)
 						{
 							appointment.Owner = previousOwner;
-							if (xu.a(appointment.Owner))
+							if (dragOwner.a(appointment.Owner))
 							{
-								wf = true;
+								needsRelayout = true;
 								a(appointment.aex, appointment, EditType.Change);
 							}
 						}
 						else
 						{
-							wf = true;
+							needsRelayout = true;
 						}
 					}
 				}
-				if (xj)
+				if (dropAsCopy)
 				{
-					xv = false;
-					foreach (ScheduleAppointment appointment in xo)
+					m_dontUpdateDataGridView = false;
+					foreach (ScheduleAppointment appointment in m_hasDragAppointments)
 					{
-						vv.a(appointment);
-						vw.a(appointment);
+						appointments.a(appointment);
+						filtered_apps.a(appointment);
 					}
-					xv = true;
-					foreach (ScheduleAppointment appointment in xo)
+					m_dontUpdateDataGridView = true;
+					foreach (ScheduleAppointment appointment in m_hasDragAppointments)
 					{
-						vv.Add(appointment);
+						appointments.Add(appointment);
 					}
 				}
 				else
 				{
-					if (xo != null)
+					if (m_hasDragAppointments != null)
 					{
-						foreach (ScheduleAppointment appointment in xo)
+						foreach (ScheduleAppointment appointment in m_hasDragAppointments)
 						{
 							appointment.f();
 						}
@@ -784,11 +784,11 @@ namespace Janus.Windows.Schedule
 					{
 						try
 						{
-							if (!xu.a(yc.afp))
+							if (!dragOwner.a(dragAppointment.afp))
 							{
 								foreach (ScheduleAppointment appointment in selected)
 								{
-									wf = true;
+									needsRelayout = true;
 									a(appointment.aex, appointment, EditType.Change);
 								}
 							}
@@ -808,13 +808,13 @@ namespace Janus.Windows.Schedule
 				switch (change)
 				{
 					case AppointmentChange.EndTime:
-						return aad != null;
+						return end_desc != null;
 					case AppointmentChange.StartTime:
-						return aac != null;
+						return start_desc != null;
 					case AppointmentChange.Owner:
-						return aab != null;
+						return owner_desc != null;
 					case AppointmentChange.Text:
-						return aae != null;
+						return text_desc != null;
 					default:
 						return false;
 				}
@@ -829,25 +829,25 @@ namespace Janus.Windows.Schedule
 				switch (change)
 				{
 					case AppointmentChange.EndTime:
-						if (aad != null && xh)
+						if (end_desc != null && throwing)
 						{
 							throw new InvalidOperationException("");
 						}
 						return true;
 					case AppointmentChange.StartTime:
-						if (aac != null && xh)
+						if (start_desc != null && throwing)
 						{
 							throw new InvalidOperationException("");
 						}
 						return true;
 					case AppointmentChange.Owner:
-						if (aab != null && xh)
+						if (owner_desc != null && throwing)
 						{
 							throw new InvalidOperationException("");
 						}
 						return true;
 					case AppointmentChange.Text:
-						if (aae != null && xh)
+						if (text_desc != null && throwing)
 						{
 							throw new InvalidOperationException("");
 						}
@@ -861,7 +861,7 @@ namespace Janus.Windows.Schedule
 
 		internal ScheduleAppointmentOwner FindOwner(object value)
 		{
-			foreach (ScheduleAppointmentOwner owner in vu)
+			foreach (ScheduleAppointmentOwner owner in owners)
 			{
 				if (owner.Value == value || owner.Value != null && owner.Value.Equals(value))
 				{
@@ -873,7 +873,7 @@ namespace Janus.Windows.Schedule
 
 		private ScheduleAppointmentOwner FindVisibleOwner(object value)
 		{
-			foreach (ScheduleAppointmentOwner owner in vt)
+			foreach (ScheduleAppointmentOwner owner in visibleOwners)
 			{
 				if (owner.a(value))
 				{
@@ -886,7 +886,7 @@ namespace Janus.Windows.Schedule
 		protected override void OnGiveFeedback(GiveFeedbackEventArgs e)
 		{
 			base.OnGiveFeedback(e);
-			if (zi)
+			if (m_resizingDayColumns)
 			{
 				if (ClientRectangle.Contains(PointToClient(Cursor.Position)))
 				{
@@ -897,12 +897,12 @@ namespace Janus.Windows.Schedule
 				e.UseDefaultCursors = true;
 				return;
 			}
-			if (xq)
+			if (m_dragging)
 			{
-				if (yb != DragType.Move)
+				if (dragType != DragType.Move)
 				{
 					e.UseDefaultCursors = false;
-					if (wb == ScheduleView.DayView)
+					if (effectiveView == ScheduleView.DayView)
 					{
 						a(Cursors.SizeNS);
 						return;
@@ -919,13 +919,13 @@ namespace Janus.Windows.Schedule
 		{
 			get
 			{
-				return xi;
+				return gridLineColor;
 			}
 			set
 			{
-				if (xi != value)
+				if (gridLineColor != value)
 				{
-					xi = value;
+					gridLineColor = value;
 					Invalidate();
 				}
 			}
@@ -933,7 +933,7 @@ namespace Janus.Windows.Schedule
 
 		public bool ShouldSerializeGridLineColor()
 		{
-			return !xi.Equals(SystemColors.ControlDarkDark);
+			return !gridLineColor.Equals(SystemColors.ControlDarkDark);
 		}
 
 		public void ResetGridLineColor()
@@ -947,13 +947,13 @@ namespace Janus.Windows.Schedule
 		{
 			get
 			{
-				return xw;
+				return showTimeHintOnAppointments;
 			}
 			set
 			{
-				if (xw != value)
+				if (showTimeHintOnAppointments != value)
 				{
-					xw = value;
+					showTimeHintOnAppointments = value;
 					Invalidate();
 				}
 			}
@@ -965,13 +965,13 @@ namespace Janus.Windows.Schedule
 		{
 			get
 			{
-				return xx;
+				return showMinutesInTimeNavigator;
 			}
 			set
 			{
-				if (xx != value)
+				if (showMinutesInTimeNavigator != value)
 				{
-					xx = value;
+					showMinutesInTimeNavigator = value;
 					Invalidate();
 				}
 			}
@@ -979,11 +979,11 @@ namespace Janus.Windows.Schedule
 
 		private bool HasDatesOutsideView(ArrayList dates)
 		{
-			if (yc.afq == xk)
+			if (dragAppointment.afq == dragStartTime)
 			{
 				foreach (DateTime date in dates)
 				{
-					if (!vy.Contains(date))
+					if (!this.dates.Contains(date))
 					{
 						return true;
 					}
@@ -994,11 +994,11 @@ namespace Janus.Windows.Schedule
 
 		protected override void OnGotFocus(EventArgs e)
 		{
-			if (!xy)
+			if (!hasFocus)
 			{
 				base.OnGotFocus(e);
 				Invalidate();
-				xy = true;
+				hasFocus = true;
 			}
 		}
 
@@ -1008,16 +1008,16 @@ namespace Janus.Windows.Schedule
 			{
 				base.OnLostFocus(e);
 				Invalidate();
-				xy = false;
+				hasFocus = false;
 			}
 		}
 
 		protected override void OnDragOver(DragEventArgs e)
 		{
 			base.OnDragOver(e);
-			if (xq && yb == DragType.Move)
+			if (m_dragging && dragType == DragType.Move)
 			{
-				if (xp && Control.ModifierKeys == Keys.Control)
+				if (dragCopyAllowed && Control.ModifierKeys == Keys.Control)
 				{
 					e.Effect = DragDropEffects.Copy;
 					return;
@@ -1030,11 +1030,11 @@ namespace Janus.Windows.Schedule
 		{
 			if ((keyData & ~Keys.Shift) == Keys.Down || (keyData & ~Keys.Shift) == Keys.Up || (keyData & ~Keys.Shift) == Keys.Left || (keyData & ~Keys.Shift) == Keys.Right)
 			{
-				return !acx;
+				return !ignoreNavigationKeys;
 			}
 			if ((keyData & ~Keys.Shift) == Keys.PageUp || (keyData & ~Keys.Shift) == Keys.PageDown || (keyData & ~Keys.Shift) == Keys.Home || (keyData & ~Keys.Shift) == Keys.End)
 			{
-				return !acx;
+				return !ignoreNavigationKeys;
 			}
 			return base.IsInputKey(keyData);
 		}
@@ -1053,14 +1053,14 @@ namespace Janus.Windows.Schedule
 			if (offset != TimeSpan.Zero)
 			{
 				DateTime start, end;
-				if (wb == ScheduleView.DayView)
+				if (effectiveView == ScheduleView.DayView)
 				{
 					if (key == Keys.Up || key == Keys.Down)
 					{
-						if (yn.Date == yn.Add(offset).Date)
+						if (selectionFocus.Date == selectionFocus.Add(offset).Date)
 						{
-							start = yn.Add(offset);
-							end = start.AddMinutes(vs);
+							start = selectionFocus.Add(offset);
+							end = start.AddMinutes(minuteInterval);
 						}
 						else
 						{
@@ -1069,11 +1069,11 @@ namespace Janus.Windows.Schedule
 					}
 					else
 					{
-						start = yn.Add(offset);
-						end = start.AddMinutes(vs);
+						start = selectionFocus.Add(offset);
+						end = start.AddMinutes(minuteInterval);
 						if (key == Keys.Left)
 						{
-							if (!vy.Contains(start.Date))
+							if (!dates.Contains(start.Date))
 							{
 								MovePrevious();
 								if (View == ScheduleView.WorkWeek)
@@ -1081,7 +1081,7 @@ namespace Janus.Windows.Schedule
 									try
 									{
 										TimeSpan duration = end.Subtract(start);
-										start = vy[vy.Count - 1].Date.Add(start.TimeOfDay);
+										start = dates[dates.Count - 1].Date.Add(start.TimeOfDay);
 										end = start.Add(duration);
 									}
 									catch
@@ -1090,13 +1090,13 @@ namespace Janus.Windows.Schedule
 								}
 							}
 						}
-						else if (!vy.Contains(start.Date))
+						else if (!dates.Contains(start.Date))
 						{
 							MoveNext();
 							if (View == ScheduleView.WorkWeek)
 							{
 								TimeSpan duration = end.Subtract(start);
-								start = vx.Date.Add(start.TimeOfDay);
+								start = firstDate.Date.Add(start.TimeOfDay);
 								end = start.Add(duration);
 							}
 						}
@@ -1104,19 +1104,19 @@ namespace Janus.Windows.Schedule
 				}
 				else
 				{
-					start = yn.Add(offset);
+					start = selectionFocus.Add(offset);
 					end = start.AddDays(1);
 				}
-				if (start < aay)
+				if (start < minDate)
 				{
 					return;
 				}
-				if (start.Date > aax)
+				if (start.Date > maxDate)
 				{
 					return;
 				}
-				yn = start;
-				ya = start;
+				selectionFocus = start;
+				selectionAnchor = start;
 				a(new DateRange(start, end));
 				ScrollToSelection(key);
 				Invalidate();
@@ -1126,7 +1126,7 @@ namespace Janus.Windows.Schedule
 
 		private void ScrollToSelection(Keys key)
 		{
-			if (wb != ScheduleView.DayView)
+			if (effectiveView != ScheduleView.DayView)
 			{
 				switch (key)
 				{
@@ -1134,10 +1134,10 @@ namespace Janus.Windows.Schedule
 					case Keys.Up:
 					case Keys.Shift | Keys.Left:
 					case Keys.Shift | Keys.Up:
-						if (ya.Date < DateRange.Start.Date)
+						if (selectionAnchor.Date < DateRange.Start.Date)
 						{
-							f(za - 1);
-							base.j().d(za);
+							f(scrollWeekOrigin - 1);
+							base.j().d(scrollWeekOrigin);
 							return;
 						}
 						break;
@@ -1145,10 +1145,10 @@ namespace Janus.Windows.Schedule
 					case Keys.Down:
 					case Keys.Shift | Keys.Right:
 					case Keys.Shift | Keys.Down:
-						if (ya > DateRange.End)
+						if (selectionAnchor > DateRange.End)
 						{
-							f(za + 1);
-							base.j().d(za);
+							f(scrollWeekOrigin + 1);
+							base.j().d(scrollWeekOrigin);
 							return;
 						}
 						break;
@@ -1156,37 +1156,37 @@ namespace Janus.Windows.Schedule
 			}
 			else
 			{
-				TimeSpan lastVisibleTime = yt.Add(new TimeSpan(0, base.j().c() * vs, 0));
-				if (yh.End.TimeOfDay > lastVisibleTime)
+				TimeSpan lastVisibleTime = firstVisibleTime.Add(new TimeSpan(0, base.j().c() * minuteInterval, 0));
+				if (m_selectedDateRange.End.TimeOfDay > lastVisibleTime)
 				{
 					JNSAT scrollBar = base.j();
 					scrollBar.d(scrollBar.f() + 1);
 				}
-				else if (yh.End.TimeOfDay == TimeSpan.Zero)
+				else if (m_selectedDateRange.End.TimeOfDay == TimeSpan.Zero)
 				{
-					if (yh.End > yh.Start)
+					if (m_selectedDateRange.End > m_selectedDateRange.Start)
 					{
 						JNSAT scrollBar = base.j();
 						scrollBar.d(scrollBar.f() + 1);
 					}
 				}
-				else if (yh.Start.TimeOfDay < yt)
+				else if (m_selectedDateRange.Start.TimeOfDay < firstVisibleTime)
 				{
 					JNSAT scrollBar = base.j();
 					scrollBar.d(scrollBar.f() - 1);
 				}
-				if (acw > 1)
+				if (dayColumns > 1)
 				{
 					int columnsPerDay = 1;
 					if (ad())
 					{
-						columnsPerDay = vt.Count;
+						columnsPerDay = visibleOwners.Count;
 					}
 					int dayIndex = 0;
 					bool found = false;
-					foreach (DateTime date in vy)
+					foreach (DateTime date in dates)
 					{
-						if (date.Date == yh.Start.Date)
+						if (date.Date == m_selectedDateRange.Start.Date)
 						{
 							found = true;
 							break;
@@ -1198,11 +1198,11 @@ namespace Janus.Windows.Schedule
 						int column = base.i().f();
 						if (column > 0)
 						{
-							if (vt.Count > 0)
+							if (visibleOwners.Count > 0)
 							{
-								while (column >= vt.Count)
+								while (column >= visibleOwners.Count)
 								{
-									column -= vt.Count;
+									column -= visibleOwners.Count;
 								}
 							}
 							else
@@ -1222,34 +1222,34 @@ namespace Janus.Windows.Schedule
 			if (backward)
 			{
 				date = GetDateAt(ClientRectangle.Left + 1, column.qj.Top);
-				if (date != ya.Date)
+				if (date != selectionAnchor.Date)
 				{
 					return date;
 				}
-				f(za - 1);
-				base.j().d(za);
+				f(scrollWeekOrigin - 1);
+				base.j().d(scrollWeekOrigin);
 				d((Graphics)null);
 				date = GetDateAt(g() - 1, column.qj.Top);
-				if (date < ya.Date)
+				if (date < selectionAnchor.Date)
 				{
 					return date;
 				}
-				return ya;
+				return selectionAnchor;
 			}
 			date = GetDateAt(g() - 1, column.qj.Top);
-			if (date != ya.Date)
+			if (date != selectionAnchor.Date)
 			{
 				return date;
 			}
-			f(za + 1);
-			base.j().d(za);
+			f(scrollWeekOrigin + 1);
+			base.j().d(scrollWeekOrigin);
 			d((Graphics)null);
 			date = GetDateAt(ClientRectangle.Left + 1, column.qj.Top);
-			if (date > ya.Date)
+			if (date > selectionAnchor.Date)
 			{
 				return date;
 			}
-			return ya;
+			return selectionAnchor;
 		}
 	}
 }

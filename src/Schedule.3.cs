@@ -49,7 +49,7 @@ namespace Janus.Windows.Schedule
 					return null;
 				}
 				ScheduleAppointmentDisplay found = null;
-				foreach (ScheduleAppointmentDisplay display in this.m_topLeftAppointmentColumns)
+				foreach (ScheduleAppointmentDisplay display in this.appointmentItems)
 				{
 					if (display.Appointment.Equals(this.m_hoverAppointment))
 					{
@@ -60,9 +60,9 @@ namespace Janus.Windows.Schedule
 						}
 					}
 				}
-				if (this.m_view == ScheduleView.DayView)
+				if (this.effectiveView == ScheduleView.DayView)
 				{
-					foreach (ScheduleAppointmentDisplay display in this.m_bottomRightAppointmentColumns)
+					foreach (ScheduleAppointmentDisplay display in this.allDayItems)
 					{
 						if (display.Appointment.Equals(this.m_hoverAppointment))
 						{
@@ -127,13 +127,13 @@ namespace Janus.Windows.Schedule
 		/// </summary>
 		private int BottomRightRowsOffset()
 		{
-			int rowsOffset = this.m_calendarHeight * 2 + 2;
+			int rowsOffset = this.rowHeight * 2 + 2;
 			if (this.ShouldShowHeaders() && this.m_showColumnHeaders)
 			{
-				rowsOffset = rowsOffset + this.m_calendarHeight; 
+				rowsOffset = rowsOffset + this.rowHeight; 
 			}
 			int visibleAppointments = 0;
-			foreach (ScheduleAppointmentDisplay appointmentColumn in this.m_bottomRightAppointmentColumns)
+			foreach (ScheduleAppointmentDisplay appointmentColumn in this.allDayItems)
 			{
 				if (appointmentColumn.Bounds.Bottom > rowsOffset)
 				{
@@ -160,35 +160,35 @@ namespace Janus.Windows.Schedule
 		{
 			int additionalDays = 0;
 
-			if (this.m_view == ScheduleView.MonthView)
+			if (this.effectiveView == ScheduleView.MonthView)
 			{
 				// Month view pages by the whole shown period: 5 weeks move 35 days.
 				additionalDays = this.m_weeks * 7;
-				this.Date = this.m_actualDate.AddDays(additionalDays);
+				this.Date = this.firstDate.AddDays(additionalDays);
 			}
 			else if (this.View == ScheduleView.WeekView)
 			{
 				additionalDays = 7;
-				this.Date = this.m_actualDate.AddDays(additionalDays);
+				this.Date = this.firstDate.AddDays(additionalDays);
 			}
 			else if (this.View == ScheduleView.DayView)
 			{
 				// Day view slides the shown dates by one day and keeps their count. Nothing
 				// happens past MaxDate.
-				if (this.m_dates.Count > 0)
+				if (this.dates.Count > 0)
 				{
-					DateTime newDate = this.m_dates[this.m_dates.Count-1].AddDays(1);
+					DateTime newDate = this.dates[this.dates.Count-1].AddDays(1);
 					if (newDate > this.MaxDate)
 					{
 						return;
 					}
-					this.m_dates.RemoveAt(0);
-					this.m_dates.Add(newDate);
+					this.dates.RemoveAt(0);
+					this.dates.Add(newDate);
 				}
 			}
 			else
 			{
-				this.Date = this.m_actualDate.AddDays(7);
+				this.Date = this.firstDate.AddDays(7);
 			}
 		}
 
@@ -199,34 +199,34 @@ namespace Janus.Windows.Schedule
 		{
 			int additionalDays = 0;
 
-			if (this.m_view == ScheduleView.MonthView)
+			if (this.effectiveView == ScheduleView.MonthView)
 			{
 				additionalDays = this.m_weeks * 7;
-				this.Date = this.m_actualDate.AddDays(-additionalDays);
+				this.Date = this.firstDate.AddDays(-additionalDays);
 			}
-			else if (this.m_view == ScheduleView.WeekView)
+			else if (this.effectiveView == ScheduleView.WeekView)
 			{
 				additionalDays = 7;	
-				this.Date = this.m_actualDate.AddDays(-additionalDays);
+				this.Date = this.firstDate.AddDays(-additionalDays);
 			}
 			else if (this.View == ScheduleView.DayView)
 			{
-				if (this.m_dates.Count > 0)
+				if (this.dates.Count > 0)
 				{
 					// Going back drops the last date and adds the day before the first. Nothing
 					// happens before MinDate.
-					DateTime newDate = this.m_dates[0].AddDays(-1);
+					DateTime newDate = this.dates[0].AddDays(-1);
 					if (newDate < this.MinDate)
 					{
 						return;
 					}
-					this.m_dates.RemoveAt(this.m_dates.Count-1);
-					this.m_dates.Add(newDate);
+					this.dates.RemoveAt(this.dates.Count-1);
+					this.dates.Add(newDate);
 				}
 			}
 			else
 			{
-				this.Date = this.m_actualDate.AddDays(-7);
+				this.Date = this.firstDate.AddDays(-7);
 			}	
 		}
 
@@ -260,7 +260,7 @@ namespace Janus.Windows.Schedule
 					// Weeks is capped by the number of weeks in MinDate..MaxDate, with a partial
 					// week rounded up: 20 days give 3 weeks. The capped value goes back through
 					// this setter.
-					int days = (int)this.m_maxDate.Subtract(this.m_minDate).TotalDays;
+					int days = (int)this.maxDate.Subtract(this.minDate).TotalDays;
 		
 					if ((days / 7) < this.m_weeks)
 					{
@@ -278,7 +278,7 @@ namespace Janus.Windows.Schedule
 
 		private DateTime GetEndDate(DateTime dt)
 		{
-			if (this.m_view != ScheduleView.DayView)
+			if (this.effectiveView != ScheduleView.DayView)
 			{
                 // Last day of the week holding dt, six days after its start.
                 return this.GetStartDate(dt).AddDays(6);
@@ -291,15 +291,15 @@ namespace Janus.Windows.Schedule
 
 		private DateTime GetStartDate(DateTime dt)
 		{
-			if (this.m_view != ScheduleView.DayView)
+			if (this.effectiveView != ScheduleView.DayView)
 			{
 				int rowsOffset;
 				int startDay = this.GetDayIndex(dt.DayOfWeek);
 				// In compressed-weekend or week view a Sunday week start is treated as Monday. As
 				// a side effect this also sets m_workFirstDayOfWeek.
-				if ((this.m_compressWeekend == true) || (this.m_view == ScheduleView.WeekView))
+				if ((this.m_compressWeekend == true) || (this.effectiveView == ScheduleView.WeekView))
 				{
-					if ((this.m_view != ScheduleView.DayView) && (this.m_firstDayOfWeek == ScheduleDayOfWeek.Sunday))
+					if ((this.effectiveView != ScheduleView.DayView) && (this.m_firstDayOfWeek == ScheduleDayOfWeek.Sunday))
 					{
 						this.m_workFirstDayOfWeek = ScheduleDayOfWeek.Monday;
 						startDay = this.GetDayIndex(dt.DayOfWeek);
@@ -339,9 +339,9 @@ namespace Janus.Windows.Schedule
 			else
 			{
 				// Day view only clamps to MinDate and does no week alignment.
-				if (dt.Date < this.m_minDate.Date)
+				if (dt.Date < this.minDate.Date)
 				{
-					return this.m_minDate;
+					return this.minDate;
 				}
 				return dt;
 			}
@@ -349,32 +349,32 @@ namespace Janus.Windows.Schedule
 
 		private void CalculateDateRange()
 		{
-			if (this.m_useFixedDates)
+			if (this.isWorkWeek)
 			{
-				this.CalculateFixedDates(this.m_actualDate);
+				this.CalculateFixedDates(this.firstDate);
 				return;
 			}
 
 			int days = 7;
 			DateRange oldRange = this.DateRange;
-			this.m_dates.ClearDates();
-			if (this.m_view == ScheduleView.MonthView)
+			this.dates.ClearDates();
+			if (this.effectiveView == ScheduleView.MonthView)
 			{
 				days = this.m_weeks * 7;
 			}
-			this.m_actualDate = this.GetStartDate(this.m_actualDate);
-			DateTime date = this.m_actualDate;
+			this.firstDate = this.GetStartDate(this.firstDate);
+			DateTime date = this.firstDate;
 			// If the period would run past the week holding MaxDate, this steps back a week
 			// through Date and stops. The date list stays cleared at this point.
-			if (this.m_actualDate.AddDays(days - 1) > this.GetEndDate(this.m_maxDate))
+			if (this.firstDate.AddDays(days - 1) > this.GetEndDate(this.maxDate))
 			{
-				this.Date = this.m_actualDate.AddDays(-7);
+				this.Date = this.firstDate.AddDays(-7);
 				return;
 			}
 			// Likewise, a start before MinDate's week snaps to that week.
-			if (this.m_actualDate < this.GetStartDate(this.m_minDate))
+			if (this.firstDate < this.GetStartDate(this.minDate))
 			{
-				this.Date = this.GetStartDate(this.m_minDate);
+				this.Date = this.GetStartDate(this.minDate);
 				return;
 			}
 			for (int i = 0; i < days; i++)
@@ -390,7 +390,7 @@ namespace Janus.Windows.Schedule
 			{
 				this.OnDatesChanged(EventArgs.Empty);
 				this.m_datesChanged = true;
-				this.m_needsSave = true;
+				this.needsRelayout = true;
 			}
 		}
 
@@ -543,13 +543,13 @@ namespace Janus.Windows.Schedule
 			bool datesFit = true;
 			string headerText;
 			ScheduleFormatStyle headerStyle = new ScheduleFormatStyle(this.m_columnFormatStyle);
-			foreach (ScheduleColumnHeader column in this.m_appointmentColumns)
+			foreach (ScheduleColumnHeader column in this.columns)
 			{
 				headerText = column.Date.ToLongDateString();
 				Rectangle bounds = column.Bounds;
 				// One header cell per day column, one calendar row high. A cell reaching past the
 				// client width is narrowed by one pixel.
-				bounds.Height = this.m_calendarHeight;
+				bounds.Height = this.rowHeight;
 				if (bounds.Right > this.GetClientWidth())
 				{
 					bounds.Width -= 1;
@@ -566,11 +566,11 @@ namespace Janus.Windows.Schedule
 			}
 			// A custom header format always wins. Otherwise short dates replace long ones when any
 			// long date did not fit.
-			if (this.m_dateHeaderFormat != "")
+			if (this.customDateFormat != "")
 			{
 				foreach (ScheduleHeaderCell cell in this.m_calendarHeaders)
 				{
-					cell.Text = cell.Date.Date.ToString(this.m_dateHeaderFormat, Application.CurrentCulture);
+					cell.Text = cell.Date.Date.ToString(this.customDateFormat, Application.CurrentCulture);
 				}
 			}
 			else if (!datesFit)
@@ -716,8 +716,8 @@ namespace Janus.Windows.Schedule
 			this.CalculateDateRange();						
 			this.VerifyAppointmentColumns();
 												
-			int headerHeight = this.m_calendarHeight;
-			this.SetScrollRange(0, 104, 1, this.m_scrollValue);
+			int headerHeight = this.rowHeight;
+			this.SetScrollRange(0, 104, 1, this.scrollWeekOrigin);
 			base.ShowScrollBar(true);
 			int rowsOffset = 0;
 			int columnsOffset = this.ClientRectangle.Top;
@@ -745,7 +745,7 @@ namespace Janus.Windows.Schedule
 			remainder++;
 			heightRemainder++;
 
-			this.m_appointmentColumns.Clear();
+			this.columns.Clear();
 			Rectangle newRect = Rectangle.Empty;
 			int rowHeight = rowsOffset / 2;
 			int rowRemainder = rowsOffset % 2;
@@ -754,7 +754,7 @@ namespace Janus.Windows.Schedule
 			int offset = this.ClientRectangle.Left;
 			this.m_calendarHeaders = new ScheduleColumnHeadersCollection();
 			this.m_rectangleClient = this.ClientRectangle;
-			foreach (DateTime dt in this.m_dates)
+			foreach (DateTime dt in this.dates)
 			{
 				if (columnsAdded == 2)
 				{
@@ -826,7 +826,7 @@ namespace Janus.Windows.Schedule
 
 				// Dates outside MinDate..MaxDate get no footer, and the mouse handlers refuse to
 				// select columns without one.
-				if ((dt < this.m_minDate) || (dt > this.m_maxDate))
+				if ((dt < this.minDate) || (dt > this.maxDate))
 				{
 					dtc.ShowFooter = false;
 				}
@@ -839,7 +839,7 @@ namespace Janus.Windows.Schedule
 				{
 					dtc.Owner = this.CurrentOwner;
 				}
-				this.m_appointmentColumns.Add(dtc);
+				this.columns.Add(dtc);
 			}
 			// CreateDateHeaders reads the columns built by the loop above, so it must run after
 			// it.
@@ -851,7 +851,7 @@ namespace Janus.Windows.Schedule
 				g = null;
 			}
 			
-			m_invalidating = false;
+			layoutPending = false;
 		}
 
 		private ScheduleHourRangeCollection CreateCollection(DateTime dt, ScheduleAppointmentOwner owner)
@@ -890,7 +890,7 @@ namespace Janus.Windows.Schedule
 		private void GenerateAppointment(int rowIndex)
 		{
 			ScheduleAppointment appointment = null;
-			if (this.m_appointmentsBindingContext != null)
+			if (this.start_desc != null)
 			{
 				object startDate, endDate, descValue;
 				object owner = null;
@@ -899,30 +899,30 @@ namespace Janus.Windows.Schedule
 				string description = string.Empty;
 				// A null or DBNull start leaves DateTime.MinValue. The casts throw when a bound
 				// field holds another type.
-				startDate = this.m_appointmentsBindingContext.GetValue(this.m_bindingManagerBase.List[rowIndex]);
+				startDate = this.start_desc.GetValue(this.currency_manager.List[rowIndex]);
 				if ((startDate != null) && (startDate != System.DBNull.Value))
 				{
 					start = (DateTime) startDate;
 				}
-				if (this.m_endBindingContext != null)
+				if (this.end_desc != null)
 				{
-					endDate = this.m_endBindingContext.GetValue(this.m_bindingManagerBase.List[rowIndex]);
+					endDate = this.end_desc.GetValue(this.currency_manager.List[rowIndex]);
 					if ((endDate != null) && (endDate != DBNull.Value))
 					{
 						end = (DateTime) endDate;
 					}
 				}
-				if (this.m_descriptionBindingContext != null)
+				if (this.text_desc != null)
 				{
-					descValue = this.m_descriptionBindingContext.GetValue(this.m_bindingManagerBase.List[rowIndex]);
+					descValue = this.text_desc.GetValue(this.currency_manager.List[rowIndex]);
 					if ((descValue != null) && (descValue != DBNull.Value))
 					{
 						description = (string) descValue;
 					}
 				}
-				if (this.m_ownerBindingContext != null)
+				if (this.owner_desc != null)
 				{
-					owner = this.m_ownerBindingContext.GetValue(this.m_bindingManagerBase.List[rowIndex]);
+					owner = this.owner_desc.GetValue(this.currency_manager.List[rowIndex]);
 				}
 				// Without an end date the start-only constructor is used.
 				if (end != DateTime.MinValue)
@@ -943,18 +943,18 @@ namespace Janus.Windows.Schedule
 			if (appointment != null)
 			{
 				// Row and Schedule are set only for the insert and cleared after it.
-				appointment.Row = this.m_bindingManagerBase.List[rowIndex];
+				appointment.Row = this.currency_manager.List[rowIndex];
 				appointment.Schedule = this;
 				// Rows before the last are inserted at their own index; the last row is appended.
 				if (rowIndex < (this.m_appointmentList.Count -1))
 				{
-					this.m_needsSave = true;
-					this.m_schedule.Insert(rowIndex, appointment);
+					this.needsRelayout = true;
+					this.appointments.Insert(rowIndex, appointment);
 				}
 				else
 				{					
-					this.m_needsSave = true;
-					this.m_schedule.Add(appointment);					
+					this.needsRelayout = true;
+					this.appointments.Add(appointment);					
 				}
 				appointment.Row = null;
 				appointment.Schedule = null;
@@ -964,7 +964,7 @@ namespace Janus.Windows.Schedule
 		private void LoadData()
 		{
 			// A missing source leaves the current appointments untouched; an emptied one clears them.
-			if (this.m_bindingManagerBase != null)
+			if (this.currency_manager != null)
 			{
 					ResetAppointments();					
 			}
@@ -973,7 +973,7 @@ namespace Janus.Windows.Schedule
 		private void DeleteAppointment(ScheduleAppointment appointment)
 		{
 			// Read-only or unbound schedules do nothing.
-			if ((this.m_readOnly == false) && (this.m_bindingManagerBase != null))
+			if ((this.m_readOnly == false) && (this.currency_manager != null))
 			{								
 				this.m_dontUpdateDataGridView = false;
 				try
@@ -986,7 +986,7 @@ namespace Janus.Windows.Schedule
 					}
 					else
 					{
-						row = this.m_bindingManagerBase.List[appointment.Index];
+						row = this.currency_manager.List[appointment.Index];
 					}
 
 					// Editable rows are wrapped in BeginEdit/EndEdit around the removal.
@@ -995,7 +995,7 @@ namespace Janus.Windows.Schedule
 						((IEditableObject)row).BeginEdit();
 					}
 
-					this.m_bindingManagerBase.RemoveAt(appointment.Index);
+					this.currency_manager.RemoveAt(appointment.Index);
 
 					if (row is IEditableObject)
 					{
@@ -1050,13 +1050,13 @@ namespace Janus.Windows.Schedule
 				if (this.m_allowAppointmentDrag != value)
 				{					
 					this.m_allowAppointmentDrag = value;
-					foreach (ScheduleAppointmentDisplay column in this.m_topLeftAppointmentColumns)
+					foreach (ScheduleAppointmentDisplay column in this.appointmentItems)
 					{
 						column.AllowAppointmentDrag = value;
 					}
-					if (this.m_view == ScheduleView.DayView)
+					if (this.effectiveView == ScheduleView.DayView)
 					{
-						foreach (ScheduleAppointmentDisplay column in this.m_bottomRightAppointmentColumns)
+						foreach (ScheduleAppointmentDisplay column in this.allDayItems)
 						{
 							column.AllowAppointmentDrag = value;
 						}
@@ -1079,13 +1079,13 @@ namespace Janus.Windows.Schedule
 				if (this.m_allowEdit != value)
 				{					
 					this.m_allowEdit = value;
-					foreach (ScheduleAppointmentDisplay column in this.m_topLeftAppointmentColumns)
+					foreach (ScheduleAppointmentDisplay column in this.appointmentItems)
 					{						
 						column.AllowAppointmentEdit = value;
 					}
-					if (this.m_view == ScheduleView.DayView)
+					if (this.effectiveView == ScheduleView.DayView)
 					{
-						foreach (ScheduleAppointmentDisplay column in this.m_bottomRightAppointmentColumns)
+						foreach (ScheduleAppointmentDisplay column in this.allDayItems)
 						{							
 							column.AllowAppointmentEdit = value;
 						}
@@ -1104,17 +1104,17 @@ namespace Janus.Windows.Schedule
 			if (bounds.Height > this.Height - this.m_ownerHeaderBounds.Height)
 			{
 				bounds.Height = this.Height - this.m_ownerHeaderBounds.Height;
-				bounds.Height -= bounds.Height % this.m_calendarHeight;
+				bounds.Height -= bounds.Height % this.rowHeight;
 				bounds.Height += this.m_borderWidth * 2;
 				((ScrollableBase)this.m_ownerDropDown).ShowScrollBar(true);
-				int visibleRows = bounds.Height / this.m_calendarHeight;
-				this.m_ownerDropDown.SetScrollRange(0, this.m_owners.Count - 1, visibleRows, 0);
+				int visibleRows = bounds.Height / this.rowHeight;
+				this.m_ownerDropDown.SetScrollRange(0, this.owners.Count - 1, visibleRows, 0);
 			}
 			else
 			{
 				((ScrollableBase)this.m_ownerDropDown).ShowScrollBar(false);
 			}
-			this.m_ownerDropDown.Drop(bounds, this, this.m_owners, this.m_calendarHeight);
+			this.m_ownerDropDown.Drop(bounds, this, this.owners, this.rowHeight);
 			this.m_ownerDropDown.Capture = capture;
 		}
 
@@ -1154,7 +1154,7 @@ namespace Janus.Windows.Schedule
 		{
 			// An appointment can be edited only if it belongs to this schedule and editing is
 			// allowed. Any current edit ends first.
-			if ((this.AllowEdit == true) && (this.m_schedule.Contains(appointment) == true))
+			if ((this.AllowEdit == true) && (this.appointments.Contains(appointment) == true))
 			{
 				this.EndEditAppointment();
 				this.m_appointmentBeingEdited = appointment;
@@ -1165,15 +1165,15 @@ namespace Janus.Windows.Schedule
 				// search repeated. If there is still none, no editor opens.
 				if (display == null)
 				{
-					if (this.m_view == ScheduleView.DayView)
+					if (this.effectiveView == ScheduleView.DayView)
 					{
 						this.LayoutDayAppointments();
 					}
-                    else if (this.m_view == ScheduleView.WeekView)
+                    else if (this.effectiveView == ScheduleView.WeekView)
 					{
 						this.LayoutAppointments();
 					}
-					else if (this.m_view == ScheduleView.MonthView)
+					else if (this.effectiveView == ScheduleView.MonthView)
 					{
 						this.LayoutMonthAppointments();
 					}
@@ -1203,7 +1203,7 @@ namespace Janus.Windows.Schedule
 			}
 			else
 			{
-				foreach (ScheduleAppointmentDisplay display in this.m_topLeftAppointmentColumns)
+				foreach (ScheduleAppointmentDisplay display in this.appointmentItems)
 				{
 					if (display.Bounds.Contains(e.X, e.Y))
 					{
@@ -1215,9 +1215,9 @@ namespace Janus.Windows.Schedule
 				}
 			}
 
-			if (this.m_view == ScheduleView.DayView)
+			if (this.effectiveView == ScheduleView.DayView)
 			{
-				foreach (ScheduleAppointmentDisplay display in this.m_bottomRightAppointmentColumns)
+				foreach (ScheduleAppointmentDisplay display in this.allDayItems)
 				{
 					if (display.Bounds.Contains(e.X, e.Y))
 					{
@@ -1266,11 +1266,11 @@ namespace Janus.Windows.Schedule
 				return;
 			}
 
-			if (this.m_allowDayResize && (this.m_appointmentColumns.Count > 1) && (this.m_view == ScheduleView.DayView) && (this.m_hasDragAppointments.Count == 0))
+			if (this.m_allowDayResize && (this.columns.Count > 1) && (this.effectiveView == ScheduleView.DayView) && (this.m_hasDragAppointments.Count == 0))
 			{
 				if (this.GetAppointmentAt(e.X, e.Y) == null)
 				{
-					foreach (ScheduleColumnHeader column in this.m_appointmentColumns)
+					foreach (ScheduleColumnHeader column in this.columns)
 					{
 						// The splitter hit zone is the 5 pixels left of each column's edge. It
 						// applies only with several day columns and not over an appointment.
@@ -1293,13 +1293,13 @@ namespace Janus.Windows.Schedule
 				this.SetHotHeader(hotCell);
 			}
 
-			if ((e.Button == MouseButtons.Left) && this.m_multiSelect && (this.m_selectionStart != DateTime.MinValue) && !this.m_canDrag && !this.m_dragging && this.m_mouseLeftDown)
+			if ((e.Button == MouseButtons.Left) && this.m_multiSelect && (this.selectionAnchor != DateTime.MinValue) && !this.m_canDrag && !this.m_dragging && this.m_mouseLeftDown)
 			{
 				DateTime time = DateTime.MinValue;
-				if (this.m_view == ScheduleView.DayView)
+				if (this.effectiveView == ScheduleView.DayView)
 				{
 					this.ScrollToPoint(point);
-					if ((this.m_hourHeaderCell == null) || !this.m_hourHeaderCell.Bounds.Contains(e.X, e.Y))
+					if ((this.allDayPanel == null) || !this.allDayPanel.Bounds.Contains(e.X, e.Y))
 					{
 						DateTime pointTime = this.CalculateTime(point);
 						if (pointTime != DateTime.MinValue)
@@ -1335,18 +1335,18 @@ namespace Janus.Windows.Schedule
 				// slot selected.
 				if (time != DateTime.MinValue)
 				{
-					if (time < this.m_selectionStart)
+					if (time < this.selectionAnchor)
 					{
 						if (time != this.m_selectedDateRange.Start)
 						{
 							this.InvalidateSelection();
-							if (this.m_view == ScheduleView.DayView)
+							if (this.effectiveView == ScheduleView.DayView)
 							{
-								this.SetSelectedRange(time, this.m_selectionStart.AddMinutes(this.m_timeInterval));
+								this.SetSelectedRange(time, this.selectionAnchor.AddMinutes(this.minuteInterval));
 							}
 							else
 							{
-								this.SetSelectedRange(time, this.m_selectionStart.AddDays(1));
+								this.SetSelectedRange(time, this.selectionAnchor.AddDays(1));
 							}
 							this.InvalidateSelection();
 						}
@@ -1354,13 +1354,13 @@ namespace Janus.Windows.Schedule
 					else if ((time != this.m_selectedDateRange.Start) || (time != this.m_selectedDateRange.End))
 					{
 						this.InvalidateSelection();
-						if (this.m_view == ScheduleView.DayView)
+						if (this.effectiveView == ScheduleView.DayView)
 						{
-							this.SetSelectedRange(this.m_selectionStart, time.AddMinutes(this.m_timeInterval));
+							this.SetSelectedRange(this.selectionAnchor, time.AddMinutes(this.minuteInterval));
 						}
 						else
 						{
-							this.SetSelectedRange(this.m_selectionStart, time.AddDays(1));
+							this.SetSelectedRange(this.selectionAnchor, time.AddDays(1));
 						}
 						this.InvalidateSelection();
 					}
@@ -1388,7 +1388,7 @@ namespace Janus.Windows.Schedule
 		protected override void OnMouseWheel(MouseEventArgs e)
 		{
 			base.OnMouseWheel(e);
-			if (this.Created && (this.ClientRectangle.Width > 0) && (this.ClientRectangle.Height > 0) && !this.m_wheelDisabled && (this.m_view != ScheduleView.DayView))
+			if (this.Created && (this.ClientRectangle.Width > 0) && (this.ClientRectangle.Height > 0) && !this.m_wheelDisabled && (this.effectiveView != ScheduleView.DayView))
 			{
 				// Each wheel event moves one scroll step whatever its delta. Day view ignores the
 				// wheel here.
@@ -1396,12 +1396,12 @@ namespace Janus.Windows.Schedule
 				{
 					if (base.IsScrollBarVisible())
 					{
-						this.SetScrollValue(this.m_scrollValue + 1);
+						this.SetScrollValue(this.scrollWeekOrigin + 1);
 					}
 				}
 				else if ((e.Delta > 0) && base.IsScrollBarVisible())
 				{
-					this.SetScrollValue(this.m_scrollValue - 1);
+					this.SetScrollValue(this.scrollWeekOrigin - 1);
 				}
 			}
 		}
@@ -1437,7 +1437,7 @@ namespace Janus.Windows.Schedule
 					this.HoverDisplay.MouseDown = false;
 				}
 
-				foreach (ScheduleAppointmentDisplay column in this.m_topLeftAppointmentColumns)
+				foreach (ScheduleAppointmentDisplay column in this.appointmentItems)
 				{
 					if (column.Bounds.Contains(e.X, e.Y))
 					{
@@ -1449,9 +1449,9 @@ namespace Janus.Windows.Schedule
 					}						
 				}
 
-				if ((this.m_view == ScheduleView.DayView))
+				if ((this.effectiveView == ScheduleView.DayView))
 				{
-					foreach (ScheduleAppointmentDisplay column in this.m_bottomRightAppointmentColumns)
+					foreach (ScheduleAppointmentDisplay column in this.allDayItems)
 					{
 						if (column.Bounds.Contains(e.X, e.Y))
 						{
@@ -1490,7 +1490,7 @@ namespace Janus.Windows.Schedule
 				
 				this.m_mouseDownPoint = new Point(e.X, e.Y);
                 
-				if (this.m_view == ScheduleView.DayView)
+				if (this.effectiveView == ScheduleView.DayView)
 				{
 					if (this.m_resizingDayColumns == true)
 					{
@@ -1503,23 +1503,23 @@ namespace Janus.Windows.Schedule
 						this.m_dragStartPoint = Point.Empty;
 					}
 
-                    if ((this.m_hourHeaderCell == null) || (!this.m_hourHeaderCell.Bounds.Contains(e.X, e.Y)))
+                    if ((this.allDayPanel == null) || (!this.allDayPanel.Bounds.Contains(e.X, e.Y)))
 					{
 						DateTime time = this.CalculateTime(this.m_mouseDownPoint);                            
 						if (!time.Equals(DateTime.MinValue))
 						{                            
 							// Shift with an anchor extends the selection from that anchor.
 							// Otherwise the click sets a new anchor for both mouse and keyboard.
-							if ((Control.ModifierKeys == Keys.Shift) && (this.m_selectionStart != DateTime.MinValue))
+							if ((Control.ModifierKeys == Keys.Shift) && (this.selectionAnchor != DateTime.MinValue))
 							{
 								this.InvalidateSelection();
-								if (time > this.m_selectionStart)
+								if (time > this.selectionAnchor)
 								{
-									this.SetSelectedRange(new DateRange(this.m_selectionStart, time.AddMinutes(this.m_timeInterval)));
+									this.SetSelectedRange(new DateRange(this.selectionAnchor, time.AddMinutes(this.minuteInterval)));
 								}
 								else
 								{
-									this.SetSelectedRange(new DateRange(time, this.m_selectionStart.AddMinutes(this.m_timeInterval)));
+									this.SetSelectedRange(new DateRange(time, this.selectionAnchor.AddMinutes(this.minuteInterval)));
 								}
 								this.InvalidateSelection();
 							}
@@ -1527,10 +1527,10 @@ namespace Janus.Windows.Schedule
 							{
 								this.InvalidateSelection();
 
-                                this.SetSelectedRange(time, time.AddMinutes(this.m_timeInterval));
+                                this.SetSelectedRange(time, time.AddMinutes(this.minuteInterval));
 								
-								this.m_selectionStart = time;								
-                                this.m_keySelectionStart = time;
+								this.selectionAnchor = time;								
+                                this.selectionFocus = time;
 
 								this.InvalidateSelection();
 							}															
@@ -1540,7 +1540,7 @@ namespace Janus.Windows.Schedule
 					{						
 						DateTime date = DateTime.MinValue;                        
 						// A click on the day header row selects that whole day.
-						foreach (ScheduleColumnHeader header in this.m_hourHeaderCell.m_calendars)
+						foreach (ScheduleColumnHeader header in this.allDayPanel.m_calendars)
 						{
 							if (header.Bounds.Contains(e.X, header.Bounds.Top))
 							{
@@ -1551,16 +1551,16 @@ namespace Janus.Windows.Schedule
 						
 						if (!date.Equals(DateTime.MinValue))
 						{
-							if ((Control.ModifierKeys == Keys.Shift) && (this.m_selectionStart != DateTime.MinValue))
+							if ((Control.ModifierKeys == Keys.Shift) && (this.selectionAnchor != DateTime.MinValue))
 							{
 								this.InvalidateSelection();
-								if (date > this.m_selectionStart)
+								if (date > this.selectionAnchor)
 								{
-									this.SetSelectedRange(new DateRange(this.m_selectionStart, date.AddDays(1)));
+									this.SetSelectedRange(new DateRange(this.selectionAnchor, date.AddDays(1)));
 								}
 								else
 								{
-									this.SetSelectedRange(new DateRange(date, this.m_selectionStart.AddMinutes(this.m_timeInterval)));
+									this.SetSelectedRange(new DateRange(date, this.selectionAnchor.AddMinutes(this.minuteInterval)));
 								}
 								this.InvalidateSelection();
 							}
@@ -1570,8 +1570,8 @@ namespace Janus.Windows.Schedule
 
 								this.SetSelectedRange(date, date.AddDays(1));
 
-								this.m_selectionStart = date;
-								this.m_keySelectionStart = date;
+								this.selectionAnchor = date;
+								this.selectionFocus = date;
 
 								this.InvalidateSelection();
 							}																					
@@ -1606,16 +1606,16 @@ namespace Janus.Windows.Schedule
 					DateTime date = column.Date.Date;
 					if (!date.Equals(DateTime.MinValue))
 					{
-						if ((Control.ModifierKeys == Keys.Shift) && (this.m_selectionStart != DateTime.MinValue))
+						if ((Control.ModifierKeys == Keys.Shift) && (this.selectionAnchor != DateTime.MinValue))
 						{
 							this.InvalidateSelection();
-							if (date > this.m_selectionStart)
+							if (date > this.selectionAnchor)
 							{
-								this.SetSelectedRange(new DateRange(this.m_selectionStart, date.AddDays(1)));
+								this.SetSelectedRange(new DateRange(this.selectionAnchor, date.AddDays(1)));
 							}
 							else
 							{
-								this.SetSelectedRange(new DateRange(date, this.m_selectionStart.AddDays(1)));
+								this.SetSelectedRange(new DateRange(date, this.selectionAnchor.AddDays(1)));
 							}
 							this.InvalidateSelection();
 							return;
@@ -1623,8 +1623,8 @@ namespace Janus.Windows.Schedule
 
 						this.InvalidateSelection();
 						this.SetSelectedRange(date, date.AddDays(1));
-						this.m_selectionStart = date;
-						this.m_keySelectionStart = date;
+						this.selectionAnchor = date;
+						this.selectionFocus = date;
 						this.InvalidateSelection();
 					}
 				}

@@ -471,7 +471,7 @@ namespace Janus.Windows.Schedule {
         {
             get
             {
-                return this.format_conditions;
+                return this.formatConditions;
             }
         }
 
@@ -514,36 +514,36 @@ namespace Janus.Windows.Schedule {
         {
             get
             {
-                return this.filter_condition;
+                return this.filterCondition;
             }
             set
             {
                 if (value != null && value.FilterCondition != null && !value.FilterCondition.IsBoundTo(this))
                     throw new InvalidOperationException(RM.GetString("InvalidFilter"));
 
-                if (this.filter_condition != value)
+                if (this.filterCondition != value)
                 {
                     CancelEventArgs e = new CancelEventArgs();
                     this.OnApplyingFilter(e);
 
                     if (!e.Cancel)
                     {
-                        if (this.filter_condition != null)
+                        if (this.filterCondition != null)
                         {
-                            if (this.filter_condition is ScheduleFilterCondition)
-                                ((ScheduleFilterCondition)this.filter_condition).ScheduleControl = null;
+                            if (this.filterCondition is ScheduleFilterCondition)
+                                ((ScheduleFilterCondition)this.filterCondition).ScheduleControl = null;
                             else
-                                ((ScheduleStoredFilter)this.filter_condition).ResetAssoc(false);
+                                ((ScheduleStoredFilter)this.filterCondition).ResetAssoc(false);
                         }
 
-                        this.filter_condition = value;
+                        this.filterCondition = value;
 
-                        if (this.filter_condition != null)
+                        if (this.filterCondition != null)
                         {
-                            if (this.filter_condition is ScheduleFilterCondition)
-                                ((ScheduleFilterCondition)this.filter_condition).ScheduleControl = this;
+                            if (this.filterCondition is ScheduleFilterCondition)
+                                ((ScheduleFilterCondition)this.filterCondition).ScheduleControl = this;
                             else
-                                ((ScheduleStoredFilter)this.filter_condition).ResetAssoc(true);
+                                ((ScheduleStoredFilter)this.filterCondition).ResetAssoc(true);
                         }
 
                         if (this.currency_manager != null)
@@ -563,8 +563,8 @@ namespace Janus.Windows.Schedule {
         {
             get
             {
-                if (this.filter_condition != null)
-                    return this.filter_condition.FilterCondition;
+                if (this.filterCondition != null)
+                    return this.filterCondition.FilterCondition;
 
                 return null;
             }
@@ -583,7 +583,7 @@ namespace Janus.Windows.Schedule {
             this.appointments.Clear();
             this.filtered_apps.Clear();
             this.layout_cache = null;
-            this.day_items.Clear();
+            this.dayAppointments.Clear();
 
             this.constraint_view = null;
             this.constraint_time = DateTime.MaxValue;
@@ -678,8 +678,8 @@ namespace Janus.Windows.Schedule {
 
                 this.OnCurrencyManagerChanged(EventArgs.Empty);
 
-                this.need_reset = true;
-                this.test = true;
+                this.needsRelayout = true;
+                this.layoutPending = true;
                 this.SetEditState(null, null, EditType.None);
             }
             catch (Exception e)
@@ -708,14 +708,14 @@ namespace Janus.Windows.Schedule {
             }
 
             this.RepositionCurrentItem();
-            this.need_reset = true;
-            this.test = true;
+            this.needsRelayout = true;
+            this.layoutPending = true;
             this.Invalidate();
         }
 
         private void ApplyFormat(ScheduleFormatStyle appTextFormat)
         {
-            this.day_font = appTextFormat.GetFont(this.DayFont);
+            this.scheduleFont = appTextFormat.GetFont(this.DayFont);
         }
 
         #endregion
@@ -724,62 +724,62 @@ namespace Janus.Windows.Schedule {
 
         internal void PaintFilledArea()
         {
-            this.FilledArea.Clear();
+            this.appointmentBuckets.Clear();
 
             if (this.GroupAppointments)
             {
-                foreach (ScheduleAppointmentOwner owners in this.scheduleAppointmentOwners)
+                foreach (ScheduleAppointmentOwner owners in this.owners)
                 {
-                    if (this.view_times.Count > 0)
+                    if (this.dates.Count > 0)
                     {
-                        foreach (DateTime dt in this.view_times)
+                        foreach (DateTime dt in this.dates)
                         {
                             JNSX temp_pa = new JNSX(this.filtered_apps, dt, false, owners);
 
-                            this.FilledArea.Add(temp_pa);
+                            this.appointmentBuckets.Add(temp_pa);
                         }
                     }
                     else
                     {
-                        JNSX temp_pa = new JNSX(this.filtered_apps, this.view_time, false, owners);
+                        JNSX temp_pa = new JNSX(this.filtered_apps, this.firstDate, false, owners);
 
-                        this.FilledArea.Add(temp_pa);
+                        this.appointmentBuckets.Add(temp_pa);
                     }
                 }
             }
             else if (this.custom_owner != null)
             {
-                if (this.view_times.Count > 0)
+                if (this.dates.Count > 0)
                 {
-                    foreach (DateTime dt in this.view_times)
+                    foreach (DateTime dt in this.dates)
                     {
                         JNSX temp_pa = new JNSX(this.filtered_apps, dt, false, this.custom_owner);
 
-                        this.FilledArea.Add(temp_pa);
+                        this.appointmentBuckets.Add(temp_pa);
                     }
                 }
                 else
                 {
-                    JNSX temp_pa = new JNSX(this.filtered_apps, this.view_time, false, this.custom_owner);
-                    this.FilledArea.Add(temp_pa);
+                    JNSX temp_pa = new JNSX(this.filtered_apps, this.firstDate, false, this.custom_owner);
+                    this.appointmentBuckets.Add(temp_pa);
                     return;
                 }
             }
             else
             {
-                if (this.view_times.Count > 0)
+                if (this.dates.Count > 0)
                 {
-                    foreach (DateTime dt in this.view_times)
+                    foreach (DateTime dt in this.dates)
                     {
                         JNSX temp_pa = new JNSX(this.filtered_apps, dt, false);
 
-                        this.FilledArea.Add(temp_pa);
+                        this.appointmentBuckets.Add(temp_pa);
                     }
                 }
                 else
                 {
-                    JNSX temp_pa = new JNSX(this.filtered_apps, this.view_time, false);
-                    this.FilledArea.Add(temp_pa);
+                    JNSX temp_pa = new JNSX(this.filtered_apps, this.firstDate, false);
+                    this.appointmentBuckets.Add(temp_pa);
                 }
             }
         }
@@ -836,14 +836,14 @@ namespace Janus.Windows.Schedule {
         private JNSR GetMonthViewItem(int x, int y, JNSZ dayCell, ScheduleAppointment appointment, Font font, bool singleDay)
         {
             bool createNew = false;
-            if (this.AppointmentItemIndex >= this.appointment_items.Count)
+            if (this.AppointmentItemIndex >= this.appointmentItems.Count)
                 createNew = true;
 
             y = this.FindFreeTop(x + 5, y);
             JNSR item = null;
             DateTime date = dayCell.GetDate();
 
-            if (y + this.item_height > dayCell.Bounds.Bottom - 1)
+            if (y + this.rowHeight > dayCell.Bounds.Bottom - 1)
             {
                 try
                 {
@@ -856,12 +856,12 @@ namespace Janus.Windows.Schedule {
 
                         while (date < appointment.EndTime)
                         {
-                            if (cellIndex >= this.month_cells.Count - 1)
+                            if (cellIndex >= this.columns.Count - 1)
                                 break;
 
                             cellIndex++;
                             date = date.AddDays(1d);
-                            this.month_cells.GetCell(cellIndex).SetHasMore(true);
+                            this.columns.GetCell(cellIndex).SetHasMore(true);
                         }
                     }
                     else
@@ -878,10 +878,10 @@ namespace Janus.Windows.Schedule {
 
             if (createNew)
             {
-                item = new JNSR(appointment, this.item_height, (int)this.Interval, false, this.current_view, dayCell.GetDate(), this);
+                item = new JNSR(appointment, this.rowHeight, (int)this.Interval, false, this.effectiveView, dayCell.GetDate(), this);
                 item.Font = font;
                 item.Top = y;
-                this.appointment_items.Add(item);
+                this.appointmentItems.Add(item);
 
                 if (appointment.Selected)
                     item.SetState(AppointmentState.Focus);
@@ -897,7 +897,7 @@ namespace Janus.Windows.Schedule {
             }
             else
             {
-                item = (JNSR)this.appointment_items[this.AppointmentItemIndex];
+                item = (JNSR)this.appointmentItems[this.AppointmentItemIndex];
 
                 if (appointment.Selected)
                     item.SetState(AppointmentState.Focus);
@@ -910,7 +910,7 @@ namespace Janus.Windows.Schedule {
                 item.SetSlotsPerHour(60 / (int)this.interval);
                 item.Date = date;
                 item.Width = dayCell.Bounds.Width;
-                item.ItemHeight = this.item_height;
+                item.ItemHeight = this.rowHeight;
                 item.Top = y;
                 item.SetVisible(true);
                 item.SetNeedsPaint(true);
@@ -936,18 +936,18 @@ namespace Janus.Windows.Schedule {
         internal void AddDayViewItem(ScheduleAppointment appointment, DateTime date, int startSlot, int slotCount, JNSZ dayCell)
         {
             bool createNew = false;
-            if (this.AppointmentItemIndex >= this.appointment_items.Count)
+            if (this.AppointmentItemIndex >= this.appointmentItems.Count)
                 createNew = true;
 
             if (dayCell != null)
             {
                 if (createNew)
                 {
-                    JNSR item = new JNSR(appointment, this.item_height, (int)this.interval, false, this.current_view, date, this);
+                    JNSR item = new JNSR(appointment, this.rowHeight, (int)this.interval, false, this.effectiveView, date, this);
                     item.Font = this.DayFont;
                     item.InMonthCell = false;
-                    item.SetStartOffset(new TimeSpan(0, startSlot * this.slot_minutes, 0));
-                    item.SetEndOffset(new TimeSpan(0, (startSlot + slotCount) * this.slot_minutes, 0));
+                    item.SetStartOffset(new TimeSpan(0, startSlot * this.minuteInterval, 0));
+                    item.SetEndOffset(new TimeSpan(0, (startSlot + slotCount) * this.minuteInterval, 0));
 
                     if (this.GroupAppointments)
                         item.SetOwner(dayCell.GetOwner());
@@ -959,23 +959,23 @@ namespace Janus.Windows.Schedule {
                     else
                         item.SetState(AppointmentState.Normal);
 
-                    this.appointment_items.Add(item);
+                    this.appointmentItems.Add(item);
                 }
                 else
                 {
-                    JNSR item = (JNSR)this.appointment_items[this.AppointmentItemIndex];
+                    JNSR item = (JNSR)this.appointmentItems[this.AppointmentItemIndex];
                     item.Font = this.DayFont;
-                    item.SetView(this.current_view);
+                    item.SetView(this.effectiveView);
                     item.SetAppointment(appointment);
                     item.ClientRect = Rectangle.Empty;
                     item.SetSlotsPerHour(60 / (int)this.interval);
                     item.Date = date;
                     item.Width = dayCell.Bounds.Width;
-                    item.ItemHeight = this.item_height;
+                    item.ItemHeight = this.rowHeight;
                     item.SetVisible(true);
                     item.SetNeedsPaint(true);
-                    item.SetStartOffset(new TimeSpan(0, startSlot * this.slot_minutes, 0));
-                    item.SetEndOffset(new TimeSpan(0, (startSlot + slotCount) * this.slot_minutes, 0));
+                    item.SetStartOffset(new TimeSpan(0, startSlot * this.minuteInterval, 0));
+                    item.SetEndOffset(new TimeSpan(0, (startSlot + slotCount) * this.minuteInterval, 0));
                     item.BackColor = Color.Empty;
                     item.ForeColor = Color.Empty;
 
@@ -1039,17 +1039,17 @@ namespace Janus.Windows.Schedule {
         {
             get
             {
-                return this.hidden_appointment_mode;
+                return this.hiddenAppointmentMode;
             }
             set
             {
                 if (!Enum.IsDefined(typeof(HiddenAppointmentMode), value))
                     throw new InvalidEnumArgumentException();
 
-                if (this.hidden_appointment_mode != value)
+                if (this.hiddenAppointmentMode != value)
                 {
-                    this.hidden_appointment_mode = value;
-                    this.layout_dirty = true;
+                    this.hiddenAppointmentMode = value;
+                    this.layoutPending = true;
                     this.Invalidate();
                 }
             }
@@ -1059,12 +1059,12 @@ namespace Janus.Windows.Schedule {
         {
             JNSR item = null;
             bool createNew = false;
-            if (this.banner_item_index >= this.banner_items.Count)
+            if (this.banner_item_index >= this.allDayItems.Count)
                 createNew = true;
 
             if (createNew)
             {
-                item = new JNSR(appointment, this.item_height, (int)this.interval, true, ScheduleView.MonthView, appointment.StartTime, this);
+                item = new JNSR(appointment, this.rowHeight, (int)this.interval, true, ScheduleView.MonthView, appointment.StartTime, this);
                 item.Font = this.DayFont;
 
                 if (appointment.Selected)
@@ -1076,11 +1076,11 @@ namespace Janus.Windows.Schedule {
                 item.ClientRect = Rectangle.Empty;
                 item.IsMultiDay = true;
                 item.ShowTimes = true;
-                this.banner_items.Add(item);
+                this.allDayItems.Add(item);
             }
             else
             {
-                item = (JNSR)this.banner_items[this.banner_item_index];
+                item = (JNSR)this.allDayItems[this.banner_item_index];
                 item.SetState(AppointmentState.Normal);
                 item.Font = this.DayFont;
 
@@ -1094,7 +1094,7 @@ namespace Janus.Windows.Schedule {
                 item.SetAppointment(appointment);
                 item.SetSlotsPerHour(60 / (int)this.interval);
                 item.Date = appointment.StartTime;
-                item.ItemHeight = this.item_height;
+                item.ItemHeight = this.rowHeight;
                 item.SetVisible(true);
                 item.SetNeedsPaint(true);
                 item.SetDragging(false);
@@ -1150,24 +1150,24 @@ namespace Janus.Windows.Schedule {
         {
             get
             {
-                return this.max_date;
+                return this.maxDate;
             }
             set
             {
-                if (this.max_date != value)
+                if (this.maxDate != value)
                 {
-                    if (value.Date < this.min_date)
+                    if (value.Date < this.minDate)
                         throw new ArgumentOutOfRangeException("MaxDate");
 
                     if (value.Date > new DateTime(9998, 12, 31))
                         throw new ArgumentOutOfRangeException(value.ToShortDateString() + " is not a valid value for MaxDate.");
 
-                    this.max_date = value.Date;
+                    this.maxDate = value.Date;
                     this.OnMaxDateChanged(EventArgs.Empty);
 
-                    int days = (int)this.max_date.Subtract(this.min_date).TotalDays;
+                    int days = (int)this.maxDate.Subtract(this.minDate).TotalDays;
 
-                    if (days / 7 < this.weeks_count)
+                    if (days / 7 < this.m_weeks)
                     {
                         int weeks = days / 7;
                         if (days % 7 != 0)
@@ -1176,9 +1176,9 @@ namespace Janus.Windows.Schedule {
                         this.Weeks = weeks;
                     }
 
-                    if (this.max_date < this.view_time)
+                    if (this.maxDate < this.firstDate)
                     {
-                        this.Date = this.max_date;
+                        this.Date = this.maxDate;
                         return;
                     }
 
@@ -1200,7 +1200,7 @@ namespace Janus.Windows.Schedule {
         /// </summary>
         public bool ShouldSerializeMaxDate()
         {
-            return !this.max_date.Equals(DateTime.MaxValue.Date.AddYears(-1));
+            return !this.maxDate.Equals(DateTime.MaxValue.Date.AddYears(-1));
         }
 
         #endregion

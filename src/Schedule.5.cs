@@ -14,58 +14,20 @@ namespace Janus.Windows.Schedule
 		#region Dates and view
 
 		private DateTime firstDate;
-		private DateTime vx { get { return this.firstDate; } }
-		private DateTime m_actualDate { get { return this.firstDate; } set { this.firstDate = value; } }
-		private DateTime view_time { get { return this.firstDate; } }
-
 		private DateCollection dates;
-		private DateCollection vy { get { return this.dates; } }
-		private DateCollection m_dates { get { return this.dates; } }
-		private DateCollection view_times { get { return this.dates; } }
-
 		private ScheduleView view = ScheduleView.DayView;
-
 		private ScheduleView effectiveView = ScheduleView.DayView;
-		private ScheduleView wb { get { return this.effectiveView; } }
-		private ScheduleView m_view { get { return this.effectiveView; } }
-		private ScheduleView current_view { get { return this.effectiveView; } }
-
 		private bool isWorkWeek;
-		private bool wa { get { return this.isWorkWeek; } }
-		private bool m_useFixedDates { get { return this.isWorkWeek; } }
-
 		private DateTime minDate = DateTime.MinValue.Date.AddYears(1);
-		private DateTime aay { get { return this.minDate; } }
-		private DateTime m_minDate { get { return this.minDate; } }
-		private DateTime min_date { get { return this.minDate; } }
-
 		private DateTime maxDate = DateTime.MaxValue.Date.AddYears(-1);
-		private DateTime aax { get { return this.maxDate; } }
-		private DateTime m_maxDate { get { return this.maxDate; } }
-		private DateTime max_date { get { return this.maxDate; } set { this.maxDate = value; } }
-
 		private int m_weeks = 5;
-		private int weeks_count { get { return this.m_weeks; } }
-
 		private ScheduleDayOfWeek m_firstDayOfWeek = ScheduleDayOfWeek.Sunday;
-		private ScheduleDayOfWeek xa { get { return this.m_firstDayOfWeek; } set { this.m_firstDayOfWeek = value; } }
-
 		private ScheduleDayOfWeek m_workFirstDayOfWeek = ScheduleDayOfWeek.Sunday;
-		private ScheduleDayOfWeek wz { get { return this.m_workFirstDayOfWeek; } set { this.m_workFirstDayOfWeek = value; } }
-
-		private TimeSpan dayStartTime = new TimeSpan(8, 0, 0);
-		private TimeSpan xe { get { return this.dayStartTime; } set { this.dayStartTime = value; } }
-
+		private TimeSpan workStartTime = new TimeSpan(8, 0, 0);
 		private Interval interval = Interval.ThirtyMinutes;
-		private Interval abt { get { return this.interval; } }
-
 		private int minuteInterval { get { return 60 / (int)this.interval; } }
-		private int vs { get { return this.minuteInterval; } }
-		private int m_timeInterval { get { return this.minuteInterval; } }
-		private int slot_minutes { get { return this.minuteInterval; } }
-
-		private ScheduleDayOfWeek wy = ScheduleDayOfWeek.Monday | ScheduleDayOfWeek.Tuesday | ScheduleDayOfWeek.Wednesday | ScheduleDayOfWeek.Thursday | ScheduleDayOfWeek.Friday;
-		private TimeSpan xf = new TimeSpan(17, 0, 0);
+		private ScheduleDayOfWeek workWeekDays = ScheduleDayOfWeek.Monday | ScheduleDayOfWeek.Tuesday | ScheduleDayOfWeek.Wednesday | ScheduleDayOfWeek.Thursday | ScheduleDayOfWeek.Friday;
+		private TimeSpan workEndTime = new TimeSpan(17, 0, 0);
 		private bool m_compressWeekend;
 
 		#endregion
@@ -73,52 +35,21 @@ namespace Janus.Windows.Schedule
 		#region Layout, columns and item pools
 
 		private int rowHeight = 19;
-		private int xg { get { return this.rowHeight; } set { this.rowHeight = value; } }
-		private int m_calendarHeight { get { return this.rowHeight; } }
-		private int item_height { get { return this.rowHeight; } }
-
 		private int topAreaHeight;
-		private int wg { get { return this.topAreaHeight; } set { this.topAreaHeight = value; } }
-
 		private bool m_showColumnHeaders = true;
-		private bool acj { get { return this.m_showColumnHeaders; } }
-
 		private ScheduleColumnCollection columns;
-		private ScheduleColumnCollection m_appointmentColumns { get { return this.columns; } }
-		private ScheduleColumnCollection month_cells { get { return this.columns; } }
-
 		private ArrayList appointmentColumns;
 		private ScheduleAppointment[] slotColumn;
-
 		private int firstVisibleColumn;
-		private int ze { get { return this.firstVisibleColumn; } }
-
-		private int acw;
+		private int dayColumns;
 		private int columnsLeft;
-
 		private Rectangle m_rectangleClient;
-		private Rectangle wu { get { return this.m_rectangleClient; } }
-
 		private ArrayList appointmentItems;
-		private ArrayList appointment_items { get { return this.appointmentItems; } }
-		private ArrayList m_topLeftAppointmentColumns { get { return this.appointmentItems; } }
-
 		private ArrayList allDayItems;
-		private ArrayList banner_items { get { return this.allDayItems; } }
-		private ArrayList m_bottomRightAppointmentColumns { get { return this.allDayItems; } }
-
 		private int appointment_item_index;
-		private int layoutPass { get { return this.appointment_item_index; } set { this.appointment_item_index = value; } }
-
 		private int banner_item_index;
-		private int allDayLayoutPass { get { return this.banner_item_index; } set { this.banner_item_index = value; } }
-
 		private AppointmentBucketCollection appointmentBuckets;
-		private AppointmentBucketCollection FilledArea { get { return this.appointmentBuckets; } }
-
 		private ArrayList dayAppointments;
-		private ArrayList day_items { get { return this.dayAppointments; } }
-
 		private int m_timeColumnWidth = 50;
 		private int m_dayColumnWidth = -1;
 		private int m_dayColumnsTop;
@@ -135,41 +66,23 @@ namespace Janus.Windows.Schedule
 		#region Selection
 
 		private DateRange m_selectedDateRange;
-		private DateRange selection { get { return this.m_selectedDateRange; } }
-		private DateRange yh { get { return this.m_selectedDateRange; } }
-
 		private DateTime selectionAnchor = DateTime.MinValue;
-		private DateTime m_selectionStart { get { return this.selectionAnchor; } set { this.selectionAnchor = value; } }
-		private DateTime ya { get { return this.selectionAnchor; } set { this.selectionAnchor = value; } }
-
 		private DateTime selectionFocus = DateTime.MinValue;
-		private DateTime m_keySelectionStart { get { return this.selectionFocus; } set { this.selectionFocus = value; } }
-		private DateTime yn { get { return this.selectionFocus; } set { this.selectionFocus = value; } }
-
 		private ScheduleAppointment m_hoverAppointment;
 		private DateTime m_hoverDate;
 		private bool m_multiSelect = true;
 		private HideSelection m_hideSelection = HideSelection.HighlightInactive;
-		private ArrayList abc;
+		private ArrayList selectedAppointments;
 
 		#endregion
 
 		#region Owners
 
 		private ScheduleAppointmentOwnerCollection owners;
-		private ScheduleAppointmentOwnerCollection vu { get { return this.owners; } }
-		private ScheduleAppointmentOwnerCollection m_owners { get { return this.owners; } }
-		private ScheduleAppointmentOwnerCollection scheduleAppointmentOwners { get { return this.owners; } }
-
 		private ArrayList visibleOwners;
-		private ArrayList vt { get { return this.visibleOwners; } }
-
 		private ScheduleAppointmentOwner custom_owner;
-		private ScheduleAppointmentOwner abi { get { return this.custom_owner; } }
 		private object currentOwnerValue { get { return this.CurrentOwner.Value; } }
-
 		private bool groupAppointments;
-
 		private OwnerDropDown m_ownerDropDown;
 		private bool m_ownerDropDownShown;
 		private Rectangle m_ownerHeaderBounds;
@@ -180,37 +93,16 @@ namespace Janus.Windows.Schedule
 		#region Data binding
 
 		private ScheduleAppointmentCollection appointments;
-		private ScheduleAppointmentCollection vv { get { return this.appointments; } }
-		private ScheduleAppointmentCollection m_schedule { get { return this.appointments; } }
-
 		private ScheduleAppointmentCollection filtered_apps;
-		private ScheduleAppointmentCollection vw { get { return this.filtered_apps; } }
-
 		private CurrencyManager currency_manager;
-		private CurrencyManager m_bindingManagerBase { get { return this.currency_manager; } }
 		private IList m_appointmentList { get { return this.currency_manager.List; } }
-
 		private PropertyDescriptor start_desc;
 		private PropertyDescriptor end_desc;
 		private PropertyDescriptor text_desc;
 		private PropertyDescriptor owner_desc;
-		private PropertyDescriptor aac { get { return this.start_desc; } }
-		private PropertyDescriptor aad { get { return this.end_desc; } }
-		private PropertyDescriptor aae { get { return this.text_desc; } }
-		private PropertyDescriptor aab { get { return this.owner_desc; } }
-		private PropertyDescriptor m_appointmentsBindingContext { get { return this.start_desc; } }
-		private PropertyDescriptor m_endBindingContext { get { return this.end_desc; } }
-		private PropertyDescriptor m_descriptionBindingContext { get { return this.text_desc; } }
-		private PropertyDescriptor m_ownerBindingContext { get { return this.owner_desc; } }
-
 		private bool throwing;
-		private bool xh { get { return this.throwing; } }
-
 		private bool m_dontUpdateDataGridView = true;
-		private bool xv { get { return this.m_dontUpdateDataGridView; } set { this.m_dontUpdateDataGridView = value; } }
-
 		private bool unbound;
-
 		private object dataSource;
 		private string dataMember = "";
 		private BindingMemberInfo start_time_member = new BindingMemberInfo("");
@@ -229,37 +121,21 @@ namespace Janus.Windows.Schedule
 		#region Filtering and format conditions
 
 		private ScheduleFieldCollection fields;
-		private ScheduleFieldCollection zq { get { return this.fields; } }
-
 		private IFilterCondition filterCondition;
-		private IFilterCondition filter_condition { get { return this.filterCondition; } set { this.filterCondition = value; } }
-
 		private ScheduleFormatConditionCollection formatConditions;
-		private ScheduleFormatConditionCollection format_conditions { get { return this.formatConditions; } }
-		private ScheduleFormatConditionCollection acs { get { return this.formatConditions; } }
-
 		private ScheduleStoredFilterCollection storedFilterConditions;
-		private ScheduleStoredFilterCollection aal { get { return this.storedFilterConditions; } }
 
 		#endregion
 
 		#region Appearance
 
-		private Font day_font;
-		private Font ww { get { return this.day_font; } set { this.day_font = value; } }
-
+		private Font scheduleFont;
 		private ScheduleFormatStyle m_columnFormatStyle;
 		private ScheduleFormatStyle m_headerFormatStyle;
 		private ScheduleFormatStyle m_monthHeaderFormatStyle;
 		private ScheduleFormatStyle m_selectedHeaderFormatStyle;
 		private ScheduleFormatStyle m_selectedInactiveHeaderFormatStyle;
 		private ScheduleFormatStyle time_format_style;
-		private ScheduleFormatStyle vc { get { return this.m_columnFormatStyle; } }
-		private ScheduleFormatStyle vd { get { return this.m_headerFormatStyle; } }
-		private ScheduleFormatStyle ve { get { return this.m_monthHeaderFormatStyle; } }
-		private ScheduleFormatStyle vf { get { return this.m_selectedHeaderFormatStyle; } }
-		private ScheduleFormatStyle vg { get { return this.m_selectedInactiveHeaderFormatStyle; } }
-		private ScheduleFormatStyle vh { get { return this.time_format_style; } }
 		private ScheduleFormatStyle vi;
 		private ScheduleFormatStyle vj;
 		private ScheduleFormatStyle vk;
@@ -267,19 +143,12 @@ namespace Janus.Windows.Schedule
 		private ScheduleFormatStyle vm;
 		private ScheduleFormatStyle vn;
 		private ScheduleFormatStyle vo;
-
 		private ImageDrawMode backgroundImageDrawMode = ImageDrawMode.Stretched;
-		private ImageDrawMode wt { get { return this.backgroundImageDrawMode; } set { this.backgroundImageDrawMode = value; } }
-
 		private string customDateFormat = "";
-		private string m_dateHeaderFormat { get { return this.customDateFormat; } }
-
 		private HiddenAppointmentMode hiddenAppointmentMode = HiddenAppointmentMode.Automatic;
-		private HiddenAppointmentMode hidden_appointment_mode { get { return this.hiddenAppointmentMode; } set { this.hiddenAppointmentMode = value; } }
-
-		private Font xc;
-		private Font xb;
-		private Font wx;
+		private Font dayFont;
+		private Font weekFont;
+		private Font monthFont;
 		private Font time_font;
 		private ScheduleWatermarkImage watermarkImage;
 		private ScheduleHourRangeCollection dayViewHourRanges;
@@ -289,10 +158,10 @@ namespace Janus.Windows.Schedule
 		private AlphaMode defaultBackColorAlphaMode = AlphaMode.Empty;
 		private AlphaMode defaultForeColorAlphaMode = AlphaMode.Empty;
 		private bool acceptsTab = true;
-		private Color xi = SystemColors.ControlDarkDark;
-		private bool xw = true;
-		private bool xx;
-		private bool xd;
+		private Color gridLineColor = SystemColors.ControlDarkDark;
+		private bool showTimeHintOnAppointments = true;
+		private bool showMinutesInTimeNavigator;
+		private bool dayNavigationButtons;
 		private bool show_times = true;
 		private Appearance headerAppearance = Appearance.Normal;
 		private ScheduleHeaderCell hotHeader;
@@ -302,31 +171,21 @@ namespace Janus.Windows.Schedule
 		#region Editing, drag and mouse
 
 		private AppointmentEditor m_textBoxEdit;
-		private AppointmentEditor editor { get { return this.m_textBoxEdit; } set { this.m_textBoxEdit = value; } }
-
 		private bool m_dragging;
-		private bool xq { get { return this.m_dragging; } }
-
 		private bool m_resizingDayColumns;
-		private bool zi { get { return this.m_resizingDayColumns; } }
-
 		private ArrayList m_hasDragAppointments;
-		private ArrayList xo { get { return this.m_hasDragAppointments; } }
-
 		private ScheduleAppointment m_appointmentBeingEdited;
 		private bool m_allowEdit = true;
 		private bool m_allowDayResize = true;
 		private AllowAppointmentDrag m_allowAppointmentDrag = AllowAppointmentDrag.All;
-
-		private ScheduleAppointment yc;
-		private DragType yb;
-		private DateTime xk;
-		private DateTime xl;
-		private DateTime xm;
-		private ScheduleAppointmentOwner xu;
-		private bool xj;
-		private bool xp;
-
+		private ScheduleAppointment dragAppointment;
+		private DragType dragType;
+		private DateTime dragStartTime;
+		private DateTime dragEndTime;
+		private DateTime dragDisplayEnd;
+		private ScheduleAppointmentOwner dragOwner;
+		private bool dropAsCopy;
+		private bool dragCopyAllowed;
 		private DateTime dragGrabTime;
 		private Point m_dragStartPoint;
 		private Point m_mouseDownPoint;
@@ -334,26 +193,18 @@ namespace Janus.Windows.Schedule
 		private bool m_mouseLeftDown;
 		private bool m_canDrag;
 		private bool m_wheelDisabled;
-		private bool acx;
-		private bool xy;
+		private bool ignoreNavigationKeys;
+		private bool hasFocus;
 
 		#endregion
 
 		#region Scrolling, children and owned objects
 
 		private int scrollWeekOrigin = 52;
-		private int za { get { return this.scrollWeekOrigin; } }
-		private int m_scrollValue { get { return this.scrollWeekOrigin; } }
-
 		private DayViewScroll dayViewScroll;
-		private DayViewScroll yw { get { return this.dayViewScroll; } }
-		private TimeSpan yt { get { return TimeSpan.FromMinutes(this.dayViewScroll.GetPosition() * this.minuteInterval); } }
-
+		private TimeSpan firstVisibleTime { get { return TimeSpan.FromMinutes(this.dayViewScroll.GetPosition() * this.minuteInterval); } }
 		private AllDayPanel allDayPanel;
-		private AllDayPanel ys { get { return this.allDayPanel; } }
-		private AllDayPanel m_hourHeaderCell { get { return this.allDayPanel; } }
-
-		private int zc = -1;
+		private int pendingFirstRow = -1;
 		private DateTip dateTip;
 		private ScheduleColumnHeadersCollection m_calendarHeaders;
 		private ScheduleDateColumnCollection m_dateColumns;
@@ -366,19 +217,8 @@ namespace Janus.Windows.Schedule
 		#region Dirty flags
 
 		private bool needsRelayout = true;
-		private bool wf { get { return this.needsRelayout; } set { this.needsRelayout = value; } }
-		private bool need_reset { get { return this.needsRelayout; } set { this.needsRelayout = value; } }
-		private bool m_needsSave { get { return this.needsRelayout; } set { this.needsRelayout = value; } }
-
 		private bool layoutPending = true;
-		private bool layout_dirty { get { return this.layoutPending; } set { this.layoutPending = value; } }
-		private bool m_invalidating { get { return this.layoutPending; } set { this.layoutPending = value; } }
-		private bool test { get { return this.layoutPending; } set { this.layoutPending = value; } }
-
 		private bool m_datesChanged;
-		private bool zd { get { return this.m_datesChanged; } set { this.m_datesChanged = value; } }
-		private bool workWeekChanged { get { return this.m_datesChanged; } set { this.m_datesChanged = value; } }
-
 		private bool viewChanging;
 
 		#endregion
@@ -421,9 +261,9 @@ namespace Janus.Windows.Schedule
 			this.dayAppointments = new ArrayList();
 			this.hidden_labels = new ArrayList();
 			this.allDayAppointments = new ArrayList();
-			this.abc = new ArrayList();
+			this.selectedAppointments = new ArrayList();
 			this.m_hasDragAppointments = new ArrayList();
-			DateTime start = this.firstDate.Add(this.dayStartTime);
+			DateTime start = this.firstDate.Add(this.workStartTime);
 			this.m_selectedDateRange = new DateRange(start, start.AddMinutes(this.minuteInterval));
 			this.BackColor = SystemColors.Window;
 			this.IsUnbound = true;

@@ -110,12 +110,12 @@ namespace Janus.Windows.Schedule
 		[DefaultValue(0), Category("Behavior"), Description("The number of day columns visible at once in day view; 0 shows all.")]
 		public int DayColumns
 		{
-			get { return this.acw; }
+			get { return this.dayColumns; }
 			set
 			{
-				if (this.acw != value)
+				if (this.dayColumns != value)
 				{
-					this.acw = Math.Max(0, value);
+					this.dayColumns = Math.Max(0, value);
 					this.firstVisibleColumn = 0;
 					this.InvalidateLayout();
 				}
@@ -344,7 +344,7 @@ namespace Janus.Windows.Schedule
 		private void SetSelectedRange(DateRange range)
 		{
 			this.m_selectedDateRange = range;
-			foreach (ScheduleAppointment appointment in this.abc.ToArray())
+			foreach (ScheduleAppointment appointment in this.selectedAppointments.ToArray())
 			{
 				appointment.Selected = false;
 			}
@@ -446,7 +446,7 @@ namespace Janus.Windows.Schedule
 			if (this.effectiveView == ScheduleView.DayView && this.allDayPanel == null)
 			{
 				this.allDayPanel = new AllDayPanel(this);
-				this.allDayPanel.a(this.xd);
+				this.allDayPanel.a(this.dayNavigationButtons);
 				base.Controls.Add(this.allDayPanel);
 				this.SubscribeScheduleEvents(this.allDayPanel, false);
 			}
@@ -504,10 +504,10 @@ namespace Janus.Windows.Schedule
 			int visibleRows = Math.Max(1, (this.GetClientBottom() - this.topAreaHeight) / this.rowHeight);
 			base.SetScrollRange(0, rows - 1, visibleRows, this.dayViewScroll.GetPosition());
 			base.ShowScrollBar(visibleRows < rows);
-			bool horizontal = this.acw > 0 && this.columns.Count > this.acw;
+			bool horizontal = this.dayColumns > 0 && this.columns.Count > this.dayColumns;
 			if (horizontal)
 			{
-				base.i().SetRange(0, this.columns.Count - 1, this.acw, this.firstVisibleColumn);
+				base.i().SetRange(0, this.columns.Count - 1, this.dayColumns, this.firstVisibleColumn);
 			}
 			base.i().Visible = horizontal;
 		}
@@ -843,7 +843,7 @@ namespace Janus.Windows.Schedule
 			{
 				this.ShiftIndexes(index, -1);
 			}
-			this.abc.Remove(appointment);
+			this.selectedAppointments.Remove(appointment);
 			this.filtered_apps.a(appointment);
 			this.needsRelayout = true;
 			this.InvalidateLayout();
@@ -854,7 +854,7 @@ namespace Janus.Windows.Schedule
 		/// </summary>
 		internal void OnAppointmentsCleared()
 		{
-			this.abc.Clear();
+			this.selectedAppointments.Clear();
 			this.filtered_apps.Clear();
 			this.needsRelayout = true;
 			this.InvalidateLayout();
@@ -876,13 +876,13 @@ namespace Janus.Windows.Schedule
 		/// </summary>
 		internal void OnAppointmentSelectedChanged(ScheduleAppointment appointment)
 		{
-			if (appointment.Selected && !this.abc.Contains(appointment))
+			if (appointment.Selected && !this.selectedAppointments.Contains(appointment))
 			{
-				this.abc.Add(appointment);
+				this.selectedAppointments.Add(appointment);
 			}
 			else if (!appointment.Selected)
 			{
-				this.abc.Remove(appointment);
+				this.selectedAppointments.Remove(appointment);
 			}
 			base.Invalidate(true);
 		}
@@ -1045,7 +1045,7 @@ namespace Janus.Windows.Schedule
 		/// </summary>
 		private void RepositionCurrentItem()
 		{
-			foreach (ScheduleAppointment appointment in this.abc.ToArray())
+			foreach (ScheduleAppointment appointment in this.selectedAppointments.ToArray())
 			{
 				if (!this.filtered_apps.Contains(appointment))
 				{

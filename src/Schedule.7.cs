@@ -61,12 +61,12 @@ namespace Janus.Windows.Schedule
 			int rows = (int)this.interval * 24;
 			if (this.dayViewScroll == null)
 			{
-				this.dayViewScroll = new DayViewScroll((int)this.dayStartTime.TotalMinutes / this.minuteInterval);
+				this.dayViewScroll = new DayViewScroll((int)this.workStartTime.TotalMinutes / this.minuteInterval);
 			}
-			if (this.zc >= 0)
+			if (this.pendingFirstRow >= 0)
 			{
-				this.dayViewScroll.SetPosition(this.zc);
-				this.zc = -1;
+				this.dayViewScroll.SetPosition(this.pendingFirstRow);
+				this.pendingFirstRow = -1;
 			}
 			if (this.needsRelayout)
 			{
@@ -107,7 +107,7 @@ namespace Janus.Windows.Schedule
 			}
 			int perDate = this.GroupAppointments && this.visibleOwners.Count > 0 ? this.visibleOwners.Count : 1;
 			int total = this.dates.Count * perDate;
-			int shown = this.acw > 0 && this.acw < total ? this.acw : total;
+			int shown = this.dayColumns > 0 && this.dayColumns < total ? this.dayColumns : total;
 			int width = Math.Max(10, (this.GetClientRight() - this.columnsLeft) / Math.Max(1, shown));
 			this.firstVisibleColumn = Math.Max(0, Math.Min(this.firstVisibleColumn, total - shown));
 			int top = this.topAreaHeight;
@@ -357,7 +357,7 @@ namespace Janus.Windows.Schedule
 						item.BackColor = style.BackColor;
 						item.ForeColor = style.ForeColor;
 						this.ApplyFormat(style);
-						item.Font = this.effectiveView == ScheduleView.DayView ? this.day_font : style.GetFont(item.Font);
+						item.Font = this.effectiveView == ScheduleView.DayView ? this.scheduleFont : style.GetFont(item.Font);
 						style.DisposeBrushes();
 					}
 				}
@@ -459,7 +459,7 @@ namespace Janus.Windows.Schedule
 						TextRenderer.DrawText(graphics, hour, this.time_font, new Point(this.columnsLeft - minuteSize.Width - hourSize.Width - 2, y), this.ForeColor);
 						TextRenderer.DrawText(graphics, "00", this.DayFont, new Point(this.columnsLeft - minuteSize.Width - 2, y), this.ForeColor);
 					}
-					else if (this.xx)
+					else if (this.showMinutesInTimeNavigator)
 					{
 						string minutes = time.Minutes.ToString("00");
 						Size size = TextRenderer.MeasureText(minutes, this.DayFont);
@@ -511,7 +511,7 @@ namespace Janus.Windows.Schedule
 			}
 			else
 			{
-				working = (this.ToScheduleDayOfWeek(column.GetDate().DayOfWeek) & this.wy) != 0 && time >= this.dayStartTime && time < this.xf;
+				working = (this.ToScheduleDayOfWeek(column.GetDate().DayOfWeek) & this.workWeekDays) != 0 && time >= this.workStartTime && time < this.workEndTime;
 			}
 			Color color = working ? this.BackColor : ControlPaint.LightLight(SystemColors.ControlDark);
 			if ((this.hourEvenOdd == HourEvenOdd.Even && time.Hours % 2 == 0) || (this.hourEvenOdd == HourEvenOdd.Odd && time.Hours % 2 == 1))
@@ -723,7 +723,7 @@ namespace Janus.Windows.Schedule
 					graphics.FillRectangle(bar, bounds.X + 1, bounds.Y + 1, 5, bounds.Height - 2);
 				}
 				textBounds = new Rectangle(bounds.X + 8, bounds.Y + 1, bounds.Width - 10, bounds.Height - 2);
-				if (this.xw && (!item.TopVisible || !item.BottomVisible))
+				if (this.showTimeHintOnAppointments && (!item.TopVisible || !item.BottomVisible))
 				{
 					text = appointment.StartTime.ToShortTimeString() + "-" + appointment.EndTime.ToShortTimeString() + " " + text;
 				}
@@ -773,8 +773,8 @@ namespace Janus.Windows.Schedule
 			item.MouseDown = true;
 			this.m_dragStartPoint = Cursor.Position;
 			this.m_mouseDownPoint = e.Location;
-			this.yb = item.HitTest(e.Location);
-			this.m_canDrag = !this.m_readOnly && (this.m_allowAppointmentDrag & (this.yb == DragType.Move ? AllowAppointmentDrag.Move : AllowAppointmentDrag.Resize)) != 0;
+			this.dragType = item.HitTest(e.Location);
+			this.m_canDrag = !this.m_readOnly && (this.m_allowAppointmentDrag & (this.dragType == DragType.Move ? AllowAppointmentDrag.Move : AllowAppointmentDrag.Resize)) != 0;
 			this.UpdateItemStates();
 		}
 
@@ -809,7 +809,7 @@ namespace Janus.Windows.Schedule
 		/// </summary>
 		private void SelectAlone(ScheduleAppointment appointment)
 		{
-			foreach (ScheduleAppointment selected in this.abc.ToArray())
+			foreach (ScheduleAppointment selected in this.selectedAppointments.ToArray())
 			{
 				if (selected != appointment)
 				{
@@ -842,8 +842,8 @@ namespace Janus.Windows.Schedule
 			this.AllowDrop = true;
 			try
 			{
-				DragDropEffects effect = base.DoDragDrop(this.yc, this.xp ? DragDropEffects.Move | DragDropEffects.Copy : DragDropEffects.Move);
-				if (this.m_dragging && this.yb != DragType.Move)
+				DragDropEffects effect = base.DoDragDrop(this.dragAppointment, this.dragCopyAllowed ? DragDropEffects.Move | DragDropEffects.Copy : DragDropEffects.Move);
+				if (this.m_dragging && this.dragType != DragType.Move)
 				{
 					this.DropAppointment(base.PointToClient(Cursor.Position), DragDropEffects.None);
 				}
@@ -864,17 +864,17 @@ namespace Janus.Windows.Schedule
 		/// </summary>
 		internal void StartAppointmentDrag(AppointmentItem item)
 		{
-			this.yc = item.GetAppointment();
-			this.xk = this.yc.StartTime;
-			this.xl = this.yc.EndTime;
-			this.xm = this.yc.afb;
-			this.xu = this.GroupAppointments ? this.FindVisibleOwner(this.yc.Owner) : null;
-			this.xj = false;
-			this.xp = (this.m_allowAppointmentDrag & AllowAppointmentDrag.Copy) != 0;
+			this.dragAppointment = item.GetAppointment();
+			this.dragStartTime = this.dragAppointment.StartTime;
+			this.dragEndTime = this.dragAppointment.EndTime;
+			this.dragDisplayEnd = this.dragAppointment.afb;
+			this.dragOwner = this.GroupAppointments ? this.FindVisibleOwner(this.dragAppointment.Owner) : null;
+			this.dropAsCopy = false;
+			this.dragCopyAllowed = (this.m_allowAppointmentDrag & AllowAppointmentDrag.Copy) != 0;
 			this.m_hasDragAppointments.Clear();
-			if (this.xp)
+			if (this.dragCopyAllowed)
 			{
-				foreach (ScheduleAppointment selected in this.abc)
+				foreach (ScheduleAppointment selected in this.selectedAppointments)
 				{
 					ScheduleAppointment copy = new ScheduleAppointment(selected.StartTime, selected.EndTime, selected.Text);
 					copy.Owner = selected.Owner;
@@ -890,7 +890,7 @@ namespace Janus.Windows.Schedule
 		{
 			this.m_dragging = false;
 			this.m_hasDragAppointments.Clear();
-			this.yc = null;
+			this.dragAppointment = null;
 		}
 
 		/// <summary>
@@ -903,7 +903,7 @@ namespace Janus.Windows.Schedule
 				return this.CalculateTime(point);
 			}
 			DateTime date = this.GetDateAt(point.X, point.Y);
-			return date == DateTime.MinValue ? date : date.Add(this.xk.TimeOfDay);
+			return date == DateTime.MinValue ? date : date.Add(this.dragStartTime.TimeOfDay);
 		}
 
 		/// <summary>
@@ -921,7 +921,7 @@ namespace Janus.Windows.Schedule
 				this.m_dayColumnWidth = count > 0 ? Math.Max(20, (point.X - this.columnsLeft) / count) : -1;
 				return;
 			}
-			if (this.m_dragging && this.yc != null)
+			if (this.m_dragging && this.dragAppointment != null)
 			{
 				this.DropAppointment(point, e.Effect);
 			}
@@ -940,30 +940,30 @@ namespace Janus.Windows.Schedule
 			{
 				return;
 			}
-			if (this.yb == DragType.Move)
+			if (this.dragType == DragType.Move)
 			{
 				TimeSpan offset = time.Subtract(this.dragGrabTime);
 				ScheduleColumn column = this.GetColumnAt(point);
-				foreach (ScheduleAppointment appointment in this.abc)
+				foreach (ScheduleAppointment appointment in this.selectedAppointments)
 				{
 					appointment.afq = appointment.StartTime.Add(offset);
 					appointment.afo = appointment.EndTime.Add(offset);
-					if (this.xu != null && this.effectiveView == ScheduleView.DayView && column != null && column.GetOwner() != null)
+					if (this.dragOwner != null && this.effectiveView == ScheduleView.DayView && column != null && column.GetOwner() != null)
 					{
 						appointment.afp = column.GetOwner().Value;
 					}
 				}
 			}
-			else if (this.yb == DragType.ResizeLeft)
+			else if (this.dragType == DragType.ResizeLeft)
 			{
-				this.yc.afq = time < this.xl ? time : this.xl;
+				this.dragAppointment.afq = time < this.dragEndTime ? time : this.dragEndTime;
 			}
 			else
 			{
-				DateTime end = this.effectiveView == ScheduleView.DayView ? time.AddMinutes(this.minuteInterval) : time.Date.Add(this.xl.TimeOfDay);
-				this.yc.afo = end > this.xk ? end : this.xk;
+				DateTime end = this.effectiveView == ScheduleView.DayView ? time.AddMinutes(this.minuteInterval) : time.Date.Add(this.dragEndTime.TimeOfDay);
+				this.dragAppointment.afo = end > this.dragStartTime ? end : this.dragStartTime;
 			}
-			this.xj = effect == DragDropEffects.Copy;
+			this.dropAsCopy = effect == DragDropEffects.Copy;
 			this.EndAppointmentDrag();
 			this.EndDragState();
 			this.needsRelayout = true;
@@ -976,7 +976,7 @@ namespace Janus.Windows.Schedule
 		/// </summary>
 		private void a(TimeSpan offset, ScheduleAppointmentOwner owner)
 		{
-			foreach (ScheduleAppointment appointment in this.abc.ToArray())
+			foreach (ScheduleAppointment appointment in this.selectedAppointments.ToArray())
 			{
 				TimeSpan duration = appointment.Duration;
 				appointment.StartTime = appointment.StartTime.Add(offset);
@@ -1094,7 +1094,7 @@ namespace Janus.Windows.Schedule
 				case Keys.Delete:
 					if (!this.m_readOnly)
 					{
-						foreach (ScheduleAppointment appointment in this.abc.ToArray())
+						foreach (ScheduleAppointment appointment in this.selectedAppointments.ToArray())
 						{
 							this.appointments.Remove(appointment);
 						}
@@ -1163,9 +1163,9 @@ namespace Janus.Windows.Schedule
 				return;
 			}
 			shown.Sort(new AppointmentComparer());
-			int index = this.abc.Count > 0 ? shown.IndexOf(this.abc[this.abc.Count - 1]) : -1;
+			int index = this.selectedAppointments.Count > 0 ? shown.IndexOf(this.selectedAppointments[this.selectedAppointments.Count - 1]) : -1;
 			index = backward ? (index <= 0 ? shown.Count - 1 : index - 1) : (index + 1) % shown.Count;
-			foreach (ScheduleAppointment selected in this.abc.ToArray())
+			foreach (ScheduleAppointment selected in this.selectedAppointments.ToArray())
 			{
 				selected.Selected = false;
 			}
@@ -1185,9 +1185,9 @@ namespace Janus.Windows.Schedule
 				return;
 			}
 			ScheduleAppointment appointment;
-			if (this.abc.Count > 0)
+			if (this.selectedAppointments.Count > 0)
 			{
-				appointment = (ScheduleAppointment)this.abc[0];
+				appointment = (ScheduleAppointment)this.selectedAppointments[0];
 			}
 			else
 			{

@@ -222,10 +222,10 @@ namespace Janus.Windows.Schedule
 					{
 						return;
 					}
-					if (this.editor != null)
+					if (this.m_textBoxEdit != null)
 					{
-						this.editor.Close();
-						this.editor = null;
+						this.m_textBoxEdit.Close();
+						this.m_textBoxEdit = null;
 					}
 					DateTime previousDate = this.firstDate;
 					this.firstDate = value.Date;
@@ -447,16 +447,16 @@ namespace Janus.Windows.Schedule
 						}
 						AppointmentComparer comparer = new AppointmentComparer();
 						this.appointments.innerItems.Sort(comparer);
-						DateTime startDate = this.selection.Start.Date;
+						DateTime startDate = this.m_selectedDateRange.Start.Date;
 						this.selectionAnchor = startDate;
 						this.selectionFocus = startDate;
 						if (value == ScheduleView.WeekView || value == ScheduleView.MonthView)
 						{
-							this.SetSelectedRange(new DateRange(startDate, this.selection.End.AddTicks(-1).Date.AddDays(1.0)));
+							this.SetSelectedRange(new DateRange(startDate, this.m_selectedDateRange.End.AddTicks(-1).Date.AddDays(1.0)));
 						}
 						else
 						{
-							this.selectionAnchor = this.selectionAnchor.Add(this.selection.Start.TimeOfDay);
+							this.selectionAnchor = this.selectionAnchor.Add(this.m_selectedDateRange.Start.TimeOfDay);
 							this.selectionFocus = this.selectionAnchor;
 						}
 					}
@@ -472,7 +472,7 @@ namespace Janus.Windows.Schedule
 						}
 						AppointmentStartComparer startComparer = new AppointmentStartComparer();
 						this.appointments.innerItems.Sort(startComparer);
-						DateTime startTime = this.selection.Start.Date.Add(this.dayStartTime);
+						DateTime startTime = this.m_selectedDateRange.Start.Date.Add(this.workStartTime);
 						this.selectionAnchor = startTime;
 						this.selectionFocus = startTime;
 						this.SetSelectedRange(new DateRange(startTime, startTime.AddMinutes((double)this.minuteInterval)));
@@ -488,7 +488,7 @@ namespace Janus.Windows.Schedule
 						value = ScheduleView.DayView;
 						this.view = ScheduleView.WorkWeek;
 						this.needsRelayout = true;
-						this.workWeekChanged = true;
+						this.m_datesChanged = true;
 						this.effectiveView = value;
 						this.LoadWorkWeek(this.firstDate);
 					}
@@ -717,7 +717,7 @@ namespace Janus.Windows.Schedule
 					this.PositionHiddenButtons();
 					this.UpdateVerticalScroll(0);
 					this.CalculateColumns();
-					this.layoutPass = 0;
+					this.appointment_item_index = 0;
 					foreach (AppointmentItem item in this.appointmentItems)
 					{
 						if (item.Bounds.Left > this.columnsLeft - 6)
@@ -769,7 +769,7 @@ namespace Janus.Windows.Schedule
 				}
 			}
 			this.CalculateColumns();
-			this.layoutPass = 0;
+			this.appointment_item_index = 0;
 		}
 
 		private int FindFreeAllDayTop(int x, int y)
@@ -1055,7 +1055,7 @@ namespace Janus.Windows.Schedule
 					}
 				}
 				this.UpdateAllDayArea();
-				this.allDayLayoutPass = 0;
+				this.banner_item_index = 0;
 				int requiredHeight = this.GetAllDayAreaHeight() + 2;
 				if (this.topAreaHeight < requiredHeight)
 				{
