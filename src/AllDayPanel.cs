@@ -64,7 +64,7 @@ namespace Janus.Windows.Schedule
 		/// <summary>
 		/// Shows or hides the buttons that move the day view a day back and forward.
 		/// </summary>
-		internal void a(bool show)
+		internal void ShowNavigationButtons(bool show)
 		{
 			this.previousButton.Visible = show;
 			this.nextButton.Visible = show;

@@ -58,7 +58,7 @@ namespace Janus.Windows.Schedule
 		/// </summary>
 		public void Add(DateTime date)
 		{
-			this.a(date);
+			this.AddDate(date);
 			this.dayCount = this.dates.Count;
 			this.Notify(true);
 		}
@@ -78,29 +78,13 @@ namespace Janus.Windows.Schedule
 		/// </summary>
 		public void ClearDates()
 		{
-			this.a();
+			this.dates.Clear();
 		}
 
 		/// <summary>
 		/// Adds the day of the date in order without telling the Schedule.
 		/// </summary>
 		public void AddDate(DateTime date)
-		{
-			this.a(date);
-		}
-
-		/// <summary>
-		/// Removes every date silently.
-		/// </summary>
-		internal void a()
-		{
-			this.dates.Clear();
-		}
-
-		/// <summary>
-		/// Inserts the day of the date in order silently.
-		/// </summary>
-		internal void a(DateTime date)
 		{
 			date = date.Date;
 			int index = this.dates.BinarySearch(date);

@@ -24,14 +24,6 @@ namespace Janus.Windows.Schedule
 		}
 
 		/// <summary>
-		/// Gets the first row shown.
-		/// </summary>
-		internal int c()
-		{
-			return this.position;
-		}
-
-		/// <summary>
 		/// Sets the first row shown.
 		/// </summary>
 		internal void SetPosition(int position)

@@ -7,9 +7,6 @@ using System.Collections;
 
 namespace Janus.Windows.Schedule
 {
-	using JNSAT = ScrollState;
-	using JNSZ = ScheduleColumn;
-
 	/// <summary>
 	/// Represents a Schedule control.
 	/// </summary>
@@ -70,7 +67,7 @@ namespace Janus.Windows.Schedule
 
 		private void SetWeekDates(DateTime date)
 		{
-			int firstDay = a(FirstDayOfWeek);
+			int firstDay = GetDayNumber(FirstDayOfWeek);
 			firstDay--;
 			int dayOfWeek = (int)date.DayOfWeek;
 			int offset;
@@ -88,12 +85,12 @@ namespace Janus.Windows.Schedule
 			}
 			date = date.Date.AddDays(-offset);
 			DateTime end = date.AddDays(7);
-			dates.a();
+			dates.ClearDates();
 			for (; date < end; date = date.AddDays(1))
 			{
-				if ((a(date.DayOfWeek) & workWeekDays) != 0 && !dates.Contains(date.Date))
+				if ((ToScheduleDayOfWeek(date.DayOfWeek) & workWeekDays) != 0 && !dates.Contains(date.Date))
 				{
-					dates.a(date);
+					dates.AddDate(date);
 				}
 			}
 			m_datesChanged = true;
@@ -106,7 +103,7 @@ namespace Janus.Windows.Schedule
 			{
 				foreach (DateTime date in dates)
 				{
-					if ((a(date.DayOfWeek) & workWeekDays) == 0)
+					if ((ToScheduleDayOfWeek(date.DayOfWeek) & workWeekDays) == 0)
 					{
 						return false;
 					}
@@ -159,7 +156,7 @@ namespace Janus.Windows.Schedule
 					scheduleFont = value;
 					if (effectiveView == ScheduleView.DayView)
 					{
-						ai();
+						RemeasureLayout();
 					}
 				}
 			}
@@ -190,7 +187,7 @@ namespace Janus.Windows.Schedule
 					UpdateRowHeight();
 					if (effectiveView == ScheduleView.MonthView)
 					{
-						ai();
+						RemeasureLayout();
 					}
 				}
 			}
@@ -232,7 +229,7 @@ namespace Janus.Windows.Schedule
 						SetWeekDates(firstDate);
 						needsRelayout = true;
 					}
-					ai();
+					RemeasureLayout();
 				}
 			}
 		}
@@ -257,7 +254,7 @@ namespace Janus.Windows.Schedule
 			m_headerFormatStyle.Reset();
 			m_monthHeaderFormatStyle.Reset();
 			m_selectedHeaderFormatStyle.Reset();
-			ai();
+			RemeasureLayout();
 		}
 
 		[DefaultValue(ScheduleDayOfWeek.Sunday)]
@@ -276,7 +273,7 @@ namespace Janus.Windows.Schedule
 				{
 					m_firstDayOfWeek = value;
 					m_workFirstDayOfWeek = value;
-					ai();
+					RemeasureLayout();
 				}
 			}
 		}
@@ -306,7 +303,7 @@ namespace Janus.Windows.Schedule
 					UpdateRowHeight();
 					if (effectiveView == ScheduleView.WeekView)
 					{
-						ai();
+						RemeasureLayout();
 					}
 				}
 			}
@@ -324,7 +321,7 @@ namespace Janus.Windows.Schedule
 
 		public ScheduleAppointment[] GetAppointmentsFromDate(DateTime date)
 		{
-			ArrayList list = this.appointments.a(date);
+			ArrayList list = this.appointments.GetRange(date);
 			ScheduleAppointment[] appointments = new ScheduleAppointment[list.Count];
 			int index = 0;
 			foreach (ScheduleAppointment appointment in list)
@@ -337,7 +334,7 @@ namespace Janus.Windows.Schedule
 
 		public ScheduleAppointment[] GetAppointmentsFromRange(DateRange range)
 		{
-			ArrayList list = this.appointments.a(range);
+			ArrayList list = this.appointments.GetRange(range);
 			ScheduleAppointment[] appointments = new ScheduleAppointment[list.Count];
 			int index = 0;
 			foreach (ScheduleAppointment appointment in list)
@@ -350,9 +347,9 @@ namespace Janus.Windows.Schedule
 
 		public ScheduleAppointment[] GetAppointmentsFromRange(DateRange range, ScheduleAppointmentOwner owner)
 		{
-			if (ad() && appointments != null && owner != null)
+			if (GroupAppointments && appointments != null && owner != null)
 			{
-				ArrayList list = this.appointments.a(range, owner.Value);
+				ArrayList list = this.appointments.GetRange(range, owner.Value);
 				ScheduleAppointment[] appointments = new ScheduleAppointment[list.Count];
 				int index = 0;
 				foreach (ScheduleAppointment appointment in list)
@@ -390,7 +387,7 @@ namespace Janus.Windows.Schedule
 					UpdateRowHeight();
 					if (effectiveView == ScheduleView.DayView)
 					{
-						ai();
+						RemeasureLayout();
 					}
 				}
 			}
@@ -412,19 +409,19 @@ namespace Janus.Windows.Schedule
 			if (dayFont == null && effectiveView == ScheduleView.DayView)
 			{
 				UpdateRowHeight();
-				ai();
+				RemeasureLayout();
 				return;
 			}
 			if (weekFont == null && effectiveView == ScheduleView.WeekView)
 			{
 				UpdateRowHeight();
-				ai();
+				RemeasureLayout();
 				return;
 			}
 			if (monthFont == null && effectiveView == ScheduleView.MonthView)
 			{
 				UpdateRowHeight();
-				ai();
+				RemeasureLayout();
 			}
 		}
 
@@ -444,7 +441,7 @@ namespace Janus.Windows.Schedule
 					dayNavigationButtons = value;
 					if (allDayPanel != null)
 					{
-						allDayPanel.a(value);
+						allDayPanel.ShowNavigationButtons(value);
 					}
 				}
 			}
@@ -467,9 +464,9 @@ namespace Janus.Windows.Schedule
 					workStartTime = value;
 					if (m_selectedDateRange.Start.TimeOfDay == old && m_selectedDateRange.End.TimeOfDay == old.Add(new TimeSpan(0, minuteInterval, 0)))
 					{
-						a(m_selectedDateRange.Start.Date.Add(workStartTime), m_selectedDateRange.Start.Date.Add(workStartTime).AddMinutes(minuteInterval));
+						SetSelectedRange(m_selectedDateRange.Start.Date.Add(workStartTime), m_selectedDateRange.Start.Date.Add(workStartTime).AddMinutes(minuteInterval));
 					}
-					ai();
+					RemeasureLayout();
 				}
 			}
 		}
@@ -498,7 +495,7 @@ namespace Janus.Windows.Schedule
 				if (workEndTime != value)
 				{
 					workEndTime = value;
-					ai();
+					RemeasureLayout();
 				}
 			}
 		}
@@ -546,7 +543,7 @@ namespace Janus.Windows.Schedule
 				if (topAreaHeight == 0)
 				{
 					topAreaHeight = rowHeight * 2 + 2;
-					if (ad() && m_showColumnHeaders)
+					if (GroupAppointments && m_showColumnHeaders)
 					{
 						topAreaHeight += rowHeight;
 					}
@@ -574,10 +571,10 @@ namespace Janus.Windows.Schedule
 				int visibleRows = (ClientRectangle.Height - topAreaHeight) / rowHeight;
 				if (dayViewScroll != null)
 				{
-					int lastRow = dayViewScroll.c() + visibleRows;
-					if (row < dayViewScroll.c() || row >= lastRow)
+					int lastRow = dayViewScroll.GetPosition() + visibleRows;
+					if (row < dayViewScroll.GetPosition() || row >= lastRow)
 					{
-						base.j().d(row);
+						base.GetScrollState().SetValue(row);
 					}
 				}
 				else
@@ -586,23 +583,23 @@ namespace Janus.Windows.Schedule
 				}
 				if (dayColumns > 0)
 				{
-					JNSZ column = null;
-					if (ad() && owner != null)
+					ScheduleColumn column = null;
+					if (GroupAppointments && owner != null)
 					{
-						column = a(date, owner);
+						column = FindColumn(date, owner);
 					}
 					else
 					{
-						column = c(date);
+						column = FindColumn(date);
 					}
-					if (column != null && (column.c() < firstVisibleColumn || column.c() > firstVisibleColumn + dayColumns - 1))
+					if (column != null && (column.GetIndex() < firstVisibleColumn || column.GetIndex() > firstVisibleColumn + dayColumns - 1))
 					{
-						base.i().d(column.c());
+						base.GetHorizontalScrollState().SetValue(column.GetIndex());
 						return;
 					}
 				}
 			}
-			else if (ad() && owner != null)
+			else if (GroupAppointments && owner != null)
 			{
 				CurrentOwner = owner;
 			}
@@ -614,7 +611,7 @@ namespace Janus.Windows.Schedule
 			{
 				return;
 			}
-			EnsureVisible(appointment.StartTime, FindVisibleOwner(appointment.afp));
+			EnsureVisible(appointment.StartTime, FindVisibleOwner(appointment.SilentOwner));
 		}
 
 		public void EnsureVisible(DateTime date)
@@ -635,10 +632,10 @@ namespace Janus.Windows.Schedule
 				int visibleRows = (ClientRectangle.Height - topAreaHeight) / rowHeight;
 				if (dayViewScroll != null)
 				{
-					int lastRow = dayViewScroll.c() + visibleRows;
-					if (row < dayViewScroll.c() || row >= lastRow)
+					int lastRow = dayViewScroll.GetPosition() + visibleRows;
+					if (row < dayViewScroll.GetPosition() || row >= lastRow)
 					{
-						base.j().d(row);
+						base.GetScrollState().SetValue(row);
 						return;
 					}
 				}
@@ -668,36 +665,36 @@ namespace Janus.Windows.Schedule
 				}
 				if (dragAppointment.StartTime != dragStartTime || dragAppointment.EndTime != dragEndTime)
 				{
-					DateTime newStart = dragAppointment.afq;
-					DateTime newEnd = dragAppointment.afo;
-					dragAppointment.afq = dragStartTime;
-					dragAppointment.afo = dragEndTime;
-					dragAppointment.afb = dragDisplayEnd;
+					DateTime newStart = dragAppointment.SilentStartTime;
+					DateTime newEnd = dragAppointment.SilentEndTime;
+					dragAppointment.SilentStartTime = dragStartTime;
+					dragAppointment.SilentEndTime = dragEndTime;
+					dragAppointment.DisplayEnd = dragDisplayEnd;
 					bool cancel = false;
 					if (change == AppointmentChange.StartTime)
 					{
 						AppointmentChangeCancelEventArgs startArgs = new AppointmentChangeCancelEventArgs(dragAppointment, AppointmentChange.StartTime, newStart);
-						a(startArgs);
+						OnAppointmentChanging(startArgs);
 						newStart = (DateTime)startArgs.ProposedValue;
 						cancel = startArgs.Cancel;
 					}
 					else if (change == AppointmentChange.EndTime)
 					{
 						AppointmentChangeCancelEventArgs endArgs = new AppointmentChangeCancelEventArgs(dragAppointment, AppointmentChange.EndTime, newEnd);
-						a(endArgs);
+						OnAppointmentChanging(endArgs);
 						newEnd = (DateTime)endArgs.ProposedValue;
 						cancel = endArgs.Cancel;
 					}
 					if (cancel)
 					{
-						a(dragAppointment.aex, dragAppointment, EditType.None);
+						SetEditState(dragAppointment.DataRow, dragAppointment, EditType.None);
 						Invalidate();
 						return;
 					}
-					dragAppointment.afq = newStart;
-					dragAppointment.afo = newEnd;
-					a(dragAppointment.aex, dragAppointment, EditType.Change);
-					a(dragAppointment, change);
+					dragAppointment.SilentStartTime = newStart;
+					dragAppointment.SilentEndTime = newEnd;
+					SetEditState(dragAppointment.DataRow, dragAppointment, EditType.Change);
+					OnAppointmentChanged(dragAppointment, change);
 					return;
 				}
 			}
@@ -710,45 +707,45 @@ namespace Janus.Windows.Schedule
 				}
 				if (dragAppointment.StartTime != dragStartTime)
 				{
-					DateTime originalStart = dragAppointment.afq;
-					TimeSpan offset = dragStartTime.Subtract(dragAppointment.afq);
+					DateTime originalStart = dragAppointment.SilentStartTime;
+					TimeSpan offset = dragStartTime.Subtract(dragAppointment.SilentStartTime);
 					ScheduleAppointmentOwner owner = FindVisibleOwner(dragAppointment.Owner);
 					foreach (ScheduleAppointment appointment in selected)
 					{
 						DateTime start = appointment.StartTime.Add(offset);
 						DateTime end = start.Add(appointment.Duration);
-						appointment.afq = start;
-						appointment.afo = end;
+						appointment.SilentStartTime = start;
+						appointment.SilentEndTime = end;
 						if (dragOwner != null)
 						{
-							appointment.afp = dragOwner.Value;
+							appointment.SilentOwner = dragOwner.Value;
 						}
 					}
 					offset = originalStart.Subtract(dragStartTime);
 					if (effectiveView != ScheduleView.DayView)
 					{
-						a(offset, CurrentOwner);
+						MoveSelectedAppointments(offset, CurrentOwner);
 					}
 					else
 					{
-						a(offset, owner);
+						MoveSelectedAppointments(offset, owner);
 					}
 				}
-				else if (ad() && dragOwner != null && !dragOwner.a(dragAppointment.afp))
+				else if (GroupAppointments && dragOwner != null && !dragOwner.Matches(dragAppointment.SilentOwner))
 				{
 					object previousOwner = dragAppointment.Owner;
 					foreach (ScheduleAppointment appointment in selected)
 					{
-						appointment.afp = dragOwner.Value;
+						appointment.SilentOwner = dragOwner.Value;
 						DroppingAppointmentEventArgs args = new DroppingAppointmentEventArgs(appointment, appointment.StartTime, appointment.EndTime, previousOwner);
 						OnDroppingAppointment(args);
 						if (!args.Cancel)
 						{
 							appointment.Owner = previousOwner;
-							if (dragOwner.a(appointment.Owner))
+							if (dragOwner.Matches(appointment.Owner))
 							{
 								needsRelayout = true;
-								a(appointment.aex, appointment, EditType.Change);
+								SetEditState(appointment.DataRow, appointment, EditType.Change);
 							}
 						}
 						else
@@ -762,8 +759,8 @@ namespace Janus.Windows.Schedule
 					m_dontUpdateDataGridView = false;
 					foreach (ScheduleAppointment appointment in m_hasDragAppointments)
 					{
-						appointments.a(appointment);
-						filtered_apps.a(appointment);
+						appointments.RemoveSilently(appointment);
+						filtered_apps.RemoveSilently(appointment);
 					}
 					m_dontUpdateDataGridView = true;
 					foreach (ScheduleAppointment appointment in m_hasDragAppointments)
@@ -777,19 +774,19 @@ namespace Janus.Windows.Schedule
 					{
 						foreach (ScheduleAppointment appointment in m_hasDragAppointments)
 						{
-							appointment.f();
+							appointment.DiscardDragCopy();
 						}
 					}
-					if (ad())
+					if (GroupAppointments)
 					{
 						try
 						{
-							if (!dragOwner.a(dragAppointment.afp))
+							if (!dragOwner.Matches(dragAppointment.SilentOwner))
 							{
 								foreach (ScheduleAppointment appointment in selected)
 								{
 									needsRelayout = true;
-									a(appointment.aex, appointment, EditType.Change);
+									SetEditState(appointment.DataRow, appointment, EditType.Change);
 								}
 							}
 						}
@@ -803,7 +800,7 @@ namespace Janus.Windows.Schedule
 
 		internal bool IsFieldBound(AppointmentChange change)
 		{
-			if (!N())
+			if (!IsUnbound)
 			{
 				switch (change)
 				{
@@ -824,7 +821,7 @@ namespace Janus.Windows.Schedule
 
 		internal bool CheckFieldEditable(AppointmentChange change)
 		{
-			if (!N())
+			if (!IsUnbound)
 			{
 				switch (change)
 				{
@@ -875,7 +872,7 @@ namespace Janus.Windows.Schedule
 		{
 			foreach (ScheduleAppointmentOwner owner in visibleOwners)
 			{
-				if (owner.a(value))
+				if (owner.Matches(value))
 				{
 					return owner;
 				}
@@ -891,7 +888,7 @@ namespace Janus.Windows.Schedule
 				if (ClientRectangle.Contains(PointToClient(Cursor.Position)))
 				{
 					e.UseDefaultCursors = false;
-					a(Cursors.VSplit);
+					SetCursor(Cursors.VSplit);
 					return;
 				}
 				e.UseDefaultCursors = true;
@@ -904,10 +901,10 @@ namespace Janus.Windows.Schedule
 					e.UseDefaultCursors = false;
 					if (effectiveView == ScheduleView.DayView)
 					{
-						a(Cursors.SizeNS);
+						SetCursor(Cursors.SizeNS);
 						return;
 					}
-					a(Cursors.SizeWE);
+					SetCursor(Cursors.SizeWE);
 					return;
 				}
 				e.UseDefaultCursors = true;
@@ -979,7 +976,7 @@ namespace Janus.Windows.Schedule
 
 		private bool HasDatesOutsideView(ArrayList dates)
 		{
-			if (dragAppointment.afq == dragStartTime)
+			if (dragAppointment.SilentStartTime == dragStartTime)
 			{
 				foreach (DateTime date in dates)
 				{
@@ -1117,7 +1114,7 @@ namespace Janus.Windows.Schedule
 				}
 				selectionFocus = start;
 				selectionAnchor = start;
-				a(new DateRange(start, end));
+				SetSelectedRange(new DateRange(start, end));
 				ScrollToSelection(key);
 				Invalidate();
 				Update();
@@ -1136,8 +1133,8 @@ namespace Janus.Windows.Schedule
 					case Keys.Shift | Keys.Up:
 						if (selectionAnchor.Date < DateRange.Start.Date)
 						{
-							f(scrollWeekOrigin - 1);
-							base.j().d(scrollWeekOrigin);
+							SetScrollValue(scrollWeekOrigin - 1);
+							base.GetScrollState().SetValue(scrollWeekOrigin);
 							return;
 						}
 						break;
@@ -1147,8 +1144,8 @@ namespace Janus.Windows.Schedule
 					case Keys.Shift | Keys.Down:
 						if (selectionAnchor > DateRange.End)
 						{
-							f(scrollWeekOrigin + 1);
-							base.j().d(scrollWeekOrigin);
+							SetScrollValue(scrollWeekOrigin + 1);
+							base.GetScrollState().SetValue(scrollWeekOrigin);
 							return;
 						}
 						break;
@@ -1156,29 +1153,29 @@ namespace Janus.Windows.Schedule
 			}
 			else
 			{
-				TimeSpan lastVisibleTime = firstVisibleTime.Add(new TimeSpan(0, base.j().c() * minuteInterval, 0));
+				TimeSpan lastVisibleTime = firstVisibleTime.Add(new TimeSpan(0, base.GetScrollState().GetPageSize() * minuteInterval, 0));
 				if (m_selectedDateRange.End.TimeOfDay > lastVisibleTime)
 				{
-					JNSAT scrollBar = base.j();
-					scrollBar.d(scrollBar.f() + 1);
+					ScrollState scrollBar = base.GetScrollState();
+					scrollBar.SetValue(scrollBar.GetValue() + 1);
 				}
 				else if (m_selectedDateRange.End.TimeOfDay == TimeSpan.Zero)
 				{
 					if (m_selectedDateRange.End > m_selectedDateRange.Start)
 					{
-						JNSAT scrollBar = base.j();
-						scrollBar.d(scrollBar.f() + 1);
+						ScrollState scrollBar = base.GetScrollState();
+						scrollBar.SetValue(scrollBar.GetValue() + 1);
 					}
 				}
 				else if (m_selectedDateRange.Start.TimeOfDay < firstVisibleTime)
 				{
-					JNSAT scrollBar = base.j();
-					scrollBar.d(scrollBar.f() - 1);
+					ScrollState scrollBar = base.GetScrollState();
+					scrollBar.SetValue(scrollBar.GetValue() - 1);
 				}
 				if (dayColumns > 1)
 				{
 					int columnsPerDay = 1;
-					if (ad())
+					if (GroupAppointments)
 					{
 						columnsPerDay = visibleOwners.Count;
 					}
@@ -1195,7 +1192,7 @@ namespace Janus.Windows.Schedule
 					}
 					if (found)
 					{
-						int column = base.i().f();
+						int column = base.GetHorizontalScrollState().GetValue();
 						if (column > 0)
 						{
 							if (visibleOwners.Count > 0)
@@ -1210,41 +1207,41 @@ namespace Janus.Windows.Schedule
 								column--;
 							}
 						}
-						base.i().d(columnsPerDay * dayIndex + column);
+						base.GetHorizontalScrollState().SetValue(columnsPerDay * dayIndex + column);
 					}
 				}
 			}
 		}
 
-		private DateTime GetAdjacentDate(bool backward, JNSZ column)
+		private DateTime GetAdjacentDate(bool backward, ScheduleColumn column)
 		{
 			DateTime date;
 			if (backward)
 			{
-				date = GetDateAt(ClientRectangle.Left + 1, column.qj.Top);
+				date = GetDateAt(ClientRectangle.Left + 1, column.Bounds.Top);
 				if (date != selectionAnchor.Date)
 				{
 					return date;
 				}
-				f(scrollWeekOrigin - 1);
-				base.j().d(scrollWeekOrigin);
-				d((Graphics)null);
-				date = GetDateAt(g() - 1, column.qj.Top);
+				SetScrollValue(scrollWeekOrigin - 1);
+				base.GetScrollState().SetValue(scrollWeekOrigin);
+				LayoutView((Graphics)null);
+				date = GetDateAt(GetClientRight() - 1, column.Bounds.Top);
 				if (date < selectionAnchor.Date)
 				{
 					return date;
 				}
 				return selectionAnchor;
 			}
-			date = GetDateAt(g() - 1, column.qj.Top);
+			date = GetDateAt(GetClientRight() - 1, column.Bounds.Top);
 			if (date != selectionAnchor.Date)
 			{
 				return date;
 			}
-			f(scrollWeekOrigin + 1);
-			base.j().d(scrollWeekOrigin);
-			d((Graphics)null);
-			date = GetDateAt(ClientRectangle.Left + 1, column.qj.Top);
+			SetScrollValue(scrollWeekOrigin + 1);
+			base.GetScrollState().SetValue(scrollWeekOrigin);
+			LayoutView((Graphics)null);
+			date = GetDateAt(ClientRectangle.Left + 1, column.Bounds.Top);
 			if (date > selectionAnchor.Date)
 			{
 				return date;

@@ -14,9 +14,6 @@ using Janus.Windows.Schedule.Design;
 
 namespace Janus.Windows.Schedule
 {
-	using ScheduleAppointmentDisplay = AppointmentItem;
-	using ScheduleColumnHeader = ScheduleColumn;
-
 	public partial class Schedule : ScrollableBase, IJanusXmlLayoutsSupport
 	{
 		/// <summary>
@@ -40,7 +37,7 @@ namespace Janus.Windows.Schedule
 		/// date, or else the last match found, and null when nothing hovers. The bottom-right list
 		/// is searched only in day view.
 		/// </summary>
-		internal ScheduleAppointmentDisplay HoverDisplay
+		internal AppointmentItem HoverDisplay
 		{
 			get
 			{
@@ -48,8 +45,8 @@ namespace Janus.Windows.Schedule
 				{
 					return null;
 				}
-				ScheduleAppointmentDisplay found = null;
-				foreach (ScheduleAppointmentDisplay display in this.appointmentItems)
+				AppointmentItem found = null;
+				foreach (AppointmentItem display in this.appointmentItems)
 				{
 					if (display.Appointment.Equals(this.m_hoverAppointment))
 					{
@@ -62,7 +59,7 @@ namespace Janus.Windows.Schedule
 				}
 				if (this.effectiveView == ScheduleView.DayView)
 				{
-					foreach (ScheduleAppointmentDisplay display in this.allDayItems)
+					foreach (AppointmentItem display in this.allDayItems)
 					{
 						if (display.Appointment.Equals(this.m_hoverAppointment))
 						{
@@ -125,15 +122,15 @@ namespace Janus.Windows.Schedule
 		/// lower. A positive m_maximumAppointments caps how many displays count; zero or less means
 		/// no cap.
 		/// </summary>
-		private int BottomRightRowsOffset()
+		private int GetAllDayAreaHeight()
 		{
 			int rowsOffset = this.rowHeight * 2 + 2;
-			if (this.ShouldShowHeaders() && this.m_showColumnHeaders)
+			if (this.GroupAppointments && this.m_showColumnHeaders)
 			{
 				rowsOffset = rowsOffset + this.rowHeight; 
 			}
 			int visibleAppointments = 0;
-			foreach (ScheduleAppointmentDisplay appointmentColumn in this.allDayItems)
+			foreach (AppointmentItem appointmentColumn in this.allDayItems)
 			{
 				if (appointmentColumn.Bounds.Bottom > rowsOffset)
 				{
@@ -271,7 +268,7 @@ namespace Janus.Windows.Schedule
 						}
 						Weeks = weeks;
 					}
-					this.RecalcLayout();
+					this.InvalidateLayout();
 				}
 			}
 		}
@@ -294,7 +291,7 @@ namespace Janus.Windows.Schedule
 			if (this.effectiveView != ScheduleView.DayView)
 			{
 				int rowsOffset;
-				int startDay = this.GetDayIndex(dt.DayOfWeek);
+				int startDay = this.GetDayNumber(dt.DayOfWeek);
 				// In compressed-weekend or week view a Sunday week start is treated as Monday. As
 				// a side effect this also sets m_workFirstDayOfWeek.
 				if ((this.m_compressWeekend == true) || (this.effectiveView == ScheduleView.WeekView))
@@ -302,17 +299,17 @@ namespace Janus.Windows.Schedule
 					if ((this.effectiveView != ScheduleView.DayView) && (this.m_firstDayOfWeek == ScheduleDayOfWeek.Sunday))
 					{
 						this.m_workFirstDayOfWeek = ScheduleDayOfWeek.Monday;
-						startDay = this.GetDayIndex(dt.DayOfWeek);
+						startDay = this.GetDayNumber(dt.DayOfWeek);
 						rowsOffset = 2;
 					}
 					else
 					{
-						rowsOffset = this.GetDayIndex(this.m_firstDayOfWeek);				
+						rowsOffset = this.GetDayNumber(this.m_firstDayOfWeek);				
 					}
 				}
 				else
 				{
-					rowsOffset = this.GetDayIndex(this.m_firstDayOfWeek);
+					rowsOffset = this.GetDayNumber(this.m_firstDayOfWeek);
 				}
 												
 									
@@ -351,7 +348,7 @@ namespace Janus.Windows.Schedule
 		{
 			if (this.isWorkWeek)
 			{
-				this.CalculateFixedDates(this.firstDate);
+				this.SetWeekDates(this.firstDate);
 				return;
 			}
 
@@ -403,14 +400,14 @@ namespace Janus.Windows.Schedule
 		{
 			// A date with no column yet gets one. Adding a column needs a full layout; restyling
 			// an existing one needs only a repaint.
-			ScheduleColumnHeader datesColumn = this.CreateDateColumn(date.Date, 0, this.m_dateColumns.Count-1);
+			ScheduleColumn datesColumn = this.CreateDateColumn(date.Date, 0, this.m_dateColumns.Count-1);
 			if (datesColumn == null)
 			{
-				datesColumn = new ScheduleColumnHeader(date.Date);
+				datesColumn = new ScheduleColumn(date.Date);
 				datesColumn.Style = new ScheduleFormatStyle(this, PredefinedStyle.None);
 				datesColumn.Style.BackColor = backColor;
 				this.m_dateColumns.Add(datesColumn);
-				this.RecalcLayout();
+				this.InvalidateLayout();
 				return;
 			}
 			// An existing column may have no style, so one is created before the colour is set.
@@ -429,14 +426,14 @@ namespace Janus.Windows.Schedule
 		/// <param name="foreColor">The ForeColor to apply.</param>
 		public void SetDateForeColor(DateTime date, Color foreColor)
 		{
-			ScheduleColumnHeader datesColumn = this.CreateDateColumn(date.Date, 0, this.m_dateColumns.Count-1);
+			ScheduleColumn datesColumn = this.CreateDateColumn(date.Date, 0, this.m_dateColumns.Count-1);
 			if (datesColumn == null)
 			{
-				datesColumn = new ScheduleColumnHeader(date.Date);
+				datesColumn = new ScheduleColumn(date.Date);
 				datesColumn.Style = new ScheduleFormatStyle(this, PredefinedStyle.None);
 				datesColumn.Style.ForeColor = foreColor;
 				this.m_dateColumns.Add(datesColumn);
-				this.RecalcLayout();
+				this.InvalidateLayout();
 				return;
 			}
 			if (datesColumn.Style == null)
@@ -454,16 +451,16 @@ namespace Janus.Windows.Schedule
 		/// <param name="style">The ScheduleFormatStyle to apply.</param>
 		public void SetDateFormatStyle(DateTime date, ScheduleFormatStyle style)
 		{
-			ScheduleColumnHeader datesColumn = this.CreateDateColumn(date.Date, 0, this.m_dateColumns.Count-1);
+			ScheduleColumn datesColumn = this.CreateDateColumn(date.Date, 0, this.m_dateColumns.Count-1);
 			// The given style object itself is attached and bound to this schedule, so it must not
 			// be null.
 			style.Schedule = this;
 			if (datesColumn == null)
 			{
-				datesColumn = new ScheduleColumnHeader(date.Date);
+				datesColumn = new ScheduleColumn(date.Date);
 				datesColumn.Style = style;
 				this.m_dateColumns.Add(datesColumn);
-				this.RecalcLayout();
+				this.InvalidateLayout();
 				return;
 			}			
 			datesColumn.Style = style;			
@@ -474,14 +471,14 @@ namespace Janus.Windows.Schedule
 		/// Binary search of m_dateColumns by date, so that list must stay in ascending date order.
 		/// Returns null when nothing matches, including on an empty list, where high is -1.
 		/// </summary>
-		private ScheduleColumnHeader CreateDateColumn(DateTime date, int low, int high)
+		private ScheduleColumn CreateDateColumn(DateTime date, int low, int high)
 		{
 			if (low > high)
 			{
 				return null;
 			}
 			int i = (high + low) / 2;
-			ScheduleColumnHeader dateColumn = this.m_dateColumns[i];
+			ScheduleColumn dateColumn = this.m_dateColumns[i];
 			int comparison = dateColumn.Date.CompareTo((object) date);
 			if (comparison == 0)
 			{
@@ -543,14 +540,14 @@ namespace Janus.Windows.Schedule
 			bool datesFit = true;
 			string headerText;
 			ScheduleFormatStyle headerStyle = new ScheduleFormatStyle(this.m_columnFormatStyle);
-			foreach (ScheduleColumnHeader column in this.columns)
+			foreach (ScheduleColumn column in this.columns)
 			{
 				headerText = column.Date.ToLongDateString();
 				Rectangle bounds = column.Bounds;
 				// One header cell per day column, one calendar row high. A cell reaching past the
 				// client width is narrowed by one pixel.
 				bounds.Height = this.rowHeight;
-				if (bounds.Right > this.GetClientWidth())
+				if (bounds.Right > this.GetClientRight())
 				{
 					bounds.Width -= 1;
 				}
@@ -583,7 +580,7 @@ namespace Janus.Windows.Schedule
 			headerStyle.DisposeBrushes();
 		}
 
-		private void DrawHeader(Graphics g, Rectangle bounds, ScheduleColumnHeader column, string headerText, StringFormat sf)
+		private void DrawHeader(Graphics g, Rectangle bounds, ScheduleColumn column, string headerText, StringFormat sf)
 		{
 			Brush backgroundHeaderBrushColor = null;
 			Brush foregroundHeaderBrushColor = null;
@@ -722,7 +719,7 @@ namespace Janus.Windows.Schedule
 			int rowsOffset = 0;
 			int columnsOffset = this.ClientRectangle.Top;
 
-			if ((this.ShouldShowHeaders() == false) || (this.m_showColumnHeaders == false))
+			if ((this.GroupAppointments == false) || (this.m_showColumnHeaders == false))
 			{
 				rowsOffset = this.ClientRectangle.Height/3;
 			}
@@ -749,7 +746,7 @@ namespace Janus.Windows.Schedule
 			Rectangle newRect = Rectangle.Empty;
 			int rowHeight = rowsOffset / 2;
 			int rowRemainder = rowsOffset % 2;
-			ScheduleColumnHeader dtc;
+			ScheduleColumn dtc;
 			int columnsAdded = 1;
 			int offset = this.ClientRectangle.Left;
 			this.m_calendarHeaders = new ScheduleColumnHeadersCollection();
@@ -770,7 +767,7 @@ namespace Janus.Windows.Schedule
 					dtc = this.CreateDateColumn(dt, 0, this.m_dateColumns.Count-1);
 					if (dtc == null)
 					{
-						dtc = new ScheduleColumnHeader(dt, newRect);
+						dtc = new ScheduleColumn(dt, newRect);
 					}
 					else
 					{
@@ -784,7 +781,7 @@ namespace Janus.Windows.Schedule
 					dtc = this.CreateDateColumn(dt, 0, this.m_dateColumns.Count-1);
 					if (dtc == null)
 					{
-						dtc = new ScheduleColumnHeader(dt, newRect);
+						dtc = new ScheduleColumn(dt, newRect);
 					}
 					else
 					{
@@ -798,7 +795,7 @@ namespace Janus.Windows.Schedule
 					dtc = this.CreateDateColumn(dt, 0, this.m_dateColumns.Count-1);
 					if (dtc == null)
 					{
-						dtc = new ScheduleColumnHeader(dt, newRect);
+						dtc = new ScheduleColumn(dt, newRect);
 					}
 					else
 					{
@@ -809,7 +806,7 @@ namespace Janus.Windows.Schedule
 				// When the next cell would not fit, this cell ends the column: it absorbs the
 				// height remainder and layout moves to the next column. Saturday never moves on,
 				// because Sunday goes beneath it.
-				if (newRect.Bottom + rowsToAdd > this.GetClientHeight())
+				if (newRect.Bottom + rowsToAdd > this.GetClientBottom())
 				{
 					dtc.Bounds.Height = dtc.Bounds.Height + heightRemainder;
 					if (dt.DayOfWeek != DayOfWeek.Saturday)
@@ -835,7 +832,7 @@ namespace Janus.Windows.Schedule
 					dtc.ShowFooter = true;
 				}
 
-				if (this.ShouldShowHeaders())
+				if (this.GroupAppointments)
 				{
 					dtc.Owner = this.CurrentOwner;
 				}
@@ -862,19 +859,19 @@ namespace Janus.Windows.Schedule
 			{
 				// The owner's hour ranges for the weekday win when the owner defines any;
 				// otherwise the schedule's own ranges apply.
-				c = owner.DayViewHourRanges.FindDayOfWeek(this.GetDayOfWeek(dt.DayOfWeek));
+				c = owner.DayViewHourRanges.FindDayOfWeek(this.ToScheduleDayOfWeek(dt.DayOfWeek));
 				if (c.Count > 0)
 				{
 					return c;
 				}									
 			}
-			c = this.DayViewHourRanges.FindDayOfWeek(this.GetDayOfWeek(dt.DayOfWeek));
+			c = this.DayViewHourRanges.FindDayOfWeek(this.ToScheduleDayOfWeek(dt.DayOfWeek));
 			return c;
 		}
 
 		private ScheduleHourRangeCollection GetDayViewHourRanges(ArrayList appointmentColumns, DateTime date, ScheduleAppointmentOwner owner)
 		{
-			foreach (ScheduleColumnHeader column in appointmentColumns)
+			foreach (ScheduleColumn column in appointmentColumns)
 			{
 				if ((column.Date == date) && (column.Owner == owner))
 				{
@@ -966,7 +963,7 @@ namespace Janus.Windows.Schedule
 			// A missing source leaves the current appointments untouched; an emptied one clears them.
 			if (this.currency_manager != null)
 			{
-					ResetAppointments();					
+					PerformFetch();					
 			}
 		}
 
@@ -1050,13 +1047,13 @@ namespace Janus.Windows.Schedule
 				if (this.m_allowAppointmentDrag != value)
 				{					
 					this.m_allowAppointmentDrag = value;
-					foreach (ScheduleAppointmentDisplay column in this.appointmentItems)
+					foreach (AppointmentItem column in this.appointmentItems)
 					{
 						column.AllowAppointmentDrag = value;
 					}
 					if (this.effectiveView == ScheduleView.DayView)
 					{
-						foreach (ScheduleAppointmentDisplay column in this.allDayItems)
+						foreach (AppointmentItem column in this.allDayItems)
 						{
 							column.AllowAppointmentDrag = value;
 						}
@@ -1079,13 +1076,13 @@ namespace Janus.Windows.Schedule
 				if (this.m_allowEdit != value)
 				{					
 					this.m_allowEdit = value;
-					foreach (ScheduleAppointmentDisplay column in this.appointmentItems)
+					foreach (AppointmentItem column in this.appointmentItems)
 					{						
 						column.AllowAppointmentEdit = value;
 					}
 					if (this.effectiveView == ScheduleView.DayView)
 					{
-						foreach (ScheduleAppointmentDisplay column in this.allDayItems)
+						foreach (AppointmentItem column in this.allDayItems)
 						{							
 							column.AllowAppointmentEdit = value;
 						}
@@ -1160,7 +1157,7 @@ namespace Janus.Windows.Schedule
 				this.m_appointmentBeingEdited = appointment;
 				this.m_appointmentBeingEdited.Selected = true;
                 this.EnsureVisible(appointment);
-				ScheduleAppointmentDisplay display = this.FindDisplayItem(appointment);
+				AppointmentItem display = this.FindDisplayItem(appointment);
 				// A display may not exist yet, so the current view is laid out again and the
 				// search repeated. If there is still none, no editor opens.
 				if (display == null)
@@ -1203,7 +1200,7 @@ namespace Janus.Windows.Schedule
 			}
 			else
 			{
-				foreach (ScheduleAppointmentDisplay display in this.appointmentItems)
+				foreach (AppointmentItem display in this.appointmentItems)
 				{
 					if (display.Bounds.Contains(e.X, e.Y))
 					{
@@ -1217,7 +1214,7 @@ namespace Janus.Windows.Schedule
 
 			if (this.effectiveView == ScheduleView.DayView)
 			{
-				foreach (ScheduleAppointmentDisplay display in this.allDayItems)
+				foreach (AppointmentItem display in this.allDayItems)
 				{
 					if (display.Bounds.Contains(e.X, e.Y))
 					{
@@ -1256,7 +1253,7 @@ namespace Janus.Windows.Schedule
 					{
 						// Day count from the new width: client 800, time column 54 and day width
 						// 150 give (800 - 50) / 150 = 5.
-						this.DayColumns = (this.GetClientWidth() - (this.m_timeColumnWidth - 4)) / this.m_dayColumnWidth;
+						this.DayColumns = (this.GetClientRight() - (this.m_timeColumnWidth - 4)) / this.m_dayColumnWidth;
 					}
 					this.AllowDrop = allowDrop;
 					this.Invalidate(true);
@@ -1270,7 +1267,7 @@ namespace Janus.Windows.Schedule
 			{
 				if (this.GetAppointmentAt(e.X, e.Y) == null)
 				{
-					foreach (ScheduleColumnHeader column in this.columns)
+					foreach (ScheduleColumn column in this.columns)
 					{
 						// The splitter hit zone is the 5 pixels left of each column's edge. It
 						// applies only with several day columns and not over an appointment.
@@ -1314,7 +1311,7 @@ namespace Janus.Windows.Schedule
 				}
 				else
 				{
-					ScheduleColumnHeader column = this.GetColumnAt(point);
+					ScheduleColumn column = this.GetColumnAt(point);
 					if ((column == null) || !column.ShowFooter)
 					{
 						return;
@@ -1437,7 +1434,7 @@ namespace Janus.Windows.Schedule
 					this.HoverDisplay.MouseDown = false;
 				}
 
-				foreach (ScheduleAppointmentDisplay column in this.appointmentItems)
+				foreach (AppointmentItem column in this.appointmentItems)
 				{
 					if (column.Bounds.Contains(e.X, e.Y))
 					{
@@ -1451,7 +1448,7 @@ namespace Janus.Windows.Schedule
 
 				if ((this.effectiveView == ScheduleView.DayView))
 				{
-					foreach (ScheduleAppointmentDisplay column in this.allDayItems)
+					foreach (AppointmentItem column in this.allDayItems)
 					{
 						if (column.Bounds.Contains(e.X, e.Y))
 						{
@@ -1540,7 +1537,7 @@ namespace Janus.Windows.Schedule
 					{						
 						DateTime date = DateTime.MinValue;                        
 						// A click on the day header row selects that whole day.
-						foreach (ScheduleColumnHeader header in this.allDayPanel.m_calendars)
+						foreach (ScheduleColumn header in this.allDayPanel.m_calendars)
 						{
 							if (header.Bounds.Contains(e.X, header.Bounds.Top))
 							{
@@ -1579,7 +1576,7 @@ namespace Janus.Windows.Schedule
 					}
 
 					// Clicking an owner header switches CurrentOwner.
-					if (this.ShouldShowHeaders())
+					if (this.GroupAppointments)
 					{
 						ScheduleAppointmentOwner possibleOwner = this.GetOwnerAt(e.X, e.Y);
 						if (possibleOwner != null)
@@ -1591,7 +1588,7 @@ namespace Janus.Windows.Schedule
 				}
 				else
 				{
-					ScheduleColumnHeader column = this.GetColumnAt(this.m_mouseDownPoint);
+					ScheduleColumn column = this.GetColumnAt(this.m_mouseDownPoint);
 					// Clicks outside any column, or on one outside MinDate..MaxDate, select
 					// nothing. A click in the owner header still reaches OnOwnerHeaderClick.
 					if ((column == null) || !column.ShowFooter)

@@ -6,10 +6,6 @@ namespace Janus.Windows.Schedule {
     using System.Windows.Forms;
     using Janus.Windows.Common;
     using Janus.Windows.Common.Layouts;
-    using JNSAE = DateTip;
-    using JNSR = AppointmentItem;
-    using JNSX = AppointmentBucket;
-    using JNSZ = ScheduleColumn;
 
     /// <summary>The Schedule control provides a way to show and manage appointments.
     /// </summary>
@@ -722,7 +718,7 @@ namespace Janus.Windows.Schedule {
 
         #region ***** FontFormat *****
 
-        internal void PaintFilledArea()
+        internal void RebuildAppointmentBuckets()
         {
             this.appointmentBuckets.Clear();
 
@@ -734,14 +730,14 @@ namespace Janus.Windows.Schedule {
                     {
                         foreach (DateTime dt in this.dates)
                         {
-                            JNSX temp_pa = new JNSX(this.filtered_apps, dt, false, owners);
+                            AppointmentBucket temp_pa = new AppointmentBucket(this.filtered_apps, dt, false, owners);
 
                             this.appointmentBuckets.Add(temp_pa);
                         }
                     }
                     else
                     {
-                        JNSX temp_pa = new JNSX(this.filtered_apps, this.firstDate, false, owners);
+                        AppointmentBucket temp_pa = new AppointmentBucket(this.filtered_apps, this.firstDate, false, owners);
 
                         this.appointmentBuckets.Add(temp_pa);
                     }
@@ -753,14 +749,14 @@ namespace Janus.Windows.Schedule {
                 {
                     foreach (DateTime dt in this.dates)
                     {
-                        JNSX temp_pa = new JNSX(this.filtered_apps, dt, false, this.custom_owner);
+                        AppointmentBucket temp_pa = new AppointmentBucket(this.filtered_apps, dt, false, this.custom_owner);
 
                         this.appointmentBuckets.Add(temp_pa);
                     }
                 }
                 else
                 {
-                    JNSX temp_pa = new JNSX(this.filtered_apps, this.firstDate, false, this.custom_owner);
+                    AppointmentBucket temp_pa = new AppointmentBucket(this.filtered_apps, this.firstDate, false, this.custom_owner);
                     this.appointmentBuckets.Add(temp_pa);
                     return;
                 }
@@ -771,14 +767,14 @@ namespace Janus.Windows.Schedule {
                 {
                     foreach (DateTime dt in this.dates)
                     {
-                        JNSX temp_pa = new JNSX(this.filtered_apps, dt, false);
+                        AppointmentBucket temp_pa = new AppointmentBucket(this.filtered_apps, dt, false);
 
                         this.appointmentBuckets.Add(temp_pa);
                     }
                 }
                 else
                 {
-                    JNSX temp_pa = new JNSX(this.filtered_apps, this.firstDate, false);
+                    AppointmentBucket temp_pa = new AppointmentBucket(this.filtered_apps, this.firstDate, false);
                     this.appointmentBuckets.Add(temp_pa);
                 }
             }
@@ -790,34 +786,34 @@ namespace Janus.Windows.Schedule {
             if (!unsubscribe)
             {
                 // Subscribe
-                control.DoubleClick += new EventHandler(this.OpenAppointment);
-                control.MouseDown += new MouseEventHandler(this.OpenAppointmentCategories);
-                control.MouseMove += new MouseEventHandler(this.Schedule_MouseMove);
-                control.MouseUp += new MouseEventHandler(this.Schedule_MouseUp);
-                control.Click += new EventHandler(this.Schedule_Click);
-                control.MouseLeave += new EventHandler(this.OnMouseLeave);
-                control.DragDrop += new DragEventHandler(this.Schedule_DragDrop);
-                control.DragOver += new DragEventHandler(this.Schedule_DragOver);
-                control.DragLeave += new EventHandler(this.Schedule_DragLeave);
-                control.KeyPress += new KeyPressEventHandler(this.Schedule_KeyPress);
-                control.KeyDown += new KeyEventHandler(this.Schedule_KeyDown);
-                control.KeyUp += new KeyEventHandler(this.Schedule_KeyUp);
+                control.DoubleClick += new EventHandler(this.OnChildDoubleClick);
+                control.MouseDown += new MouseEventHandler(this.OnChildMouseDown);
+                control.MouseMove += new MouseEventHandler(this.OnChildMouseMove);
+                control.MouseUp += new MouseEventHandler(this.OnChildMouseUp);
+                control.Click += new EventHandler(this.OnChildClick);
+                control.MouseLeave += new EventHandler(this.OnChildMouseLeave);
+                control.DragDrop += new DragEventHandler(this.OnChildDragDrop);
+                control.DragOver += new DragEventHandler(this.OnChildDragOver);
+                control.DragLeave += new EventHandler(this.OnChildDragLeave);
+                control.KeyPress += new KeyPressEventHandler(this.OnChildKeyPress);
+                control.KeyDown += new KeyEventHandler(this.OnChildKeyDown);
+                control.KeyUp += new KeyEventHandler(this.OnChildKeyUp);
             }
             else
             {
                 // Unsubscribe
-                control.DoubleClick -= new EventHandler(this.OpenAppointment);
-                control.MouseDown -= new MouseEventHandler(this.OpenAppointmentCategories);
-                control.MouseMove -= new MouseEventHandler(this.Schedule_MouseMove);
-                control.MouseUp -= new MouseEventHandler(this.Schedule_MouseUp);
-                control.Click -= new EventHandler(this.Schedule_Click);
-                control.MouseLeave -= new EventHandler(this.OnMouseLeave);
-                control.DragDrop -= new DragEventHandler(this.Schedule_DragDrop);
-                control.DragOver -= new DragEventHandler(this.Schedule_DragOver);
-                control.DragLeave -= new EventHandler(this.Schedule_DragLeave);
-                control.KeyPress -= new KeyPressEventHandler(this.Schedule_KeyPress);
-                control.KeyDown -= new KeyEventHandler(this.Schedule_KeyDown);
-                control.KeyUp -= new KeyEventHandler(this.Schedule_KeyUp);
+                control.DoubleClick -= new EventHandler(this.OnChildDoubleClick);
+                control.MouseDown -= new MouseEventHandler(this.OnChildMouseDown);
+                control.MouseMove -= new MouseEventHandler(this.OnChildMouseMove);
+                control.MouseUp -= new MouseEventHandler(this.OnChildMouseUp);
+                control.Click -= new EventHandler(this.OnChildClick);
+                control.MouseLeave -= new EventHandler(this.OnChildMouseLeave);
+                control.DragDrop -= new DragEventHandler(this.OnChildDragDrop);
+                control.DragOver -= new DragEventHandler(this.OnChildDragOver);
+                control.DragLeave -= new EventHandler(this.OnChildDragLeave);
+                control.KeyPress -= new KeyPressEventHandler(this.OnChildKeyPress);
+                control.KeyDown -= new KeyEventHandler(this.OnChildKeyDown);
+                control.KeyUp -= new KeyEventHandler(this.OnChildKeyUp);
             }
         }
 
@@ -833,14 +829,14 @@ namespace Janus.Windows.Schedule {
             }
         }
 
-        private JNSR GetMonthViewItem(int x, int y, JNSZ dayCell, ScheduleAppointment appointment, Font font, bool singleDay)
+        private AppointmentItem GetMonthViewItem(int x, int y, ScheduleColumn dayCell, ScheduleAppointment appointment, Font font, bool singleDay)
         {
             bool createNew = false;
             if (this.AppointmentItemIndex >= this.appointmentItems.Count)
                 createNew = true;
 
             y = this.FindFreeTop(x + 5, y);
-            JNSR item = null;
+            AppointmentItem item = null;
             DateTime date = dayCell.GetDate();
 
             if (y + this.rowHeight > dayCell.Bounds.Bottom - 1)
@@ -849,7 +845,7 @@ namespace Janus.Windows.Schedule {
                 {
                     if (!singleDay)
                     {
-                        JNSZ cell = dayCell;
+                        ScheduleColumn cell = dayCell;
                         cell.SetHasMore(true);
                         int cellIndex = cell.GetIndex();
                         date = dayCell.GetDate().AddDays(1d);
@@ -878,7 +874,7 @@ namespace Janus.Windows.Schedule {
 
             if (createNew)
             {
-                item = new JNSR(appointment, this.rowHeight, (int)this.Interval, false, this.effectiveView, dayCell.GetDate(), this);
+                item = new AppointmentItem(appointment, this.rowHeight, (int)this.Interval, false, this.effectiveView, dayCell.GetDate(), this);
                 item.Font = font;
                 item.Top = y;
                 this.appointmentItems.Add(item);
@@ -897,7 +893,7 @@ namespace Janus.Windows.Schedule {
             }
             else
             {
-                item = (JNSR)this.appointmentItems[this.AppointmentItemIndex];
+                item = (AppointmentItem)this.appointmentItems[this.AppointmentItemIndex];
 
                 if (appointment.Selected)
                     item.SetState(AppointmentState.Focus);
@@ -933,7 +929,7 @@ namespace Janus.Windows.Schedule {
             return item;
         }
 
-        internal void AddDayViewItem(ScheduleAppointment appointment, DateTime date, int startSlot, int slotCount, JNSZ dayCell)
+        internal void AddDayViewItem(ScheduleAppointment appointment, DateTime date, int startSlot, int slotCount, ScheduleColumn dayCell)
         {
             bool createNew = false;
             if (this.AppointmentItemIndex >= this.appointmentItems.Count)
@@ -943,7 +939,7 @@ namespace Janus.Windows.Schedule {
             {
                 if (createNew)
                 {
-                    JNSR item = new JNSR(appointment, this.rowHeight, (int)this.interval, false, this.effectiveView, date, this);
+                    AppointmentItem item = new AppointmentItem(appointment, this.rowHeight, (int)this.interval, false, this.effectiveView, date, this);
                     item.Font = this.DayFont;
                     item.InMonthCell = false;
                     item.SetStartOffset(new TimeSpan(0, startSlot * this.minuteInterval, 0));
@@ -963,7 +959,7 @@ namespace Janus.Windows.Schedule {
                 }
                 else
                 {
-                    JNSR item = (JNSR)this.appointmentItems[this.AppointmentItemIndex];
+                    AppointmentItem item = (AppointmentItem)this.appointmentItems[this.AppointmentItemIndex];
                     item.Font = this.DayFont;
                     item.SetView(this.effectiveView);
                     item.SetAppointment(appointment);
@@ -1002,17 +998,17 @@ namespace Janus.Windows.Schedule {
             if (this.hidden_label_index >= this.hidden_labels.Count)
                 createNew = true;
 
-            JNSAE label = null;
+            DateTip label = null;
 
             if (createNew)
             {
-                label = new JNSAE(this, date, count, mode);
+                label = new DateTip(this, date, count, mode);
                 this.hidden_labels.Add(label);
                 this.Controls.Add(label);
             }
             else
             {
-                label = (JNSAE)this.hidden_labels[this.hidden_label_index];
+                label = (DateTip)this.hidden_labels[this.hidden_label_index];
 
                 if (label != null)
                 {
@@ -1055,16 +1051,16 @@ namespace Janus.Windows.Schedule {
             }
         }
 
-        internal JNSR GetBannerItem(ScheduleAppointment appointment)
+        internal AppointmentItem GetBannerItem(ScheduleAppointment appointment)
         {
-            JNSR item = null;
+            AppointmentItem item = null;
             bool createNew = false;
             if (this.banner_item_index >= this.allDayItems.Count)
                 createNew = true;
 
             if (createNew)
             {
-                item = new JNSR(appointment, this.rowHeight, (int)this.interval, true, ScheduleView.MonthView, appointment.StartTime, this);
+                item = new AppointmentItem(appointment, this.rowHeight, (int)this.interval, true, ScheduleView.MonthView, appointment.StartTime, this);
                 item.Font = this.DayFont;
 
                 if (appointment.Selected)
@@ -1080,7 +1076,7 @@ namespace Janus.Windows.Schedule {
             }
             else
             {
-                item = (JNSR)this.allDayItems[this.banner_item_index];
+                item = (AppointmentItem)this.allDayItems[this.banner_item_index];
                 item.SetState(AppointmentState.Normal);
                 item.Font = this.DayFont;
 
@@ -1182,7 +1178,7 @@ namespace Janus.Windows.Schedule {
                         return;
                     }
 
-                    this.RefreshLayout();
+                    this.InvalidateLayout();
                 }
             }
         }

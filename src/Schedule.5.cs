@@ -434,7 +434,7 @@ namespace Janus.Windows.Schedule
 		/// <summary>
 		/// Raises the AppointmentChanging event.
 		/// </summary>
-		private void a(AppointmentChangeCancelEventArgs e)
+		private void OnAppointmentChanging(AppointmentChangeCancelEventArgs e)
 		{
 			if (this.AppointmentChanging != null)
 			{
@@ -445,7 +445,7 @@ namespace Janus.Windows.Schedule
 		/// <summary>
 		/// Raises the AppointmentChanged event and lays the appointments out again.
 		/// </summary>
-		private void a(ScheduleAppointment appointment, AppointmentChange change)
+		private void OnAppointmentChanged(ScheduleAppointment appointment, AppointmentChange change)
 		{
 			this.needsRelayout = true;
 			this.InvalidateLayout();

@@ -7,60 +7,37 @@ using System.Windows.Forms;
 namespace Janus.Windows.Schedule
 {
 	/// <summary>
-	/// The Schedule's missing properties, the methods the other parts call under other names, and the hooks of its collections.
+	/// The Schedule's properties of owners, grouping, binding and editing, its layout state, scrolling, hit tests, and the hooks of its collections.
 	/// </summary>
 	public partial class Schedule
 	{
-		#region Names the other parts use for existing methods
+		#region Layout helpers
 
-		private void AddAppointmentItem(ScheduleAppointment appointment, DateTime date, int startRow, int rowCount, ScheduleColumn column) { this.AddDayViewItem(appointment, date, startRow, rowCount, column); }
-		private void AddHiddenAppointmentButton(DateTime date, int count, Rectangle bounds, HiddenAppointmentMode mode) { this.AddHiddenLabel(date, count, bounds, mode); }
 		/// <summary>
 		/// The next all-day item for an appointment, or null when the filter hides it.
 		/// </summary>
-		private AppointmentItem GetNextAllDayItem(ScheduleAppointment appointment) { return this.filtered_apps.Contains(appointment) ? this.GetBannerItem(appointment) : null; }
-		private void RebuildAppointmentBuckets() { this.PaintFilledArea(); }
-		private void ReleaseChildControl(Control control, bool release) { this.SubscribeScheduleEvents(control, release); }
-		private void LoadWorkWeek(DateTime date) { this.SetWeekDates(date); }
-		private void CalculateFixedDates(DateTime date) { this.SetWeekDates(date); }
-		private DateTime AdjustFirstDate(DateTime date) { return this.GetStartDate(date); }
-		private void RefreshWorkWeek() { this.CalculateDateRange(); }
-		private int GetAllDayAreaHeight() { return this.BottomRightRowsOffset(); }
-		private int GetDayIndex(DayOfWeek day) { return this.GetDayNumber(day); }
-		private int GetDayIndex(ScheduleDayOfWeek day) { return this.GetDayNumber(day); }
-		private int a(ScheduleDayOfWeek day) { return this.GetDayNumber(day); }
-		private ScheduleDayOfWeek GetDayOfWeek(DayOfWeek day) { return this.ToScheduleDayOfWeek(day); }
-		private ScheduleDayOfWeek a(DayOfWeek day) { return this.ToScheduleDayOfWeek(day); }
-		private int GetClientWidth() { return this.GetClientRight(); }
-		private int g() { return this.GetClientRight(); }
-		private int GetClientHeight() { return this.GetClientBottom(); }
-		private void d(Graphics graphics) { this.LayoutView(graphics); }
-		private void ResetAppointments() { this.PerformFetch(); }
-		private bool N() { return this.IsUnbound; }
-		private bool ShowsOwnerColumns() { return this.GroupAppointments; }
-		private bool ad() { return this.GroupAppointments; }
-		private bool ShouldShowHeaders() { return this.GroupAppointments; }
-		private void a(DateTime start, DateTime end) { this.SetSelectedRange(start, end); }
-		private void a(DateRange range) { this.SetSelectedRange(range); }
-		private void a(Cursor cursor) { this.SetCursor(cursor); }
-		private void a(object row, ScheduleAppointment appointment, EditType editType) { this.SetEditState(row, appointment, editType); }
-		private void ai() { this.topAreaHeight = 0; this.UpdateRowHeight(); this.InvalidateLayout(); }
-		private void RecalcLayout() { this.InvalidateLayout(); }
-		private void RefreshLayout() { this.InvalidateLayout(); }
-		private void f(int value) { this.SetScrollValue(value); }
-		private void OpenAppointment(object sender, EventArgs e) { this.OnChildDoubleClick(sender, e); }
-		private void OpenAppointmentCategories(object sender, MouseEventArgs e) { this.OnChildMouseDown(sender, e); }
-		private void Schedule_MouseMove(object sender, MouseEventArgs e) { this.OnChildMouseMove(sender, e); }
-		private void Schedule_MouseUp(object sender, MouseEventArgs e) { this.OnChildMouseUp(sender, e); }
-		private void Schedule_Click(object sender, EventArgs e) { this.OnChildClick(sender, e); }
-		private void Schedule_DragDrop(object sender, DragEventArgs e) { this.OnChildDragDrop(sender, e); }
-		private void Schedule_DragOver(object sender, DragEventArgs e) { this.OnChildDragOver(sender, e); }
-		private void Schedule_DragLeave(object sender, EventArgs e) { this.OnChildDragLeave(sender, e); }
-		private void Schedule_KeyPress(object sender, KeyPressEventArgs e) { this.OnChildKeyPress(sender, e); }
-		private void Schedule_KeyDown(object sender, KeyEventArgs e) { this.OnChildKeyDown(sender, e); }
-		private void Schedule_KeyUp(object sender, KeyEventArgs e) { this.OnChildKeyUp(sender, e); }
-		private void OnMouseLeave(object sender, EventArgs e) { this.OnChildMouseLeave(sender, e); }
-		private void PlaceAllDayItem(AppointmentItem item) { this.PlaceAllDayItem(item, item.GetAppointment().StartTime.Date); }
+		private AppointmentItem GetNextAllDayItem(ScheduleAppointment appointment)
+		{
+			return this.filtered_apps.Contains(appointment) ? this.GetBannerItem(appointment) : null;
+		}
+
+		/// <summary>
+		/// Measures the top area and the row height again, then lays the Schedule out again.
+		/// </summary>
+		private void RemeasureLayout()
+		{
+			this.topAreaHeight = 0;
+			this.UpdateRowHeight();
+			this.InvalidateLayout();
+		}
+
+		/// <summary>
+		/// Places an all-day item from the day its appointment starts.
+		/// </summary>
+		private void PlaceAllDayItem(AppointmentItem item)
+		{
+			this.PlaceAllDayItem(item, item.GetAppointment().StartTime.Date);
+		}
 
 		#endregion
 
@@ -446,7 +423,7 @@ namespace Janus.Windows.Schedule
 			if (this.effectiveView == ScheduleView.DayView && this.allDayPanel == null)
 			{
 				this.allDayPanel = new AllDayPanel(this);
-				this.allDayPanel.a(this.dayNavigationButtons);
+				this.allDayPanel.ShowNavigationButtons(this.dayNavigationButtons);
 				base.Controls.Add(this.allDayPanel);
 				this.SubscribeScheduleEvents(this.allDayPanel, false);
 			}
@@ -491,7 +468,7 @@ namespace Janus.Windows.Schedule
 			this.scrollWeekOrigin = 52;
 			base.SetScrollRange(0, 104, 1, this.scrollWeekOrigin);
 			base.ShowScrollBar(true);
-			base.i().Visible = false;
+			base.GetHorizontalScrollState().Visible = false;
 		}
 
 		private void UpdateVerticalScroll(int value)
@@ -507,9 +484,9 @@ namespace Janus.Windows.Schedule
 			bool horizontal = this.dayColumns > 0 && this.columns.Count > this.dayColumns;
 			if (horizontal)
 			{
-				base.i().SetRange(0, this.columns.Count - 1, this.dayColumns, this.firstVisibleColumn);
+				base.GetHorizontalScrollState().SetRange(0, this.columns.Count - 1, this.dayColumns, this.firstVisibleColumn);
 			}
-			base.i().Visible = horizontal;
+			base.GetHorizontalScrollState().Visible = horizontal;
 		}
 
 		private void SetScrollValue(int value)
@@ -524,7 +501,7 @@ namespace Janus.Windows.Schedule
 		/// </summary>
 		protected override void OnScrollValueChanged(ScrollState state, ScrollEventType type)
 		{
-			if (state == base.i())
+			if (state == base.GetHorizontalScrollState())
 			{
 				if (this.firstVisibleColumn != state.GetValue())
 				{
@@ -701,7 +678,7 @@ namespace Janus.Windows.Schedule
 			return null;
 		}
 
-		private ScheduleColumn a(DateTime date, ScheduleAppointmentOwner owner)
+		private ScheduleColumn FindColumn(DateTime date, ScheduleAppointmentOwner owner)
 		{
 			foreach (ScheduleColumn column in this.columns)
 			{
@@ -713,7 +690,7 @@ namespace Janus.Windows.Schedule
 			return null;
 		}
 
-		private ScheduleColumn c(DateTime date)
+		private ScheduleColumn FindColumn(DateTime date)
 		{
 			foreach (ScheduleColumn column in this.columns)
 			{
@@ -844,7 +821,7 @@ namespace Janus.Windows.Schedule
 				this.ShiftIndexes(index, -1);
 			}
 			this.selectedAppointments.Remove(appointment);
-			this.filtered_apps.a(appointment);
+			this.filtered_apps.RemoveSilently(appointment);
 			this.needsRelayout = true;
 			this.InvalidateLayout();
 		}
@@ -865,8 +842,8 @@ namespace Janus.Windows.Schedule
 		/// </summary>
 		internal void DiscardAppointment(ScheduleAppointment appointment)
 		{
-			this.appointments.a(appointment);
-			this.filtered_apps.a(appointment);
+			this.appointments.RemoveSilently(appointment);
+			this.filtered_apps.RemoveSilently(appointment);
 			this.needsRelayout = true;
 			this.InvalidateLayout();
 		}
@@ -894,14 +871,14 @@ namespace Janus.Windows.Schedule
 		{
 			this.CheckFieldEditable(change);
 			AppointmentChangeCancelEventArgs args = new AppointmentChangeCancelEventArgs(appointment, change, value);
-			this.a(args);
+			this.OnAppointmentChanging(args);
 			if (args.Cancel)
 			{
 				return;
 			}
 			appointment.SetValue(change, args.ProposedValue);
 			this.SetEditState(appointment.DataRow, appointment, EditType.Change);
-			this.a(appointment, change);
+			this.OnAppointmentChanged(appointment, change);
 		}
 
 		/// <summary>
@@ -1028,7 +1005,7 @@ namespace Janus.Windows.Schedule
 					{
 						if (appointment.Index == e.NewIndex)
 						{
-							this.appointments.a(appointment);
+							this.appointments.RemoveSilently(appointment);
 							this.ForgetAppointment(appointment, e.NewIndex);
 							break;
 						}

@@ -26,7 +26,7 @@ namespace Janus.Windows.Schedule
 				this.SelectFirstOwner();
 				this.DrawSchedule(graphics);
 				this.m_ownerHeaderBounds = Rectangle.Empty;
-				if (this.ShouldShowHeaders() && this.m_showColumnHeaders)
+				if (this.GroupAppointments && this.m_showColumnHeaders)
 				{
 					this.m_ownerHeaderBounds = new Rectangle(base.ClientRectangle.Left, base.ClientRectangle.Top, base.ClientRectangle.Width, this.rowHeight);
 				}
@@ -168,7 +168,7 @@ namespace Janus.Windows.Schedule
 
 		private void SetAllDayItemBounds(AppointmentItem item, int width, bool startsHere, bool endsHere, int left)
 		{
-			int top = this.rowHeight * (this.ShouldShowHeaders() && this.m_showColumnHeaders ? 2 : 1) + 2;
+			int top = this.rowHeight * (this.GroupAppointments && this.m_showColumnHeaders ? 2 : 1) + 2;
 			top = this.FindFreeAllDayTop(left + 5, top);
 			item.Bounds = new Rectangle(left + 2, top, width - 4, this.rowHeight);
 			item.TopVisible = startsHere;
@@ -189,7 +189,7 @@ namespace Janus.Windows.Schedule
 			Rectangle client = base.ClientRectangle;
 			int top = client.Top;
 			this.m_ownerHeaderBounds = Rectangle.Empty;
-			if (this.ShouldShowHeaders() && this.m_showColumnHeaders)
+			if (this.GroupAppointments && this.m_showColumnHeaders)
 			{
 				this.m_ownerHeaderBounds = new Rectangle(client.Left, top, client.Width, this.rowHeight);
 				top += this.rowHeight;
@@ -217,7 +217,7 @@ namespace Janus.Windows.Schedule
 				}
 				cell.Bounds = bounds;
 				cell.ShowFooter = date >= this.minDate && date <= this.maxDate;
-				if (this.ShouldShowHeaders())
+				if (this.GroupAppointments)
 				{
 					cell.Owner = this.CurrentOwner;
 				}
@@ -568,7 +568,7 @@ namespace Janus.Windows.Schedule
 						graphics.DrawRectangle(grid, cell.Bounds.X, cell.Bounds.Y, cell.Bounds.Width - 1, cell.Bounds.Height - 1);
 						continue;
 					}
-					ScheduleColumn column = this.c(cell.Date);
+					ScheduleColumn column = this.FindColumn(cell.Date);
 					if (column != null)
 					{
 						this.DrawHeader(graphics, cell.Bounds, column, cell.Text, format);
@@ -625,7 +625,7 @@ namespace Janus.Windows.Schedule
 			using (Pen grid = new Pen(this.GridLineColor))
 			{
 				graphics.FillRectangle(control, area);
-				int headerRows = this.ShouldShowHeaders() && this.m_showColumnHeaders ? 2 : 1;
+				int headerRows = this.GroupAppointments && this.m_showColumnHeaders ? 2 : 1;
 				graphics.FillRectangle(back, this.columnsLeft, this.rowHeight * headerRows, area.Width - this.columnsLeft, area.Height - this.rowHeight * headerRows);
 				StringFormat format = new StringFormat();
 				format.Alignment = StringAlignment.Center;
@@ -639,7 +639,7 @@ namespace Janus.Windows.Schedule
 					{
 						continue;
 					}
-					ScheduleColumn column = this.c(cell.Date);
+					ScheduleColumn column = this.FindColumn(cell.Date);
 					if (column.Style != null && !column.Style.BackColor.IsEmpty)
 					{
 						using (Brush brush = new SolidBrush(column.Style.BackColor))
@@ -867,7 +867,7 @@ namespace Janus.Windows.Schedule
 			this.dragAppointment = item.GetAppointment();
 			this.dragStartTime = this.dragAppointment.StartTime;
 			this.dragEndTime = this.dragAppointment.EndTime;
-			this.dragDisplayEnd = this.dragAppointment.afb;
+			this.dragDisplayEnd = this.dragAppointment.DisplayEnd;
 			this.dragOwner = this.GroupAppointments ? this.FindVisibleOwner(this.dragAppointment.Owner) : null;
 			this.dropAsCopy = false;
 			this.dragCopyAllowed = (this.m_allowAppointmentDrag & AllowAppointmentDrag.Copy) != 0;
@@ -946,22 +946,22 @@ namespace Janus.Windows.Schedule
 				ScheduleColumn column = this.GetColumnAt(point);
 				foreach (ScheduleAppointment appointment in this.selectedAppointments)
 				{
-					appointment.afq = appointment.StartTime.Add(offset);
-					appointment.afo = appointment.EndTime.Add(offset);
+					appointment.SilentStartTime = appointment.StartTime.Add(offset);
+					appointment.SilentEndTime = appointment.EndTime.Add(offset);
 					if (this.dragOwner != null && this.effectiveView == ScheduleView.DayView && column != null && column.GetOwner() != null)
 					{
-						appointment.afp = column.GetOwner().Value;
+						appointment.SilentOwner = column.GetOwner().Value;
 					}
 				}
 			}
 			else if (this.dragType == DragType.ResizeLeft)
 			{
-				this.dragAppointment.afq = time < this.dragEndTime ? time : this.dragEndTime;
+				this.dragAppointment.SilentStartTime = time < this.dragEndTime ? time : this.dragEndTime;
 			}
 			else
 			{
 				DateTime end = this.effectiveView == ScheduleView.DayView ? time.AddMinutes(this.minuteInterval) : time.Date.Add(this.dragEndTime.TimeOfDay);
-				this.dragAppointment.afo = end > this.dragStartTime ? end : this.dragStartTime;
+				this.dragAppointment.SilentEndTime = end > this.dragStartTime ? end : this.dragStartTime;
 			}
 			this.dropAsCopy = effect == DragDropEffects.Copy;
 			this.EndAppointmentDrag();
@@ -974,7 +974,7 @@ namespace Janus.Windows.Schedule
 		/// Moves each selected appointment by an offset through its public setters, with their events, and when
 		/// grouping gives it the owner.
 		/// </summary>
-		private void a(TimeSpan offset, ScheduleAppointmentOwner owner)
+		private void MoveSelectedAppointments(TimeSpan offset, ScheduleAppointmentOwner owner)
 		{
 			foreach (ScheduleAppointment appointment in this.selectedAppointments.ToArray())
 			{
@@ -1051,7 +1051,7 @@ namespace Janus.Windows.Schedule
 				case Keys.Left:
 				case Keys.Right:
 					offset = TimeSpan.FromDays(e.KeyCode == Keys.Left ? -1 : 1);
-					ScheduleColumn column = this.c(this.selectionFocus.Date);
+					ScheduleColumn column = this.FindColumn(this.selectionFocus.Date);
 					if (week && column != null)
 					{
 						offset = this.GetAdjacentDate(e.KeyCode == Keys.Left, column).Subtract(this.selectionFocus.Date);
@@ -1062,7 +1062,7 @@ namespace Janus.Windows.Schedule
 					if (day)
 					{
 						ScrollState state = base.GetScrollState();
-						state.SetValue(state.GetValue() + (e.KeyCode == Keys.PageUp ? -state.c() : state.c()));
+						state.SetValue(state.GetValue() + (e.KeyCode == Keys.PageUp ? -state.GetPageSize() : state.GetPageSize()));
 					}
 					else if (e.KeyCode == Keys.PageUp)
 					{
@@ -1298,7 +1298,7 @@ namespace Janus.Windows.Schedule
 			}
 			this.m_textBoxEdit = new AppointmentEditor(this, this.m_appointmentBeingEdited, bounds, text);
 			this.SubscribeScheduleEvents(this.m_textBoxEdit.TextBox, false);
-			this.m_textBoxEdit.TextBox.MouseDown -= new MouseEventHandler(this.OpenAppointmentCategories);
+			this.m_textBoxEdit.TextBox.MouseDown -= new MouseEventHandler(this.OnChildMouseDown);
 		}
 
 		#endregion

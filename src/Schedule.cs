@@ -229,14 +229,14 @@ namespace Janus.Windows.Schedule
 					}
 					DateTime previousDate = this.firstDate;
 					this.firstDate = value.Date;
-					this.firstDate = this.AdjustFirstDate(this.firstDate);
+					this.firstDate = this.GetStartDate(this.firstDate);
 					if (this.View == ScheduleView.DayView)
 					{
 						this.dates.Refresh();
 					}
 					else if (this.View == ScheduleView.WorkWeek)
 					{
-						this.RefreshWorkWeek();
+						this.CalculateDateRange();
 					}
 					else
 					{
@@ -244,7 +244,7 @@ namespace Janus.Windows.Schedule
 						this.scrollWeekOrigin += weeks;
 						ScrollState scrollState = base.GetScrollState();
 						scrollState.SetValue(this.scrollWeekOrigin);
-						this.RefreshWorkWeek();
+						this.CalculateDateRange();
 					}
 					if (this.View != ScheduleView.DayView)
 					{
@@ -439,7 +439,7 @@ namespace Janus.Windows.Schedule
 					{
 						if (this.allDayPanel != null)
 						{
-							this.ReleaseChildControl(this.allDayPanel, true);
+							this.SubscribeScheduleEvents(this.allDayPanel, true);
 							this.allDayPanel.Dispose();
 							this.allDayPanel = null;
 							base.Controls.Remove(this.allDayPanel);
@@ -490,7 +490,7 @@ namespace Janus.Windows.Schedule
 						this.needsRelayout = true;
 						this.m_datesChanged = true;
 						this.effectiveView = value;
-						this.LoadWorkWeek(this.firstDate);
+						this.SetWeekDates(this.firstDate);
 					}
 					else
 					{
@@ -543,7 +543,7 @@ namespace Janus.Windows.Schedule
 				appointment.LayoutColumn = this.appointmentColumns.IndexOf(slots);
 				appointment.LayoutTop = startRow * this.rowHeight + top - this.dayViewScroll.GetPosition() * this.rowHeight;
 				appointment.LayoutHeight = rowCount * this.rowHeight;
-				this.AddAppointmentItem(appointment, day, startRow, rowCount, column);
+				this.AddDayViewItem(appointment, day, startRow, rowCount, column);
 				return;
 			}
 			int index = this.appointmentColumns.IndexOf(slots);
@@ -625,7 +625,7 @@ namespace Janus.Windows.Schedule
 						this.appointmentColumns = new ArrayList();
 						this.slotColumn = new ScheduleAppointment[slotCount];
 						this.appointmentColumns.Add(this.slotColumn);
-						if (this.ShowsOwnerColumns())
+						if (this.GroupAppointments)
 						{
 							dayList = this.appointmentBuckets.Find(column.GetDate(), column.GetOwner()).GetAppointments();
 						}
@@ -708,11 +708,11 @@ namespace Janus.Windows.Schedule
 					}
 					if (hiddenAbove)
 					{
-						this.AddHiddenAppointmentButton(this.dates[0], 1, new Rectangle(this.columnsLeft - 24, this.topAreaHeight + 2, 20, 8), HiddenAppointmentMode.Manual);
+						this.AddHiddenLabel(this.dates[0], 1, new Rectangle(this.columnsLeft - 24, this.topAreaHeight + 2, 20, 8), HiddenAppointmentMode.Manual);
 					}
 					if (hiddenBelow)
 					{
-						this.AddHiddenAppointmentButton(this.dates[0], -1, new Rectangle(this.columnsLeft - 24, this.GetClientBottom() - 9, 20, 8), HiddenAppointmentMode.Manual);
+						this.AddHiddenLabel(this.dates[0], -1, new Rectangle(this.columnsLeft - 24, this.GetClientBottom() - 9, 20, 8), HiddenAppointmentMode.Manual);
 					}
 					this.PositionHiddenButtons();
 					this.UpdateVerticalScroll(0);
@@ -765,7 +765,7 @@ namespace Janus.Windows.Schedule
 			{
 				if (column.HasHiddenAppointments())
 				{
-					this.AddHiddenAppointmentButton(column.GetDateInfo(), -1, new Rectangle(column.Bounds.Right - 21, column.Bounds.Bottom - 9, 20, 8), this.hiddenAppointmentMode);
+					this.AddHiddenLabel(column.GetDateInfo(), -1, new Rectangle(column.Bounds.Right - 21, column.Bounds.Bottom - 9, 20, 8), this.hiddenAppointmentMode);
 				}
 			}
 			this.CalculateColumns();
@@ -1021,7 +1021,7 @@ namespace Janus.Windows.Schedule
 				if (this.needsRelayout)
 				{
 					range = new DateRange(this.columns.GetAt(0).GetDate(), this.columns.GetAt(this.columns.Count - 1).GetDate());
-					if (!this.ShowsOwnerColumns() && this.CurrentOwner != null)
+					if (!this.GroupAppointments && this.CurrentOwner != null)
 					{
 						this.allDayAppointments = this.appointments.GetRange(range, false, this.currentOwnerValue);
 					}

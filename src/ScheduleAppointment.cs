@@ -160,7 +160,7 @@ namespace Janus.Windows.Schedule
 		/// <summary>
 		/// Silent access to the start time.
 		/// </summary>
-		internal DateTime afq
+		internal DateTime SilentStartTime
 		{
 			get { return this.startTime; }
 			set
@@ -173,7 +173,7 @@ namespace Janus.Windows.Schedule
 		/// <summary>
 		/// Silent access to the end time.
 		/// </summary>
-		internal DateTime afo
+		internal DateTime SilentEndTime
 		{
 			get { return this.endTime; }
 			set
@@ -186,7 +186,7 @@ namespace Janus.Windows.Schedule
 		/// <summary>
 		/// Silent access to the owner value.
 		/// </summary>
-		internal object afp
+		internal object SilentOwner
 		{
 			get { return this.owner; }
 			set { this.owner = value; }
@@ -195,24 +195,16 @@ namespace Janus.Windows.Schedule
 		/// <summary>
 		/// Access to the last displayed moment.
 		/// </summary>
-		internal DateTime afb
+		internal DateTime DisplayEnd
 		{
 			get { return this.displayEnd; }
 			set { this.displayEnd = value; }
 		}
 
 		/// <summary>
-		/// The data source row of the appointment.
-		/// </summary>
-		internal object aex
-		{
-			get { return this.DataRow; }
-		}
-
-		/// <summary>
 		/// Discards this appointment as a drag copy.
 		/// </summary>
-		internal void f()
+		internal void DiscardDragCopy()
 		{
 			this.parentSchedule.DiscardAppointment(this);
 		}
@@ -233,10 +225,10 @@ namespace Janus.Windows.Schedule
 			switch (change)
 			{
 				case AppointmentChange.StartTime:
-					this.afq = (DateTime)value;
+					this.SilentStartTime = (DateTime)value;
 					break;
 				case AppointmentChange.EndTime:
-					this.afo = (DateTime)value;
+					this.SilentEndTime = (DateTime)value;
 					break;
 				case AppointmentChange.Owner:
 					this.owner = value;

@@ -101,7 +101,7 @@ namespace Janus.Windows.Schedule
 		/// <summary>
 		/// Gets the appointments that touch the given day.
 		/// </summary>
-		internal ArrayList a(DateTime date)
+		internal ArrayList GetRange(DateTime date)
 		{
 			return this.GetRange(new DateRange(date.Date, date.Date), false);
 		}
@@ -109,7 +109,7 @@ namespace Janus.Windows.Schedule
 		/// <summary>
 		/// Gets the appointments that touch the range.
 		/// </summary>
-		internal ArrayList a(DateRange range)
+		internal ArrayList GetRange(DateRange range)
 		{
 			return this.GetRange(range, false);
 		}
@@ -117,7 +117,7 @@ namespace Janus.Windows.Schedule
 		/// <summary>
 		/// Gets the appointments of the given owner value that touch the range.
 		/// </summary>
-		internal ArrayList a(DateRange range, object ownerValue)
+		internal ArrayList GetRange(DateRange range, object ownerValue)
 		{
 			return this.GetRange(range, false, ownerValue);
 		}
@@ -125,7 +125,7 @@ namespace Janus.Windows.Schedule
 		/// <summary>
 		/// Removes an appointment without any notification.
 		/// </summary>
-		internal void a(ScheduleAppointment appointment)
+		internal void RemoveSilently(ScheduleAppointment appointment)
 		{
 			base.InnerList.Remove(appointment);
 		}

@@ -80,14 +80,6 @@ namespace Janus.Windows.Schedule
 			return this.value == value || this.value != null && this.value.Equals(value);
 		}
 
-		/// <summary>
-		/// Same as Matches.
-		/// </summary>
-		internal bool a(object value)
-		{
-			return this.Matches(value);
-		}
-
 		private void NotifySchedule()
 		{
 			if (this.schedule != null)

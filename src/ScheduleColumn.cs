@@ -40,17 +40,6 @@ namespace Janus.Windows.Schedule
 		}
 
 		/// <summary>
-		/// Gets the bounds of the column.
-		/// </summary>
-		internal Rectangle qj
-		{
-			get
-			{
-				return this.Bounds;
-			}
-		}
-
-		/// <summary>
 		/// Gets or sets the date of the column.
 		/// </summary>
 		public DateTime Date
@@ -164,14 +153,6 @@ namespace Janus.Windows.Schedule
 		/// Gets the position of the column in its collection.
 		/// </summary>
 		public int GetIndex()
-		{
-			return this.index;
-		}
-
-		/// <summary>
-		/// Gets the position of the column in its collection.
-		/// </summary>
-		internal int c()
 		{
 			return this.index;
 		}

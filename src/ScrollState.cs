@@ -51,14 +51,6 @@ namespace Janus.Windows.Schedule
 		}
 
 		/// <summary>
-		/// Gets the scroll value.
-		/// </summary>
-		internal int f()
-		{
-			return this.bar.Value;
-		}
-
-		/// <summary>
 		/// Sets the scroll value, clamped to the range, and notifies the owner.
 		/// </summary>
 		public void SetValue(int value)
@@ -68,17 +60,9 @@ namespace Janus.Windows.Schedule
 		}
 
 		/// <summary>
-		/// Sets the scroll value, clamped to the range, and notifies the owner.
-		/// </summary>
-		internal void d(int value)
-		{
-			this.SetValue(value);
-		}
-
-		/// <summary>
 		/// Gets the page size.
 		/// </summary>
-		internal int c()
+		internal int GetPageSize()
 		{
 			return this.bar.LargeChange;
 		}

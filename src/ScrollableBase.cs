@@ -75,17 +75,9 @@ namespace Janus.Windows.Schedule
 		}
 
 		/// <summary>
-		/// Gets the state of the vertical scroll bar.
-		/// </summary>
-		internal ScrollState j()
-		{
-			return this.verticalState;
-		}
-
-		/// <summary>
 		/// Gets the state of the horizontal scroll bar.
 		/// </summary>
-		internal ScrollState i()
+		internal ScrollState GetHorizontalScrollState()
 		{
 			return this.horizontalState;
 		}

@@ -84,7 +84,7 @@ namespace Schedule.Tests
 				schedule.EnsureVisible(Day(12, 20).AddHours(20));
 				schedule.Layout();
 				Assert.Equal(Day(12, 20), schedule.Dates[0]);
-				Assert.InRange(20 * 2, schedule.GetScrollState().GetValue(), schedule.GetScrollState().GetValue() + schedule.GetScrollState().c() - 1);
+				Assert.InRange(20 * 2, schedule.GetScrollState().GetValue(), schedule.GetScrollState().GetValue() + schedule.GetScrollState().GetPageSize() - 1);
 				schedule.EnsureVisible(next);
 				Assert.Equal(Day(12, 15), schedule.Dates[0]);
 				int first = schedule.GetScrollState().GetValue();
