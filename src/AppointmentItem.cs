@@ -76,15 +76,6 @@ namespace Janus.Windows.Schedule
 		}
 
 		/// <summary>
-		/// Gets or sets the item's rectangle.
-		/// </summary>
-		internal Rectangle ClientRect
-		{
-			get { return this.Bounds; }
-			set { this.Bounds = value; }
-		}
-
-		/// <summary>
 		/// Gets or sets the date the item shows the appointment on.
 		/// </summary>
 		internal DateTime Date

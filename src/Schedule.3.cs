@@ -380,7 +380,7 @@ namespace Janus.Windows.Schedule
 				date = date.AddDays(1);
 			}
 			DateRange newRange = this.DateRange;
-			this.RefreshDateColumns();
+			this.CalculateColumns();
 			// DatesChanged fires, and the dates are marked for saving, only when the start or the
 			// end actually moved.
 			if ((newRange.End != oldRange.End) || (newRange.Start != oldRange.Start))
@@ -660,7 +660,7 @@ namespace Janus.Windows.Schedule
 			{
 				if (formatBrushes != null)
 				{
-					return formatBrushes.GetCalendarFont(this.DayFont);
+					return formatBrushes.GetFont(this.DayFont);
 				}
 				else
 				{
@@ -671,7 +671,7 @@ namespace Janus.Windows.Schedule
 			{
 				if (formatBrushes != null)
 				{
-					return formatBrushes.GetCalendarFont(this.WeekFont);
+					return formatBrushes.GetFont(this.WeekFont);
 				}
 				else
 				{
@@ -682,7 +682,7 @@ namespace Janus.Windows.Schedule
 			{
 				if (formatBrushes != null)
 				{
-					return formatBrushes.GetCalendarFont(this.MonthFont);
+					return formatBrushes.GetFont(this.MonthFont);
 				}
 				else
 				{

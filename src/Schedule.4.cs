@@ -902,7 +902,7 @@ namespace Janus.Windows.Schedule {
 
                 item.Font = font;
                 item.SetAppointment(appointment);
-                item.ClientRect = Rectangle.Empty;
+                item.Bounds = Rectangle.Empty;
                 item.SetSlotsPerHour(60 / (int)this.interval);
                 item.Date = date;
                 item.Width = dayCell.Bounds.Width;
@@ -963,7 +963,7 @@ namespace Janus.Windows.Schedule {
                     item.Font = this.DayFont;
                     item.SetView(this.effectiveView);
                     item.SetAppointment(appointment);
-                    item.ClientRect = Rectangle.Empty;
+                    item.Bounds = Rectangle.Empty;
                     item.SetSlotsPerHour(60 / (int)this.interval);
                     item.Date = date;
                     item.Width = dayCell.Bounds.Width;
@@ -1069,7 +1069,7 @@ namespace Janus.Windows.Schedule {
                     item.SetState(AppointmentState.Normal);
 
                 item.InMonthCell = false;
-                item.ClientRect = Rectangle.Empty;
+                item.Bounds = Rectangle.Empty;
                 item.IsMultiDay = true;
                 item.ShowTimes = true;
                 this.allDayItems.Add(item);
@@ -1086,7 +1086,7 @@ namespace Janus.Windows.Schedule {
                     item.SetState(AppointmentState.Normal);
 
                 item.InMonthCell = false;
-                item.ClientRect = Rectangle.Empty;
+                item.Bounds = Rectangle.Empty;
                 item.SetAppointment(appointment);
                 item.SetSlotsPerHour(60 / (int)this.interval);
                 item.Date = appointment.StartTime;

@@ -404,11 +404,6 @@ namespace Janus.Windows.Schedule
 			}
 		}
 
-		private void RefreshDateColumns()
-		{
-			this.CalculateColumns();
-		}
-
 		private bool IsOutsideDragRectangle(int x, int y)
 		{
 			Size size = SystemInformation.DragSize;

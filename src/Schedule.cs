@@ -133,7 +133,7 @@ namespace Janus.Windows.Schedule
 				base.Controls.Add(this.dateTip);
 				return;
 			}
-			this.dateTip.TipDate = tipDate;
+			this.dateTip.Date = tipDate;
 			this.dateTip.Invalidate();
 			this.dateTip.Update();
 		}

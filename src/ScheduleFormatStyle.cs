@@ -197,14 +197,6 @@ namespace Janus.Windows.Schedule
 		}
 
 		/// <summary>
-		/// Returns the given font with this style's font flags applied.
-		/// </summary>
-		public Font GetCalendarFont(Font baseFont)
-		{
-			return this.GetFont(baseFont);
-		}
-
-		/// <summary>
 		/// Returns the given font with this style's font flags applied; the same font when they change nothing.
 		/// </summary>
 		public Font GetFont(Font baseFont)
