@@ -7,7 +7,7 @@ using System.Windows.Forms;
 namespace Janus.Windows.Schedule
 {
 	/// <summary>
-	/// The state of the Schedule control: its fields, the names the other parts use for them, its constructor and its events.
+	/// The state of the Schedule control: its fields, its constructor and its events.
 	/// </summary>
 	public partial class Schedule
 	{
