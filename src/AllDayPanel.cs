@@ -21,7 +21,7 @@ namespace Janus.Windows.Schedule
 		/// <summary>
 		/// The day columns under the date headers.
 		/// </summary>
-		internal ArrayList m_calendars = new ArrayList();
+		internal ArrayList columns = new ArrayList();
 
 		/// <summary>
 		/// Creates the panel of a Schedule.

@@ -756,23 +756,23 @@ namespace Janus.Windows.Schedule
 				}
 				if (dropAsCopy)
 				{
-					m_dontUpdateDataGridView = false;
-					foreach (ScheduleAppointment appointment in m_hasDragAppointments)
+					syncWithDataSource = false;
+					foreach (ScheduleAppointment appointment in draggedAppointments)
 					{
 						appointments.RemoveSilently(appointment);
 						filtered_apps.RemoveSilently(appointment);
 					}
-					m_dontUpdateDataGridView = true;
-					foreach (ScheduleAppointment appointment in m_hasDragAppointments)
+					syncWithDataSource = true;
+					foreach (ScheduleAppointment appointment in draggedAppointments)
 					{
 						appointments.Add(appointment);
 					}
 				}
 				else
 				{
-					if (m_hasDragAppointments != null)
+					if (draggedAppointments != null)
 					{
-						foreach (ScheduleAppointment appointment in m_hasDragAppointments)
+						foreach (ScheduleAppointment appointment in draggedAppointments)
 						{
 							appointment.DiscardDragCopy();
 						}

@@ -972,7 +972,7 @@ namespace Janus.Windows.Schedule
 			// Read-only or unbound schedules do nothing.
 			if ((this.m_readOnly == false) && (this.currency_manager != null))
 			{								
-				this.m_dontUpdateDataGridView = false;
+				this.syncWithDataSource = false;
 				try
 				{
 					object row;
@@ -1002,11 +1002,11 @@ namespace Janus.Windows.Schedule
 				catch
 				{
 					// A failed removal is swallowed here.
-					this.m_dontUpdateDataGridView = true;
+					this.syncWithDataSource = true;
 				}	
 				// Index is -1 after any delete attempt, whether or not it succeeded.
 				appointment.Index = -1;	
-				this.m_dontUpdateDataGridView = true;		
+				this.syncWithDataSource = true;		
 			}
 
 		}
@@ -1239,7 +1239,7 @@ namespace Janus.Windows.Schedule
 			// Column resizing starts only after a press recorded a start point and
 			// IsOutsideDragRectangle reports the pointer outside. DoDragDrop blocks until the
 			// drop; AllowDrop is forced on meanwhile and then restored.
-			if ((e.Button == MouseButtons.Left) && (this.m_dragStartPoint != Point.Empty) && this.m_resizingDayColumns && (this.m_hasDragAppointments.Count == 0))
+			if ((e.Button == MouseButtons.Left) && (this.m_dragStartPoint != Point.Empty) && this.m_resizingDayColumns && (this.draggedAppointments.Count == 0))
 			{
 				Point cursorPosition = Cursor.Position;
 				if (this.IsOutsideDragRectangle(cursorPosition.X, cursorPosition.Y))
@@ -1263,7 +1263,7 @@ namespace Janus.Windows.Schedule
 				return;
 			}
 
-			if (this.m_allowDayResize && (this.columns.Count > 1) && (this.effectiveView == ScheduleView.DayView) && (this.m_hasDragAppointments.Count == 0))
+			if (this.m_allowDayResize && (this.columns.Count > 1) && (this.effectiveView == ScheduleView.DayView) && (this.draggedAppointments.Count == 0))
 			{
 				if (this.GetAppointmentAt(e.X, e.Y) == null)
 				{
@@ -1467,7 +1467,7 @@ namespace Janus.Windows.Schedule
 				{
 					this.SetHover(null);
 					this.SetHoverDate(DateTime.MinValue);
-					this.m_hasDragAppointments.Clear();
+					this.draggedAppointments.Clear();
 					if (!this.ValidateEdit())
 					{
 						return;
@@ -1537,7 +1537,7 @@ namespace Janus.Windows.Schedule
 					{						
 						DateTime date = DateTime.MinValue;                        
 						// A click on the day header row selects that whole day.
-						foreach (ScheduleColumn header in this.allDayPanel.m_calendars)
+						foreach (ScheduleColumn header in this.allDayPanel.columns)
 						{
 							if (header.Bounds.Contains(e.X, header.Bounds.Top))
 							{

@@ -145,7 +145,7 @@ namespace Janus.Windows.Schedule
 			if (this.allDayPanel != null)
 			{
 				this.allDayPanel.ColumnWidth = width;
-				this.allDayPanel.m_calendars = new ArrayList(this.columns);
+				this.allDayPanel.columns = new ArrayList(this.columns);
 			}
 		}
 
@@ -871,7 +871,7 @@ namespace Janus.Windows.Schedule
 			this.dragOwner = this.GroupAppointments ? this.FindVisibleOwner(this.dragAppointment.Owner) : null;
 			this.dropAsCopy = false;
 			this.dragCopyAllowed = (this.m_allowAppointmentDrag & AllowAppointmentDrag.Copy) != 0;
-			this.m_hasDragAppointments.Clear();
+			this.draggedAppointments.Clear();
 			if (this.dragCopyAllowed)
 			{
 				foreach (ScheduleAppointment selected in this.selectedAppointments)
@@ -879,7 +879,7 @@ namespace Janus.Windows.Schedule
 					ScheduleAppointment copy = new ScheduleAppointment(selected.StartTime, selected.EndTime, selected.Text);
 					copy.Owner = selected.Owner;
 					copy.parentSchedule = this;
-					this.m_hasDragAppointments.Add(copy);
+					this.draggedAppointments.Add(copy);
 				}
 			}
 			this.m_dragging = true;
@@ -889,7 +889,7 @@ namespace Janus.Windows.Schedule
 		private void EndDragState()
 		{
 			this.m_dragging = false;
-			this.m_hasDragAppointments.Clear();
+			this.draggedAppointments.Clear();
 			this.dragAppointment = null;
 		}
 

@@ -754,7 +754,7 @@ namespace Janus.Windows.Schedule
 		/// </summary>
 		internal void OnAppointmentAdded(ScheduleAppointment appointment)
 		{
-			if (this.currency_manager != null && this.m_dontUpdateDataGridView)
+			if (this.currency_manager != null && this.syncWithDataSource)
 			{
 				IList list = this.currency_manager.List;
 				if (appointment.Row != null)
@@ -782,7 +782,7 @@ namespace Janus.Windows.Schedule
 			{
 				return;
 			}
-			this.m_dontUpdateDataGridView = false;
+			this.syncWithDataSource = false;
 			try
 			{
 				object row = list.AddNew();
@@ -791,7 +791,7 @@ namespace Janus.Windows.Schedule
 			}
 			finally
 			{
-				this.m_dontUpdateDataGridView = true;
+				this.syncWithDataSource = true;
 			}
 		}
 
@@ -916,7 +916,7 @@ namespace Janus.Windows.Schedule
 			{
 				return;
 			}
-			this.m_dontUpdateDataGridView = false;
+			this.syncWithDataSource = false;
 			try
 			{
 				this.SetValue(row, this.StartFieldName, appointment.StartTime);
@@ -930,7 +930,7 @@ namespace Janus.Windows.Schedule
 			}
 			finally
 			{
-				this.m_dontUpdateDataGridView = true;
+				this.syncWithDataSource = true;
 			}
 		}
 
@@ -986,7 +986,7 @@ namespace Janus.Windows.Schedule
 		/// </summary>
 		private void OnListChanged(object sender, ListChangedEventArgs e)
 		{
-			if (!this.m_dontUpdateDataGridView)
+			if (!this.syncWithDataSource)
 			{
 				return;
 			}

@@ -101,7 +101,7 @@ namespace Janus.Windows.Schedule
 		private PropertyDescriptor text_desc;
 		private PropertyDescriptor owner_desc;
 		private bool throwing;
-		private bool m_dontUpdateDataGridView = true;
+		private bool syncWithDataSource = true;
 		private bool unbound;
 		private object dataSource;
 		private string dataMember = "";
@@ -173,7 +173,7 @@ namespace Janus.Windows.Schedule
 		private AppointmentEditor m_textBoxEdit;
 		private bool m_dragging;
 		private bool m_resizingDayColumns;
-		private ArrayList m_hasDragAppointments;
+		private ArrayList draggedAppointments;
 		private ScheduleAppointment m_appointmentBeingEdited;
 		private bool m_allowEdit = true;
 		private bool m_allowDayResize = true;
@@ -262,7 +262,7 @@ namespace Janus.Windows.Schedule
 			this.hidden_labels = new ArrayList();
 			this.allDayAppointments = new ArrayList();
 			this.selectedAppointments = new ArrayList();
-			this.m_hasDragAppointments = new ArrayList();
+			this.draggedAppointments = new ArrayList();
 			DateTime start = this.firstDate.Add(this.workStartTime);
 			this.m_selectedDateRange = new DateRange(start, start.AddMinutes(this.minuteInterval));
 			this.BackColor = SystemColors.Window;
