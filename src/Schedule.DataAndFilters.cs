@@ -143,8 +143,7 @@ namespace Janus.Windows.Schedule {
         {
             try
             {
-                string fieldName = this.OwnerFieldName;
-                return this.GetValue(appointment, fieldName);
+                return this.GetValue(appointment, this.OwnerFieldName);
             }
             catch
             {
@@ -156,8 +155,7 @@ namespace Janus.Windows.Schedule {
         {
             try
             {
-                string fieldName = this.StartFieldName;
-                return (System.DateTime)this.GetValue(appointment, fieldName);
+                return (System.DateTime)this.GetValue(appointment, this.StartFieldName);
             }
             catch
             {
@@ -169,8 +167,7 @@ namespace Janus.Windows.Schedule {
         {
             try
             {
-                string fieldName = this.EndFieldName;
-                return (System.DateTime)this.GetValue(appointment, fieldName);
+                return (System.DateTime)this.GetValue(appointment, this.EndFieldName);
             }
             catch
             {
@@ -182,8 +179,7 @@ namespace Janus.Windows.Schedule {
         {
             try
             {
-                string fieldName = this.TextFieldName;
-                return this.GetValue(appointment, fieldName).ToString();
+                return this.GetValue(appointment, this.TextFieldName).ToString();
             }
             catch
             {
@@ -598,7 +594,7 @@ namespace Janus.Windows.Schedule {
                 {
                     if (this.start_desc != null)
                     {
-                        ScheduleAppointment appo;
+                        ScheduleAppointment appointment;
 
                         DateTime appStartTime = DateTime.MinValue;
                         try
@@ -615,15 +611,15 @@ namespace Janus.Windows.Schedule {
                         if (this.text_desc != null)
                         {
 
-                            object o = this.text_desc.GetValue(this.currency_manager.List[i]);
+                            object value = this.text_desc.GetValue(this.currency_manager.List[i]);
 
-                            if (o != null && o.GetType() == typeof(string))
+                            if (value != null && value.GetType() == typeof(string))
                             {
-                                subject = (string)o;
+                                subject = (string)value;
                             }
-                            else if (!(o is System.DBNull) && o != null)
+                            else if (!(value is System.DBNull) && value != null)
                             {
-                                subject = o.ToString();
+                                subject = value.ToString();
                             }
 
                         }
@@ -632,9 +628,9 @@ namespace Janus.Windows.Schedule {
                         if (this.end_desc != null)
                         {
 
-                            object o = this.end_desc.GetValue(this.currency_manager.List[i]);
+                            object value = this.end_desc.GetValue(this.currency_manager.List[i]);
 
-                            if (o != null && o.GetType() == typeof(System.DateTime))
+                            if (value != null && value.GetType() == typeof(System.DateTime))
                                 endTime = (System.DateTime)this.end_desc.GetValue(this.currency_manager.List[i]);
                             else
                                 endTime = appStartTime;
@@ -643,29 +639,28 @@ namespace Janus.Windows.Schedule {
 
                         if (this.owner_desc != null)
                         {
-                            object o = this.owner_desc.GetValue(this.currency_manager.List[i]);
+                            object value = this.owner_desc.GetValue(this.currency_manager.List[i]);
 
-                            if (o == System.DBNull.Value)
+                            if (value == System.DBNull.Value)
                                 owner = null;
                             else
-                                owner = o;
+                                owner = value;
 
                         }
 
                         if (endTime != DateTime.MinValue && endTime >= appStartTime)
                         {
-                            appo = new ScheduleAppointment(appStartTime, endTime, subject);
+                            appointment = new ScheduleAppointment(appStartTime, endTime, subject);
                         }
                         else
                         {
-                            appo = new ScheduleAppointment(appStartTime, subject);
+                            appointment = new ScheduleAppointment(appStartTime, subject);
                         }
                         if (owner != null)
-                            appo.Owner = owner;
-                        this.appointments.InnerList.Add(appo);
+                            appointment.Owner = owner;
+                        this.appointments.InnerList.Add(appointment);
 
-                        AppointmentEventArgs e1 = new AppointmentEventArgs(appo);
-                        this.OnAppointmentRead(e1);
+                        this.OnAppointmentRead(new AppointmentEventArgs(appointment));
 
                     }
                 }
@@ -690,16 +685,16 @@ namespace Janus.Windows.Schedule {
         {
             this.filtered_apps.Clear();
 
-            foreach (ScheduleAppointment apps in this.appointments)
+            foreach (ScheduleAppointment appointment in this.appointments)
             {
                 if (this.FilterConditionApplied != null)
                 {
-                    if (this.FilterConditionApplied.IfHit(apps))
-                        this.filtered_apps.InnerList.Add(apps);
+                    if (this.FilterConditionApplied.IfHit(appointment))
+                        this.filtered_apps.InnerList.Add(appointment);
                 }
                 else
                 {
-                    this.filtered_apps.InnerList.Add(apps);
+                    this.filtered_apps.InnerList.Add(appointment);
                 }
             }
 
@@ -709,9 +704,9 @@ namespace Janus.Windows.Schedule {
             this.Invalidate();
         }
 
-        private void ApplyFormat(ScheduleFormatStyle appTextFormat)
+        private void ApplyFormat(ScheduleFormatStyle style)
         {
-            this.scheduleFont = appTextFormat.GetFont(this.DayFont);
+            this.scheduleFont = style.GetFont(this.DayFont);
         }
 
         #endregion
@@ -724,22 +719,18 @@ namespace Janus.Windows.Schedule {
 
             if (this.GroupAppointments)
             {
-                foreach (ScheduleAppointmentOwner owners in this.owners)
+                foreach (ScheduleAppointmentOwner owner in this.owners)
                 {
                     if (this.dates.Count > 0)
                     {
-                        foreach (DateTime dt in this.dates)
+                        foreach (DateTime date in this.dates)
                         {
-                            AppointmentBucket temp_pa = new AppointmentBucket(this.filtered_apps, dt, false, owners);
-
-                            this.appointmentBuckets.Add(temp_pa);
+                            this.appointmentBuckets.Add(new AppointmentBucket(this.filtered_apps, date, false, owner));
                         }
                     }
                     else
                     {
-                        AppointmentBucket temp_pa = new AppointmentBucket(this.filtered_apps, this.firstDate, false, owners);
-
-                        this.appointmentBuckets.Add(temp_pa);
+                        this.appointmentBuckets.Add(new AppointmentBucket(this.filtered_apps, this.firstDate, false, owner));
                     }
                 }
             }
@@ -747,17 +738,14 @@ namespace Janus.Windows.Schedule {
             {
                 if (this.dates.Count > 0)
                 {
-                    foreach (DateTime dt in this.dates)
+                    foreach (DateTime date in this.dates)
                     {
-                        AppointmentBucket temp_pa = new AppointmentBucket(this.filtered_apps, dt, false, this.custom_owner);
-
-                        this.appointmentBuckets.Add(temp_pa);
+                        this.appointmentBuckets.Add(new AppointmentBucket(this.filtered_apps, date, false, this.custom_owner));
                     }
                 }
                 else
                 {
-                    AppointmentBucket temp_pa = new AppointmentBucket(this.filtered_apps, this.firstDate, false, this.custom_owner);
-                    this.appointmentBuckets.Add(temp_pa);
+                    this.appointmentBuckets.Add(new AppointmentBucket(this.filtered_apps, this.firstDate, false, this.custom_owner));
                     return;
                 }
             }
@@ -765,17 +753,14 @@ namespace Janus.Windows.Schedule {
             {
                 if (this.dates.Count > 0)
                 {
-                    foreach (DateTime dt in this.dates)
+                    foreach (DateTime date in this.dates)
                     {
-                        AppointmentBucket temp_pa = new AppointmentBucket(this.filtered_apps, dt, false);
-
-                        this.appointmentBuckets.Add(temp_pa);
+                        this.appointmentBuckets.Add(new AppointmentBucket(this.filtered_apps, date, false));
                     }
                 }
                 else
                 {
-                    AppointmentBucket temp_pa = new AppointmentBucket(this.filtered_apps, this.firstDate, false);
-                    this.appointmentBuckets.Add(temp_pa);
+                    this.appointmentBuckets.Add(new AppointmentBucket(this.filtered_apps, this.firstDate, false));
                 }
             }
         }
@@ -1131,7 +1116,7 @@ namespace Janus.Windows.Schedule {
             if (this.interval != Interval.SixtyMinutes)
             {
                 int size = (int)this.DayFont.SizeInPoints * 2;
-                this.time_font = new Font(familyName, (float)size, style);
+                this.time_font = new Font(familyName, size, style);
                 return;
             }
 

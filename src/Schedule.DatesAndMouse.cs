@@ -330,8 +330,7 @@ namespace Janus.Windows.Schedule
 					rowsToSubtract = 7 - (rowsOffset - startDay);
 				}					
 										
-				DateTime date = dt.Subtract(new TimeSpan(rowsToSubtract, 0, 0, 0));
-				return date;
+				return dt.Subtract(new TimeSpan(rowsToSubtract, 0, 0, 0));
 			}
 			else
 			{
@@ -1103,13 +1102,13 @@ namespace Janus.Windows.Schedule
 				bounds.Height = this.Height - this.m_ownerHeaderBounds.Height;
 				bounds.Height -= bounds.Height % this.rowHeight;
 				bounds.Height += this.m_borderWidth * 2;
-				((ScrollableBase)this.m_ownerDropDown).ShowScrollBar(true);
+				this.m_ownerDropDown.ShowScrollBar(true);
 				int visibleRows = bounds.Height / this.rowHeight;
 				this.m_ownerDropDown.SetScrollRange(0, this.owners.Count - 1, visibleRows, 0);
 			}
 			else
 			{
-				((ScrollableBase)this.m_ownerDropDown).ShowScrollBar(false);
+				this.m_ownerDropDown.ShowScrollBar(false);
 			}
 			this.m_ownerDropDown.Drop(bounds, this, this.owners, this.rowHeight);
 			this.m_ownerDropDown.Capture = capture;

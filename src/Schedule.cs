@@ -445,8 +445,7 @@ namespace Janus.Windows.Schedule
 							base.Controls.Remove(this.allDayPanel);
 							this.UpdateAllDayArea();
 						}
-						AppointmentComparer comparer = new AppointmentComparer();
-						this.appointments.innerItems.Sort(comparer);
+						this.appointments.innerItems.Sort(new AppointmentComparer());
 						DateTime startDate = this.m_selectedDateRange.Start.Date;
 						this.selectionAnchor = startDate;
 						this.selectionFocus = startDate;
@@ -470,12 +469,11 @@ namespace Janus.Windows.Schedule
 						{
 							this.firstDate = this.maxDate.Date;
 						}
-						AppointmentStartComparer startComparer = new AppointmentStartComparer();
-						this.appointments.innerItems.Sort(startComparer);
+						this.appointments.innerItems.Sort(new AppointmentStartComparer());
 						DateTime startTime = this.m_selectedDateRange.Start.Date.Add(this.workStartTime);
 						this.selectionAnchor = startTime;
 						this.selectionFocus = startTime;
-						this.SetSelectedRange(new DateRange(startTime, startTime.AddMinutes((double)this.minuteInterval)));
+						this.SetSelectedRange(new DateRange(startTime, startTime.AddMinutes(this.minuteInterval)));
 					}
 					this.CalculateColumns();
 					if (value == ScheduleView.DayView || value == ScheduleView.WeekView)
@@ -498,8 +496,7 @@ namespace Janus.Windows.Schedule
 						this.view = value;
 					}
 					this.effectiveView = value;
-					EventArgs args = new EventArgs();
-					this.OnViewChanged(args);
+					this.OnViewChanged(new EventArgs());
 					this.needsRelayout = true;
 					this.UpdateView();
 					this.InvalidateLayout();
