@@ -124,15 +124,15 @@ namespace Janus.Windows.Schedule
 		/// </summary>
 		private int GetAllDayAreaHeight()
 		{
-			int rowsOffset = this.rowHeight * 2 + 2;
+			int height = this.rowHeight * 2 + 2;
 			if (this.GroupAppointments && this.m_showColumnHeaders)
 			{
-				rowsOffset = rowsOffset + this.rowHeight; 
+				height = height + this.rowHeight; 
 			}
 			int visibleAppointments = 0;
-			foreach (AppointmentItem appointmentColumn in this.allDayItems)
+			foreach (AppointmentItem item in this.allDayItems)
 			{
-				if (appointmentColumn.Bounds.Bottom > rowsOffset)
+				if (item.Bounds.Bottom > height)
 				{
 					if (this.m_maximumAppointments > 0)
 					{
@@ -142,11 +142,11 @@ namespace Janus.Windows.Schedule
 						}
 					}
 
-					rowsOffset = appointmentColumn.Bounds.Bottom;
+					height = item.Bounds.Bottom;
 					visibleAppointments++;
 				}
 			}
-			return rowsOffset;
+			return height;
 		}
 
 
@@ -273,25 +273,25 @@ namespace Janus.Windows.Schedule
 			}
 		}
 
-		private DateTime GetEndDate(DateTime dt)
+		private DateTime GetEndDate(DateTime date)
 		{
 			if (this.effectiveView != ScheduleView.DayView)
 			{
-                // Last day of the week holding dt, six days after its start.
-                return this.GetStartDate(dt).AddDays(6);
+                // Last day of the week holding the date, six days after its start.
+                return this.GetStartDate(date).AddDays(6);
 			}
 			else
 			{
-				return dt;
+				return date;
 			}		
 		}
 
-		private DateTime GetStartDate(DateTime dt)
+		private DateTime GetStartDate(DateTime date)
 		{
 			if (this.effectiveView != ScheduleView.DayView)
 			{
-				int rowsOffset;
-				int startDay = this.GetDayNumber(dt.DayOfWeek);
+				int firstDay;
+				int startDay = this.GetDayNumber(date.DayOfWeek);
 				// In compressed-weekend or week view a Sunday week start is treated as Monday. As
 				// a side effect this also sets m_workFirstDayOfWeek.
 				if ((this.m_compressWeekend == true) || (this.effectiveView == ScheduleView.WeekView))
@@ -299,47 +299,47 @@ namespace Janus.Windows.Schedule
 					if ((this.effectiveView != ScheduleView.DayView) && (this.m_firstDayOfWeek == ScheduleDayOfWeek.Sunday))
 					{
 						this.m_workFirstDayOfWeek = ScheduleDayOfWeek.Monday;
-						startDay = this.GetDayNumber(dt.DayOfWeek);
-						rowsOffset = 2;
+						startDay = this.GetDayNumber(date.DayOfWeek);
+						firstDay = 2;
 					}
 					else
 					{
-						rowsOffset = this.GetDayNumber(this.m_firstDayOfWeek);				
+						firstDay = this.GetDayNumber(this.m_firstDayOfWeek);				
 					}
 				}
 				else
 				{
-					rowsOffset = this.GetDayNumber(this.m_firstDayOfWeek);
+					firstDay = this.GetDayNumber(this.m_firstDayOfWeek);
 				}
 												
 									
-				// Days to step back from dt to the first day of its week, wrapping through 7. With
+				// Days to step back from the date to the first day of its week, wrapping through 7. With
 				// startDay 3 and a week start of 5: 7 - (5 - 3) = 5 days back. Equal indexes step
 				// back none.
-				int rowsToSubtract = 7;
-				if (startDay > rowsOffset)
+				int daysBack = 7;
+				if (startDay > firstDay)
 				{
-					rowsToSubtract = startDay - rowsOffset;
+					daysBack = startDay - firstDay;
 				}
-				else if (startDay == rowsOffset)
+				else if (startDay == firstDay)
 				{
-					rowsToSubtract = 0;
+					daysBack = 0;
 				}
 				else
 				{
-					rowsToSubtract = 7 - (rowsOffset - startDay);
+					daysBack = 7 - (firstDay - startDay);
 				}					
 										
-				return dt.Subtract(new TimeSpan(rowsToSubtract, 0, 0, 0));
+				return date.Subtract(new TimeSpan(daysBack, 0, 0, 0));
 			}
 			else
 			{
 				// Day view only clamps to MinDate and does no week alignment.
-				if (dt.Date < this.minDate.Date)
+				if (date.Date < this.minDate.Date)
 				{
 					return this.minDate;
 				}
-				return dt;
+				return date;
 			}
 		}
 
@@ -579,24 +579,24 @@ namespace Janus.Windows.Schedule
 			headerStyle.DisposeBrushes();
 		}
 
-		private void DrawHeader(Graphics g, Rectangle bounds, ScheduleColumn column, string headerText, StringFormat sf)
+		private void DrawHeader(Graphics g, Rectangle bounds, ScheduleColumn column, string headerText, StringFormat format)
 		{
-			Brush backgroundHeaderBrushColor = null;
-			Brush foregroundHeaderBrushColor = null;
-			ScheduleFormatStyle formatBrushes = null;
-			Font f = null;
+			Brush backBrush = null;
+			Brush foreBrush = null;
+			ScheduleFormatStyle style = null;
+			Font font = null;
 			if (this.View == ScheduleView.MonthView)
 			{
-				formatBrushes = new ScheduleFormatStyle(this.m_headerFormatStyle);
+				style = new ScheduleFormatStyle(this.m_headerFormatStyle);
 				// Even months, such as February and April, get the month header style, so
 				// neighbouring months alternate.
 				if ((column.Date.Month % 2) == 0)
 				{
-					formatBrushes = formatBrushes.Merge(this.m_monthHeaderFormatStyle);
+					style = style.Merge(this.m_monthHeaderFormatStyle);
 				}
 				if (column.Style != null)
 				{
-					formatBrushes = formatBrushes.Merge(column.Style);
+					style = style.Merge(column.Style);
 				}
 				// When unfocused, the inactive selection style applies only with
 				// HighlightInactive.
@@ -604,62 +604,55 @@ namespace Janus.Windows.Schedule
 				{
 					if (this.m_hideSelection == Janus.Windows.Schedule.HideSelection.HighlightInactive)
 					{
-						formatBrushes = formatBrushes.Merge(this.m_selectedInactiveHeaderFormatStyle);
+						style = style.Merge(this.m_selectedInactiveHeaderFormatStyle);
 					}
 				}
 				else
 				{
-					formatBrushes = formatBrushes.Merge(this.m_selectedHeaderFormatStyle);
+					style = style.Merge(this.m_selectedHeaderFormatStyle);
 				}
 			}
 			else
 			{
-				formatBrushes = new ScheduleFormatStyle(this.m_columnFormatStyle);
+				style = new ScheduleFormatStyle(this.m_columnFormatStyle);
 				if ((this.ContainsFocus == false) && ((this.m_hideSelection == Janus.Windows.Schedule.HideSelection.Always) == false))
 				{
 					if (this.m_hideSelection == Janus.Windows.Schedule.HideSelection.HighlightInactive)
 					{
-						formatBrushes = formatBrushes.Merge(this.m_selectedInactiveHeaderFormatStyle);
+						style = style.Merge(this.m_selectedInactiveHeaderFormatStyle);
 					}
 				}
 				else
 				{
-					formatBrushes = formatBrushes.Merge(this.m_selectedHeaderFormatStyle);
+					style = style.Merge(this.m_selectedHeaderFormatStyle);
 				}
 			}
-			if (this.View == ScheduleView.WeekView)
+			backBrush = style.GetBackBrush(bounds);
+			if (backBrush != null)
 			{
-				backgroundHeaderBrushColor = formatBrushes.GetBackBrush(bounds);					
+				g.FillRectangle(backBrush, bounds);
 			}
-			else
+			foreBrush = style.GetForegroundBrush(this.ForeColor);
+			font = this.GetCalendarFont(style);				
+			if (foreBrush != null)
 			{
-				backgroundHeaderBrushColor = formatBrushes.GetBackBrush(bounds);
-			}
-			if (backgroundHeaderBrushColor != null)
-			{
-				g.FillRectangle(backgroundHeaderBrushColor, bounds);
-			}
-			foregroundHeaderBrushColor = formatBrushes.GetForegroundBrush(this.ForeColor);
-			f = this.GetCalendarFont(formatBrushes);				
-			if (foregroundHeaderBrushColor != null)
-			{
-				g.DrawString(headerText, f, foregroundHeaderBrushColor, bounds, sf);
+				g.DrawString(headerText, font, foreBrush, bounds, format);
 			}					
 			// The merged style is a copy made here, so its brushes are disposed after drawing.
-			formatBrushes.DisposeBrushes();			
+			style.DisposeBrushes();			
 		}
 
 		/// <summary>
 		/// Picks the font of the current view and lets the style override it. Any view other than
 		/// day or week uses the month font.
 		/// </summary>
-		internal Font GetCalendarFont(ScheduleFormatStyle formatBrushes)
+		internal Font GetCalendarFont(ScheduleFormatStyle style)
 		{
 			if (this.View == ScheduleView.DayView)
 			{
-				if (formatBrushes != null)
+				if (style != null)
 				{
-					return formatBrushes.GetFont(this.DayFont);
+					return style.GetFont(this.DayFont);
 				}
 				else
 				{
@@ -668,9 +661,9 @@ namespace Janus.Windows.Schedule
 			}
 			else if (this.View == Janus.Windows.Schedule.ScheduleView.WeekView)
 			{
-				if (formatBrushes != null)
+				if (style != null)
 				{
-					return formatBrushes.GetFont(this.WeekFont);
+					return style.GetFont(this.WeekFont);
 				}
 				else
 				{
@@ -679,9 +672,9 @@ namespace Janus.Windows.Schedule
 			}
 			else
 			{
-				if (formatBrushes != null)
+				if (style != null)
 				{
-					return formatBrushes.GetFont(this.MonthFont);
+					return style.GetFont(this.MonthFont);
 				}
 				else
 				{
@@ -715,127 +708,127 @@ namespace Janus.Windows.Schedule
 			int headerHeight = this.rowHeight;
 			this.SetScrollRange(0, 104, 1, this.scrollWeekOrigin);
 			base.ShowScrollBar(true);
-			int rowsOffset = 0;
-			int columnsOffset = this.ClientRectangle.Top;
+			int cellHeight = 0;
+			int top = this.ClientRectangle.Top;
 
 			if ((this.GroupAppointments == false) || (this.m_showColumnHeaders == false))
 			{
-				rowsOffset = this.ClientRectangle.Height/3;
+				cellHeight = this.ClientRectangle.Height/3;
 			}
 			else
 			{
 				// Headers take one calendar row off the top, and the rest splits into three equal
 				// rows. For a 600x400 client with a 20-pixel header row: (400 - 20) / 3 = 126 per
 				// row, 63 each for Saturday and Sunday, and columns 300 wide.
-				rowsOffset = (this.ClientRectangle.Height - headerHeight) / 3;
-				columnsOffset = columnsOffset + headerHeight;
+				cellHeight = (this.ClientRectangle.Height - headerHeight) / 3;
+				top = top + headerHeight;
 			}
 
-			int origColumnOffset = columnsOffset;
+			int firstTop = top;
 			// The view is two columns of three rows. Each remainder plus one is kept to pad the
 			// second column's width and the last cell of each column, so the cells reach the
 			// client edge.
 			int columnWidth = this.ClientRectangle.Width / 2;
-			int remainder = this.ClientRectangle.Width % 2;
+			int widthRemainder = this.ClientRectangle.Width % 2;
 			int heightRemainder = this.ClientRectangle.Height % 3;
-			remainder++;
+			widthRemainder++;
 			heightRemainder++;
 
 			this.columns.Clear();
-			Rectangle newRect = Rectangle.Empty;
-			int rowHeight = rowsOffset / 2;
-			int rowRemainder = rowsOffset % 2;
-			ScheduleColumn dtc;
+			Rectangle bounds = Rectangle.Empty;
+			int halfHeight = cellHeight / 2;
+			int halfRemainder = cellHeight % 2;
+			ScheduleColumn cell;
 			int columnsAdded = 1;
-			int offset = this.ClientRectangle.Left;
+			int left = this.ClientRectangle.Left;
 			this.m_calendarHeaders = new ScheduleColumnHeadersCollection();
 			this.m_rectangleClient = this.ClientRectangle;
-			foreach (DateTime dt in this.dates)
+			foreach (DateTime date in this.dates)
 			{
 				if (columnsAdded == 2)
 				{
-					columnWidth = columnWidth + remainder;
+					columnWidth = columnWidth + widthRemainder;
 					columnsAdded = 0;
 				}				
-				int rowsToAdd = rowsOffset;
+				int step = cellHeight;
 				// Saturday and Sunday share one row slot at half height each; Sunday takes the odd
 				// pixel so the pair fills the slot.
-				if (dt.DayOfWeek == DayOfWeek.Saturday)
+				if (date.DayOfWeek == DayOfWeek.Saturday)
 				{
-					newRect = new Rectangle(offset, columnsOffset, columnWidth, rowHeight);
-					dtc = this.CreateDateColumn(dt, 0, this.m_dateColumns.Count-1);
-					if (dtc == null)
+					bounds = new Rectangle(left, top, columnWidth, halfHeight);
+					cell = this.CreateDateColumn(date, 0, this.m_dateColumns.Count-1);
+					if (cell == null)
 					{
-						dtc = new ScheduleColumn(dt, newRect);
+						cell = new ScheduleColumn(date, bounds);
 					}
 					else
 					{
-						dtc.Bounds = newRect;
+						cell.Bounds = bounds;
 					}
-					rowsToAdd = rowHeight;					
+					step = halfHeight;					
 				}
-				else if (dt.DayOfWeek == DayOfWeek.Sunday)
+				else if (date.DayOfWeek == DayOfWeek.Sunday)
 				{
-					newRect = new Rectangle(offset, columnsOffset, columnWidth, rowHeight + rowRemainder);
-					dtc = this.CreateDateColumn(dt, 0, this.m_dateColumns.Count-1);
-					if (dtc == null)
+					bounds = new Rectangle(left, top, columnWidth, halfHeight + halfRemainder);
+					cell = this.CreateDateColumn(date, 0, this.m_dateColumns.Count-1);
+					if (cell == null)
 					{
-						dtc = new ScheduleColumn(dt, newRect);
+						cell = new ScheduleColumn(date, bounds);
 					}
 					else
 					{
-						dtc.Bounds = newRect;
+						cell.Bounds = bounds;
 					}
-					rowsToAdd = rowHeight + rowRemainder;					
+					step = halfHeight + halfRemainder;					
 				}
 				else
 				{
-					newRect = new Rectangle(offset, columnsOffset, columnWidth, rowsOffset);
-					dtc = this.CreateDateColumn(dt, 0, this.m_dateColumns.Count-1);
-					if (dtc == null)
+					bounds = new Rectangle(left, top, columnWidth, cellHeight);
+					cell = this.CreateDateColumn(date, 0, this.m_dateColumns.Count-1);
+					if (cell == null)
 					{
-						dtc = new ScheduleColumn(dt, newRect);
+						cell = new ScheduleColumn(date, bounds);
 					}
 					else
 					{
-						dtc.Bounds = newRect;
+						cell.Bounds = bounds;
 					}
 				}
 					
 				// When the next cell would not fit, this cell ends the column: it absorbs the
 				// height remainder and layout moves to the next column. Saturday never moves on,
 				// because Sunday goes beneath it.
-				if (newRect.Bottom + rowsToAdd > this.GetClientBottom())
+				if (bounds.Bottom + step > this.GetClientBottom())
 				{
-					dtc.Bounds.Height = dtc.Bounds.Height + heightRemainder;
-					if (dt.DayOfWeek != DayOfWeek.Saturday)
+					cell.Bounds.Height = cell.Bounds.Height + heightRemainder;
+					if (date.DayOfWeek != DayOfWeek.Saturday)
 					{
-						offset = offset + columnWidth;
-						columnsOffset = origColumnOffset;
+						left = left + columnWidth;
+						top = firstTop;
 						columnsAdded++;
 					}					
 				}					
 				else
 				{					
-					columnsOffset = columnsOffset + rowsToAdd;
+					top = top + step;
 				}
 
 				// Dates outside MinDate..MaxDate get no footer, and the mouse handlers refuse to
 				// select columns without one.
-				if ((dt < this.minDate) || (dt > this.maxDate))
+				if ((date < this.minDate) || (date > this.maxDate))
 				{
-					dtc.ShowFooter = false;
+					cell.ShowFooter = false;
 				}
 				else
 				{
-					dtc.ShowFooter = true;
+					cell.ShowFooter = true;
 				}
 
 				if (this.GroupAppointments)
 				{
-					dtc.Owner = this.CurrentOwner;
+					cell.Owner = this.CurrentOwner;
 				}
-				this.columns.Add(dtc);
+				this.columns.Add(cell);
 			}
 			// CreateDateHeaders reads the columns built by the loop above, so it must run after
 			// it.
@@ -850,22 +843,22 @@ namespace Janus.Windows.Schedule
 			layoutPending = false;
 		}
 
-		private ScheduleHourRangeCollection CreateCollection(DateTime dt, ScheduleAppointmentOwner owner)
+		private ScheduleHourRangeCollection CreateCollection(DateTime date, ScheduleAppointmentOwner owner)
 		{
-			ScheduleHourRangeCollection c = null;
+			ScheduleHourRangeCollection ranges = null;
 
 			if (owner != null)
 			{
 				// The owner's hour ranges for the weekday win when the owner defines any;
 				// otherwise the schedule's own ranges apply.
-				c = owner.DayViewHourRanges.FindDayOfWeek(this.ToScheduleDayOfWeek(dt.DayOfWeek));
-				if (c.Count > 0)
+				ranges = owner.DayViewHourRanges.FindDayOfWeek(this.ToScheduleDayOfWeek(date.DayOfWeek));
+				if (ranges.Count > 0)
 				{
-					return c;
+					return ranges;
 				}									
 			}
-			c = this.DayViewHourRanges.FindDayOfWeek(this.ToScheduleDayOfWeek(dt.DayOfWeek));
-			return c;
+			ranges = this.DayViewHourRanges.FindDayOfWeek(this.ToScheduleDayOfWeek(date.DayOfWeek));
+			return ranges;
 		}
 
 		private ScheduleHourRangeCollection GetDayViewHourRanges(ArrayList appointmentColumns, DateTime date, ScheduleAppointmentOwner owner)
