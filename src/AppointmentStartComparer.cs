@@ -9,22 +9,22 @@ namespace Janus.Windows.Schedule
 			// A null on either side counts as equal rather than throwing.
 			if(x == null || y == null)
 				return(0);
-			ScheduleAppointment a1 = (ScheduleAppointment)x;
-			ScheduleAppointment a2 = (ScheduleAppointment)y;
-			int compInt;
-			compInt = a1.StartTime.CompareTo(a2.StartTime);
-			if(compInt == 0) {
+			ScheduleAppointment appointment1 = (ScheduleAppointment)x;
+			ScheduleAppointment appointment2 = (ScheduleAppointment)y;
+			int result;
+			result = appointment1.StartTime.CompareTo(appointment2.StartTime);
+			if(result == 0) {
 				// Negated so that at equal start the longer appointment sorts first, e.g.
 				// durations 2h and 1h give -1.
-				compInt = -a1.Duration.CompareTo(a2.Duration);
-				if(compInt == 0)
-					compInt = a1.StartTime.CompareTo(a2.StartTime);
-				if(compInt == 0)
-					compInt = a1.Text.CompareTo(a2.Text);
-				if(compInt == 0)
-					compInt = a1.Index.CompareTo(a2.Index);
+				result = -appointment1.Duration.CompareTo(appointment2.Duration);
+				if(result == 0)
+					result = appointment1.StartTime.CompareTo(appointment2.StartTime);
+				if(result == 0)
+					result = appointment1.Text.CompareTo(appointment2.Text);
+				if(result == 0)
+					result = appointment1.Index.CompareTo(appointment2.Index);
 			}
-			return(compInt);
+			return(result);
 		}
 	}
 }

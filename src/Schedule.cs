@@ -560,18 +560,14 @@ namespace Janus.Windows.Schedule
 		/// </summary>
 		internal void SortAppointments()
 		{
-			AppointmentStartComparer startComparer;
 			if (this.effectiveView != ScheduleView.DayView)
 			{
-				startComparer = new AppointmentStartComparer();
-				this.dayAppointments.Sort(startComparer);
+				this.dayAppointments.Sort(new AppointmentStartComparer());
 				return;
 			}
-			AppointmentComparer comparer;
 			foreach (AppointmentBucket bucket in this.appointmentBuckets)
 			{
-				comparer = new AppointmentComparer();
-				bucket.GetAppointments().Sort(comparer);
+				bucket.GetAppointments().Sort(new AppointmentComparer());
 			}
 		}
 
@@ -1014,7 +1010,6 @@ namespace Janus.Windows.Schedule
 			AppointmentItem allDayItem;
 			{
 				DateRange range;
-				AppointmentComparer comparer;
 				if (this.needsRelayout)
 				{
 					range = new DateRange(this.columns.GetAt(0).GetDate(), this.columns.GetAt(this.columns.Count - 1).GetDate());
@@ -1029,8 +1024,7 @@ namespace Janus.Windows.Schedule
 				}
 				else
 				{
-					comparer = new AppointmentComparer();
-					this.allDayAppointments.Sort(comparer);
+					this.allDayAppointments.Sort(new AppointmentComparer());
 				}
 				foreach (ScheduleAppointment appointment in this.allDayAppointments)
 				{
