@@ -399,7 +399,7 @@ namespace Janus.Windows.Schedule
 		{
 			// A date with no column yet gets one. Adding a column needs a full layout; restyling
 			// an existing one needs only a repaint.
-			ScheduleColumn datesColumn = this.CreateDateColumn(date.Date, 0, this.m_dateColumns.Count-1);
+			ScheduleColumn datesColumn = this.FindDateColumn(date.Date, 0, this.m_dateColumns.Count-1);
 			if (datesColumn == null)
 			{
 				datesColumn = new ScheduleColumn(date.Date);
@@ -425,7 +425,7 @@ namespace Janus.Windows.Schedule
 		/// <param name="foreColor">The ForeColor to apply.</param>
 		public void SetDateForeColor(DateTime date, Color foreColor)
 		{
-			ScheduleColumn datesColumn = this.CreateDateColumn(date.Date, 0, this.m_dateColumns.Count-1);
+			ScheduleColumn datesColumn = this.FindDateColumn(date.Date, 0, this.m_dateColumns.Count-1);
 			if (datesColumn == null)
 			{
 				datesColumn = new ScheduleColumn(date.Date);
@@ -450,7 +450,7 @@ namespace Janus.Windows.Schedule
 		/// <param name="style">The ScheduleFormatStyle to apply.</param>
 		public void SetDateFormatStyle(DateTime date, ScheduleFormatStyle style)
 		{
-			ScheduleColumn datesColumn = this.CreateDateColumn(date.Date, 0, this.m_dateColumns.Count-1);
+			ScheduleColumn datesColumn = this.FindDateColumn(date.Date, 0, this.m_dateColumns.Count-1);
 			// The given style object itself is attached and bound to this schedule, so it must not
 			// be null.
 			style.Schedule = this;
@@ -470,24 +470,24 @@ namespace Janus.Windows.Schedule
 		/// Binary search of m_dateColumns by date, so that list must stay in ascending date order.
 		/// Returns null when nothing matches, including on an empty list, where high is -1.
 		/// </summary>
-		private ScheduleColumn CreateDateColumn(DateTime date, int low, int high)
+		private ScheduleColumn FindDateColumn(DateTime date, int low, int high)
 		{
 			if (low > high)
 			{
 				return null;
 			}
-			int i = (high + low) / 2;
-			ScheduleColumn dateColumn = this.m_dateColumns[i];
-			int comparison = dateColumn.Date.CompareTo((object) date);
+			int middle = (high + low) / 2;
+			ScheduleColumn dateColumn = this.m_dateColumns[middle];
+			int comparison = dateColumn.Date.CompareTo(date);
 			if (comparison == 0)
 			{
 				return dateColumn;
 			}
 			if (comparison > 0)
 			{
-				return this.CreateDateColumn(date, low, i - 1);
+				return this.FindDateColumn(date, low, middle - 1);
 			}
-			return this.CreateDateColumn(date, i + 1, high);
+			return this.FindDateColumn(date, middle + 1, high);
 		}
 
 		private void SetDayNameHeaders(Graphics g)
@@ -756,7 +756,7 @@ namespace Janus.Windows.Schedule
 				if (date.DayOfWeek == DayOfWeek.Saturday)
 				{
 					bounds = new Rectangle(left, top, columnWidth, halfHeight);
-					cell = this.CreateDateColumn(date, 0, this.m_dateColumns.Count-1);
+					cell = this.FindDateColumn(date, 0, this.m_dateColumns.Count-1);
 					if (cell == null)
 					{
 						cell = new ScheduleColumn(date, bounds);
@@ -770,7 +770,7 @@ namespace Janus.Windows.Schedule
 				else if (date.DayOfWeek == DayOfWeek.Sunday)
 				{
 					bounds = new Rectangle(left, top, columnWidth, halfHeight + halfRemainder);
-					cell = this.CreateDateColumn(date, 0, this.m_dateColumns.Count-1);
+					cell = this.FindDateColumn(date, 0, this.m_dateColumns.Count-1);
 					if (cell == null)
 					{
 						cell = new ScheduleColumn(date, bounds);
@@ -784,7 +784,7 @@ namespace Janus.Windows.Schedule
 				else
 				{
 					bounds = new Rectangle(left, top, columnWidth, cellHeight);
-					cell = this.CreateDateColumn(date, 0, this.m_dateColumns.Count-1);
+					cell = this.FindDateColumn(date, 0, this.m_dateColumns.Count-1);
 					if (cell == null)
 					{
 						cell = new ScheduleColumn(date, bounds);
@@ -843,7 +843,7 @@ namespace Janus.Windows.Schedule
 			layoutPending = false;
 		}
 
-		private ScheduleHourRangeCollection CreateCollection(DateTime date, ScheduleAppointmentOwner owner)
+		private ScheduleHourRangeCollection FindHourRanges(DateTime date, ScheduleAppointmentOwner owner)
 		{
 			ScheduleHourRangeCollection ranges = null;
 

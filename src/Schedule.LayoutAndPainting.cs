@@ -124,8 +124,8 @@ namespace Janus.Windows.Schedule
 					{
 						column.Owner = (ScheduleAppointmentOwner)this.visibleOwners[ownerIndex];
 					}
-					column.DayViewHourRanges = this.CreateCollection(date, column.Owner);
-					ScheduleColumn record = this.CreateDateColumn(date, 0, this.m_dateColumns.Count - 1);
+					column.DayViewHourRanges = this.FindHourRanges(date, column.Owner);
+					ScheduleColumn record = this.FindDateColumn(date, 0, this.m_dateColumns.Count - 1);
 					if (record != null)
 					{
 						column.Style = record.Style;
@@ -210,7 +210,7 @@ namespace Janus.Windows.Schedule
 			{
 				DateTime date = this.dates[index];
 				Rectangle bounds = new Rectangle(client.Left + index % 7 * cellWidth, top + index / 7 * cellHeight, cellWidth, cellHeight);
-				ScheduleColumn cell = this.CreateDateColumn(date, 0, this.m_dateColumns.Count - 1);
+				ScheduleColumn cell = this.FindDateColumn(date, 0, this.m_dateColumns.Count - 1);
 				if (cell == null)
 				{
 					cell = new ScheduleColumn(date, bounds);
