@@ -6,7 +6,7 @@ using System.Windows.Forms;
 namespace Janus.Windows.Schedule
 {
 	/// <summary>
-	/// The Schedule's layout of each view, its painting, and the input and editing that the other parts leave out.
+	/// The Schedule's layout of each view, its painting, its mouse and key handling and its in-place editing.
 	/// </summary>
 	public partial class Schedule
 	{
